@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows;
+using System.Collections;
+using AutoDataGrid.Models.Tuple.SpecializedOverrides;
+using AutoDataGrid.Models.Tuple;
+using Interfaces;
+using AutoDataGrid.Models;
+using AutoDataGrid.Methods;
+using Conditions;
+using Conditions.Basic;
+using AutoDataGrid.ViewModels;
+
+namespace AutoDataGrid.ViewModel
+{
+    static partial class UpdateRowMethods
+    {
+        /// <summary>
+        /// Copies a unit-with-choices model property into a unit-variants row; any other value type
+        /// throws ArgumentException.
+        /// </summary>
+        internal static void UpdateRowValueInnerTypeUnitVariants(ParameterViewModel parameter, PropertyInfo property, Object model)
+        {
+            // Typed as dynamic so the Item members below bind at runtime for each accepted shape.
+            dynamic propertyValue = property.GetValue(model);
+            var pUnitVariants = parameter as ParameterUnitValueVariantsViewModel;
+
+            if (propertyValue is BaseValueTypeUnitVariants ||
+                propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>> ||
+                propertyValue is Tuple<Tuple<double, int, string>, IEnumerable<string>>)
+            {
+                // Item1 packs the number, unit type and unit name, in that order; Item2 holds the
+                // allowed choices.
+                pUnitVariants.UnitType = propertyValue.Item1.Item2;
+                pUnitVariants.Unit = propertyValue.Item1.Item3;
+                pUnitVariants.Value = propertyValue.Item1.Item1;
+                pUnitVariants.Values = propertyValue.Item2;
+
+                return;
+            }
+            else if (propertyValue is BaseValueTypeUnitVariantsRange ||
+                propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>> ||
+                propertyValue is Tuple<Tuple<double, int, string>, IEnumerable<string>, double, double>)
+            {
+                pUnitVariants.UnitType = propertyValue.Item1.Item2;
+                pUnitVariants.Unit = propertyValue.Item1.Item3;
+                // This branch sets ValueInner, not Value as the plain branch does.
+                pUnitVariants.ValueInner = propertyValue.Item1.Item1;
+                pUnitVariants.Values = propertyValue.Item2;
+                // Item3 and Item4 carry the minimum and maximum bounds.
+                pUnitVariants.MinValue = propertyValue.Item3;
+                pUnitVariants.MaxValue = propertyValue.Item4;
+
+                return;
+            }
+
+            throw new ArgumentException();
+        }
+    }
+}

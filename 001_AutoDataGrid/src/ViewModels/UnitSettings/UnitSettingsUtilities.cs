@@ -1,0 +1,14 @@
+using System.Windows;
+
+using AutoDataGrid.Models;
+using AutoDataGrid.Models.Tuple;
+using AutoDataGrid.Models.Builder.Grid;
+using Interfaces;
+
+namespace AutoDataGrid.ViewModels.UnitSettings
+{
+	/// <summary>
+	/// Callback that sets the unit name for a unit type identified by an int.
+	/// </summary>
+	public delegate void UnitTypeSetUnit(int type, string unit);
+}
