@@ -123,7 +123,7 @@ namespace Autodesk.Revit
 			}
 		}
 
-		protected unsafe global::RequestParam* getNativeObject()
+		private protected unsafe global::RequestParam* getNativeObject()
 		{
 			global::RequestParam* cPtr = m_pOwnedObject;
 			cPtr = ((cPtr != null) ? cPtr : m_wpRefObject.getValidPtr());

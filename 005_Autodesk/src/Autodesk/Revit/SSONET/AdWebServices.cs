@@ -215,7 +215,7 @@ namespace Autodesk.Revit
 		/// Falls back to the weak link only when no owned object is held; that path throws if the
 		/// link is no longer valid.
 		/// </summary>
-		protected unsafe global::AdWebServicesBase* getNativeObject()
+		private protected unsafe global::AdWebServicesBase* getNativeObject()
 		{
 			global::AdWebServicesBase* cPtr = ((global::AdWebServicesBase*)m_pOwnedObject);
 			cPtr = ((cPtr != null) ? cPtr : ((global::AdWebServicesBase*)m_wpRefObject.getValidPtr()));
