@@ -41,7 +41,13 @@ namespace Tests.HostStart
         }
     }
 
-    [Collection("Host")]
+    public class CountingHandler : IExternalEventHandler
+    {
+        public int Runs;
+        public void Execute(UIApplication app) => Runs++;
+        public string GetName() => "count";
+    }
+
     public class HostTests
     {
         private static string Copy()
@@ -120,6 +126,19 @@ namespace Tests.HostStart
             Assert.Equal(token, again.ProjectInformation.GetEntity(schema).Get<Guid>(schema.GetField("Token")));
             Assert.Throws<Autodesk.Revit.Exceptions.ArgumentException>(() => new Entity().Get<Guid>(schema.GetField("Token")));
             Session.CloseDocument(again, false);
+        }
+
+        [Fact]
+        public void RaisedEventRunsOnceWhenTheHostIsIdle()
+        {
+            var handler = new CountingHandler();
+            var e = ExternalEvent.Create(handler);
+            Assert.Equal(ExternalEventRequest.Accepted, e.Raise());
+            Assert.Equal(ExternalEventRequest.Pending, e.Raise());
+            Assert.Equal(0, handler.Runs);
+            Session.DoIdle();
+            Session.DoIdle();
+            Assert.Equal(1, handler.Runs);
         }
 
         [Fact]
