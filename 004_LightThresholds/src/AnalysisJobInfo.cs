@@ -344,7 +344,7 @@ namespace LightThresholds
                 foreach (RevitRaaS.RaasJob job in this.RDAJobMonitor.Jobs)
                 {
                     //verify that the job state is completed
-                    if (job.CurrentCompletionState == JobMonitor.JobBase.CompletionState.Completed)
+                    if (job.CurrentCompletionState == JobMonitor.JobBase.CompletionState.Succeeded_2)
                     {
                         //search for job in floor collection with same jobId as this one so we can save the paths
                         for (int i = 0; i < FloorJobsData.Count; i++)
@@ -388,7 +388,7 @@ namespace LightThresholds
                 {
                     //check that job completed sucessfully
                     var job = this.RDAJobMonitor.Jobs[i] as RevitRaaS.RaasJob;
-                    if (job.CurrentCompletionState != JobMonitor.JobBase.CompletionState.Completed)
+                    if (job.CurrentCompletionState != JobMonitor.JobBase.CompletionState.Succeeded_2)
                     {
                         result = false;
                         // One unfinished job is enough to fail the whole floor, so the loop stops
@@ -415,9 +415,9 @@ namespace LightThresholds
                 {
                     //check that job completed sucessfully
                     var job = this.RDAJobMonitor.Jobs[i] as RevitRaaS.RaasJob;
-                    if (job.CurrentCompletionState == JobMonitor.JobBase.CompletionState.Completed)//completed but we want to mark as error
+                    if (job.CurrentCompletionState == JobMonitor.JobBase.CompletionState.Succeeded_2)//completed but we want to mark as error
                     {
-                        job.CurrentCompletionState = JobMonitor.JobBase.CompletionState.Error;
+                        job.CurrentCompletionState = JobMonitor.JobBase.CompletionState.Failed;
                         result++;
                     }
                 }

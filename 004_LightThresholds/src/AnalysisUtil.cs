@@ -9,9 +9,9 @@ namespace LightThresholds
         // for mapping the enum analysis type value to a string that is shown in the UI
         public static readonly Dictionary<AnalysisType, string> AnalysisTypeDisplayNameMap = new Dictionary<AnalysisType, string>()
         {
-            {AnalysisType.Custom, Resources.AnalysisTypeForDisplayCustom},
-            {AnalysisType.LEED_2009, Resources.AnalysisTypeForDisplayLEED2009},
-            {AnalysisType.LEEDv4_0, Resources.AnalysisTypeForDisplayLEEDv40},
+            {AnalysisType.none, Resources.AnalysisTypeForDisplayCustom},
+            {AnalysisType.Daylighting, Resources.AnalysisTypeForDisplayLEED2009},
+            {AnalysisType.LEED, Resources.AnalysisTypeForDisplayLEEDv40},
             {AnalysisType.SolarAccess, Resources.AnalysisTypeForDisplaySolarAccess}
         };
         
@@ -34,7 +34,7 @@ namespace LightThresholds
         {
             // Any string not in the map, including a label from another UI language, yields
             // Custom.
-            AnalysisType type = AnalysisType.Custom;
+            AnalysisType type = AnalysisType.none;
 
             if (AnalysisTypeDisplayNameMap.ContainsValue(analysisTypeDisplayString))
             {

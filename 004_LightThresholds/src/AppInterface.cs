@@ -100,13 +100,13 @@ namespace LightThresholds
         } //End CreateButtonData
 
         /// <summary>
-        /// Only warns when the stored status is Running and this session holds job info for the
+        /// Only warns when the stored status is pending and this session holds job info for the
         /// stored id. A document reopened in another session has no entry, so it closes without a
         /// warning.
         /// </summary>
         private void CheckAnalysisRunning(object sender, DocumentClosingEventArgs args)
         {
-            if ((ThresholdResults.ExtensibleStorageUtil.GetDaylightingAnalysisStatus(args.Document) == ThresholdResults.AnalysisStatus.Running))
+            if (((ThresholdResults.AnalysisResultsStatus)ThresholdResults.ExtensibleStorageUtil.GetDaylightingAnalysisStatus(args.Document) == ThresholdResults.AnalysisResultsStatus.pending))
             {
                 string JobId = ThresholdResults.ExtensibleStorageUtil.GetAnalysisId(args.Document);
                 // The id stored in the document is used as the manager's lookup key, so the

@@ -7,7 +7,6 @@ using System.Security.Cryptography.X509Certificates;
 
 using ThresholdResults;
 
-using CCManager.Credentials;
 
 using LightThresholds;
 

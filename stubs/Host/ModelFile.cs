@@ -29,6 +29,8 @@ namespace Host
             { "Floor", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Floor(), BuiltInCategory.OST_Floors) },
             { "Roof", Tuple.Create<Func<Element>, BuiltInCategory>(() => new FootPrintRoof(), BuiltInCategory.OST_Roofs) },
             { "Room", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Room(), BuiltInCategory.OST_Rooms) },
+            { "ViewFamilyType", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ViewFamilyType(), BuiltInCategory.OST_Views) },
+            { "ViewSchedule", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ViewSchedule { ViewType = ViewType.Schedule }, BuiltInCategory.OST_Views) },
         };
 
         public static Document Load(Autodesk.Revit.ApplicationServices.Application app, string path)

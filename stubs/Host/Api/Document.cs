@@ -148,6 +148,7 @@ namespace Autodesk.Revit.DB
         {
             if (status != TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has not been started.");
             var changes = new DocumentChanges(document, name, document.added, document.modified, document.deleted);
+            document.groupUndo?.AddRange(document.undo);
             Host.Session.RunUpdaters(changes);
             End();
             status = TransactionStatus.Committed;
