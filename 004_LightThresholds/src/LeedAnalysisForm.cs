@@ -79,8 +79,10 @@ namespace LightThresholds
         /// <summary>Lists the levels lowest first ("All" leads), all of them checked.</summary>
         public void SetLevels(SortedList<DisplayLevel, DisplayLevel> list)
         {
+            checkingAll = true;
             levels.Items.Clear();
             foreach (var level in list.Keys) levels.Items.Add(level, true);
+            checkingAll = false;
         }
 
         public void SetEmailAddress(string address)

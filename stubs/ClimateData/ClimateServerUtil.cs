@@ -23,7 +23,7 @@ namespace ClimateData
 
         private readonly Dictionary<DateTime, WeatherDataHour> hours = new Dictionary<DateTime, WeatherDataHour>();
 
-        public static string DataFolder = Path.Combine(Path.GetDirectoryName(typeof(ClimateServerUtil).Assembly.Location), "Weather");
+        public static string DataFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ClimateServerUtil).Assembly.CodeBase).LocalPath), "Weather");
 
         /// <summary>Reads the station's hourly data; false when the station has no data file.</summary>
         public bool LoadWeatherData(string stationId)

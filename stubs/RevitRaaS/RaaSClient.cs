@@ -67,6 +67,7 @@ namespace RevitRaaS
             var doc = app.ActiveUIDocument?.Document;
             if (doc == null) return new RaaSResult { Error = true, Message = "No active model." };
             if (!(doc.GetElement(new ElementId(viewId)) is View3D)) return new RaaSResult { Error = true, Message = "No 3D view " + viewId + "." };
+            System.IO.Directory.CreateDirectory(RenderService.Folder);
             fileName = System.IO.Path.Combine(RenderService.Folder, doc.Title + ".spd");
             Host.ModelFile.Save(doc, fileName);
             return new RaaSResult { Message = "Exported " + fileName };
