@@ -46,7 +46,7 @@ namespace LightThresholds
             analysisType.SelectedItem = AnalysisUtil.AnalysisTypeDisplayNameMap[AnalysisType.LEED];
 
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, Padding = new Padding(8) };
-            panel.Controls.AddRange(new Control[] { location, levels, quality, analysisType, email, credits, climate });
+            panel.Controls.AddRange(new Control[] { location, Caption("Levels"), levels, Caption("Quality"), quality, Caption("Analysis type"), analysisType, email, credits, climate });
             var ok = new Button { Text = "OK" };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var settings = new Button { Text = "Settings…", AutoSize = true };
@@ -59,9 +59,11 @@ namespace LightThresholds
             AcceptButton = ok;
             CancelButton = cancel;
 
-            levels.ItemCheck += (s, e) => BeginInvokeIfShown(() => LevelChecked(e.Index));
+            levels.ItemCheck += (s, e) => { if (!checkingAll) BeginInvokeIfShown(() => LevelChecked(e.Index)); };
             quality.SelectedIndexChanged += (s, e) => UpdateCost();
         }
+
+        private static Label Caption(string text) => new Label { Text = text, AutoSize = true, Margin = new Padding(0, 8, 0, 0) };
 
         public new DialogResult ShowDialog()
         {
@@ -117,14 +119,19 @@ namespace LightThresholds
             if (IsHandleCreated) BeginInvoke(action); else action();
         }
 
-        /// <summary>"All" checks or clears every level; the quote follows the levels checked.</summary>
+        /// <summary>"All" checks or clears every level and is checked when they all are; the quote follows the levels checked.</summary>
         private void LevelChecked(int index)
         {
-            if (checkingAll) return;
             if (index == 0)
             {
                 checkingAll = true;
                 for (int i = 1; i < levels.Items.Count; i++) levels.SetItemChecked(i, levels.GetItemChecked(0));
+                checkingAll = false;
+            }
+            else
+            {
+                checkingAll = true;
+                levels.SetItemChecked(0, Enumerable.Range(1, levels.Items.Count - 1).All(levels.GetItemChecked));
                 checkingAll = false;
             }
             UpdateCost();
