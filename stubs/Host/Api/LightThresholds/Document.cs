@@ -113,7 +113,7 @@ namespace Autodesk.Revit.DB
             ParameterType == ParameterType.Text ? StorageType.String : ParameterType == ParameterType.Integer ? StorageType.Integer : StorageType.Double;
     }
 
-    public class Definitions : IEnumerable<Definition>
+    public class Definitions
     {
         private readonly List<Definition> items = new List<Definition>();
         public Definition get_Item(string name) => items.FirstOrDefault(d => d.Name == name);
@@ -125,9 +125,6 @@ namespace Autodesk.Revit.DB
             items.Add(d);
             return d;
         }
-
-        public IEnumerator<Definition> GetEnumerator() => items.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class DefinitionGroup
@@ -160,12 +157,11 @@ namespace Autodesk.Revit.DB
             lock (open)
             {
                 DefinitionFile f;
-                if (!open.TryGetValue(path, out f)) open[path] = f = new DefinitionFile { Filename = path };
+                if (!open.TryGetValue(path, out f)) open[path] = f = new DefinitionFile();
                 return f;
             }
         }
 
-        public string Filename { get; private set; }
         public DefinitionGroups Groups { get; } = new DefinitionGroups();
     }
 

@@ -9,6 +9,7 @@ namespace Autodesk.Revit.DB
 {
     public enum ViewFamily { ThreeDimensional }
 
+    /// <summary>The model file's view family types are all 3D view types.</summary>
     public class ViewFamilyType : Element
     {
         public ViewFamily ViewFamily => ViewFamily.ThreeDimensional;
@@ -32,7 +33,7 @@ namespace Autodesk.Revit.DB
         public ElementId ViewTemplateId
         {
             get { return viewTemplateId; }
-            set { Change(() => viewTemplateId, v => viewTemplateId = v, value); }
+            set { SetTracked(() => viewTemplateId, v => viewTemplateId = v, value); }
         }
 
         public bool GetVisibility(Category category) => !hiddenCategories.Contains(category.Id.IntegerValue);
@@ -40,11 +41,11 @@ namespace Autodesk.Revit.DB
         public void SetVisibility(Category category, bool visible)
         {
             var id = category.Id.IntegerValue;
-            Change(() => !hiddenCategories.Contains(id), v => { if (v) hiddenCategories.Remove(id); else hiddenCategories.Add(id); }, visible);
+            SetTracked(() => !hiddenCategories.Contains(id), v => { if (v) hiddenCategories.Remove(id); else hiddenCategories.Add(id); }, visible);
         }
 
         /// <summary>Changes a view property inside the open transaction, with its undo step.</summary>
-        internal void Change<T>(Func<T> get, Action<T> set, T value)
+        internal void SetTracked<T>(Func<T> get, Action<T> set, T value)
         {
             Document?.RequireTransaction();
             var old = get();
@@ -72,12 +73,12 @@ namespace Autodesk.Revit.DB
         public RenderingSettings GetRenderingSettings() => new RenderingSettings { LightingSource = rendering.LightingSource, BackgroundStyle = rendering.BackgroundStyle };
 
         public void SetRenderingSettings(RenderingSettings settings) =>
-            Change(() => rendering, v => rendering = v, new RenderingSettings { LightingSource = settings.LightingSource, BackgroundStyle = settings.BackgroundStyle });
+            SetTracked(() => rendering, v => rendering = v, new RenderingSettings { LightingSource = settings.LightingSource, BackgroundStyle = settings.BackgroundStyle });
 
         public bool IsSectionBoxActive
         {
             get { return sectionBox; }
-            set { Change(() => sectionBox, v => sectionBox = v, value); }
+            set { SetTracked(() => sectionBox, v => sectionBox = v, value); }
         }
     }
 
