@@ -4,7 +4,7 @@ using AutoDataGrid.ViewModels;
 
 namespace AutoDataGrid.ViewModel
 {
-    internal static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowValueInnerUnitVariants(ParameterViewModel parameter, 
                                                             System.Reflection.PropertyInfo property, 

@@ -9,7 +9,7 @@ namespace AutoDataGrid.ViewModel
     using ViewModels;
 
     /// <summary>The collection of methods to update RowViewModel</summary>
-    internal static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         /// <summary>Update RowViewModel if related parameter has inner units</summary>
         /// <param name="parameter">Updated parameter view model.</param>

@@ -7,14 +7,11 @@ using AutoDataGrid.Models.Tuple.SpecializedOverrides;
 using AutoDataGrid.Models.Tuple;
 using Interfaces;
 using AutoDataGrid.Models;
-using AutoDataGrid.Methods;
-using Conditions;
-using Conditions.Basic;
 using AutoDataGrid.ViewModels;
 
 namespace AutoDataGrid.ViewModel
 {
-    static partial class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         /// <summary>
         /// Copies a unit-with-choices model property into a unit-variants row; any other value type

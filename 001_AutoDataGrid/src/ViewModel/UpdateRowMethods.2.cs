@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace AutoDataGrid.ViewModel
 {
-    static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         /// <summary>
         /// The parameter must be a ParameterDateTimeViewModel; any other type leaves the "as" cast

@@ -6,7 +6,7 @@ using AutoDataGrid.Models.Tuple;
 
 namespace AutoDataGrid.ViewModel
 {
-    internal static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
 
         internal static void UpdateRowUnitValue(ParameterViewModel parameter, PropertyInfo property, Object model)

@@ -11,7 +11,7 @@ namespace AutoDataGrid.ViewModel
     /// Copies a model property's unit type and values into a ParameterUnitValueViewModel row; any
     /// other shape of value throws ArgumentException.
     /// </summary>
-    internal static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         /// <summary>
         /// Set unit types and values for TypeValue, SerializableTuple&lt;int, double&gt; and Tuple&lt;int, double&gt;

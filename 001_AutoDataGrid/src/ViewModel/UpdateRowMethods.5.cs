@@ -8,7 +8,7 @@ using AutoDataGrid.Models.Tuple.SpecializedOverrides;
 
 namespace AutoDataGrid.ViewModel
 {
-    static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowTypeUnitValue(ParameterViewModel parameter, PropertyInfo property, object model)
         {

@@ -1,16 +1,13 @@
 using AutoDataGrid.ViewModels;
 using System;
 using System.Reflection;
-using AutoDataGrid.Interfaces;
-using AutoDataGrid.Readers;
 using AutoDataGrid.Models;
-using AutoDataGrid.Writers;
 using AutoDataGrid.Models.Tuple;
 using AutoDataGrid.Models.Tuple.SpecializedOverrides;
 
 namespace AutoDataGrid.ViewModel
 {
-    static partial class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowUnitValueVariants(ParameterViewModel parameter, PropertyInfo property, object model)
         {

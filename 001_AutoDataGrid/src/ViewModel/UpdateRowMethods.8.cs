@@ -8,7 +8,7 @@ using AutoDataGrid.ViewModels;
 
 namespace AutoDataGrid.ViewModel
 {
-    static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowTypeValueVariants(ParameterViewModel parameter, PropertyInfo property, object model)
         {

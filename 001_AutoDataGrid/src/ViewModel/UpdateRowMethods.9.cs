@@ -7,7 +7,7 @@ using AutoDataGrid.Models.Tuple;
 
 namespace AutoDataGrid.ViewModel
 {
-   internal static class UpdateRowMethods
+   internal static partial class UpdateRowMethods
     {
 
 

@@ -10,7 +10,7 @@ namespace AutoDataGrid.ViewModel
     /// Each method copies one model property into its editor and expects the editor type that
     /// matches the property's type.
     /// </summary>
-    internal static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowBool(ParameterViewModel parameter, PropertyInfo property, Object model)
         {

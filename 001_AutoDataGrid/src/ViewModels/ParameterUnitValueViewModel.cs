@@ -6,7 +6,6 @@ using System.ComponentModel;
 using Interfaces;
 
 using AutoDataGrid.Models.Tuple.SpecializedOverrides; //for overriden Tuple classes
-using AutoDataGrid.Models.Utilities;
 using CommonConverters;
 
 namespace AutoDataGrid.ViewModels

@@ -1,7 +1,6 @@
 using System.Resources;
 using AutoDataGrid.Properties;
 using Interfaces;
-using AutoDataGrid.Tools;
 
 namespace AutoDataGrid.ViewModels
 {

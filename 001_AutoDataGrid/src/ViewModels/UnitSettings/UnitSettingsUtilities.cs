@@ -2,7 +2,6 @@ using System.Windows;
 
 using AutoDataGrid.Models;
 using AutoDataGrid.Models.Tuple;
-using AutoDataGrid.Models.Builder.Grid;
 using Interfaces;
 
 namespace AutoDataGrid.ViewModels.UnitSettings

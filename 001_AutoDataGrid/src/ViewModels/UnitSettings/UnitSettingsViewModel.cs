@@ -11,6 +11,7 @@ using System.Windows;
 
 namespace AutoDataGrid.ViewModels.UnitSettings
 {
+    using UnitSettings = AutoDataGrid.Models.UnitSettings;
     /// <summary>
     /// Представляет модель представления таблицы настройки единиц измерения
     /// </summary>

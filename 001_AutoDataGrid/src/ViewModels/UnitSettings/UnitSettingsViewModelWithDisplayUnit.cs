@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows;
 
 using AutoDataGrid.Models;
-using AutoDataGrid.Models.Builder.Grid;
 using Interfaces;
 
 namespace AutoDataGrid.ViewModels.UnitSettings

@@ -1,0 +1,58 @@
+namespace AutoDataGrid.ViewModels
+{
+    /// <summary>
+    /// A cell holding a value of type T. Setting Value stores it, raises the change and writes it
+    /// back into the model (unless the row is refreshing the cell).
+    /// </summary>
+    public abstract class ParameterViewModelTemplate<T> : ParameterViewModel
+    {
+        protected T _value;
+
+        public ParameterViewModelTemplate()
+            : base()
+        { }
+
+        public ParameterViewModelTemplate(ParameterViewModelTemplate<T> source)
+            : base(source._parent, source._name, source._enabled)
+        {
+            _value = source._value;
+            _active = source._active;
+        }
+
+        /// <summary>
+        /// Sets the value without writing it back; the cell writes back only when enabled.
+        /// </summary>
+        protected ParameterViewModelTemplate(T value, RowViewModel parent, string name, bool enabled = true)
+            : base(parent, name, enabled)
+        {
+            _value = value;
+            _active = enabled;
+        }
+
+        public ParameterViewModelTemplate(RowViewModel parent, string name, T value, bool enabled = true)
+            : this(value, parent, name, enabled)
+        {
+            _active = true;
+        }
+
+        public virtual T Value
+        {
+            get { return _value; }
+            set { SetValue(value); }
+        }
+
+        public override object ValueBoxed
+        {
+            get { return Value; }
+            set { Value = (T)value; }
+        }
+
+        /// <summary>Stores the value, raises its change and writes it back into the model.</summary>
+        protected void SetValue(T value)
+        {
+            _value = value;
+            OnValueChanged();
+            UpdateSource(false);
+        }
+    }
+}
