@@ -226,9 +226,8 @@ namespace AutoDataGrid.ViewModel
         {
             var propertyValue = property.GetValue(model);
             // A boxed double? with a value is a boxed double, so this also matches a plain double
-            // property. A double? property holding null does not match and goes to the range
-            // branch, where it throws.
-            if (propertyValue is double?)
+            // property. A double? property holding null is matched by its declared type.
+            if (propertyValue is double? || property.PropertyType == typeof(double?))
             {
                 var value = (parameter as ParameterDoubleNullViewModel).Value;
                 // Writes null in place of NaN, so a NaN value never reaches the model. For

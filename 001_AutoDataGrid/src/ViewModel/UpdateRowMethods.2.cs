@@ -29,14 +29,13 @@ namespace AutoDataGrid.ViewModel
                 case SerializableTuple<DateTime, DateTime, DateTime> _:
                 case System.Tuple<DateTime, DateTime, DateTime> _:
                     ParameterDateTimeViewModel vm = parameter as ParameterDateTimeViewModel;
-                    // Bounds are changed while Active is false, and Value is assigned only after
-                    // Active is true again, so both new bounds are in place before the value
-                    // arrives.
+                    // Bounds and then Value are changed while Active is false, so both new bounds
+                    // are in place before the value arrives and nothing is written back.
                     vm.Active = false;
                     vm.MinValue = value.Item2;
                     vm.MaxValue = value.Item3;
-                    vm.Active = true;
                     vm.Value = value.Item1;
+                    vm.Active = true;
                     break;
                 // Any other runtime type is rejected with ArgumentException.
                 default:
@@ -66,8 +65,8 @@ namespace AutoDataGrid.ViewModel
                     // InvalidOperationException from .Value.
                     vm.MinValue = value.Item2.Value;
                     vm.MaxValue = value.Item3.Value;
-                    vm.Active = true;
                     vm.Value = value.Item1.HasValue ? value.Item1.Value : Double.NaN;
+                    vm.Active = true;
                     break;
                 default:
                     throw new ArgumentException();

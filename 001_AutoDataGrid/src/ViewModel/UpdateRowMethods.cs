@@ -46,14 +46,14 @@ namespace AutoDataGrid.ViewModel
             else if (value is ValueRange<int> || value is SerializableTuple<int, int, int> || value is Tuple<int, int, int>)
             {
                 var intParameter = parameter as ParameterIntViewModel;
-                // Active is cleared before the limits change and set again only after both are in
-                // place, so the new range is applied as one step. The value is assigned last,
-                // after the editor's range already covers it.
+                // Active stays cleared while the limits and then the value change, so the refresh
+                // does not write back into the model. The value is assigned last, after the
+                // editor's range already covers it.
                 intParameter.Active = false;
                 intParameter.MinValue = value.Item2;
                 intParameter.MaxValue = value.Item3;
-                intParameter.Active = true;
                 intParameter.Value = value.Item1;
+                intParameter.Active = true;
             }
             else
                 throw new ArgumentException();
@@ -71,8 +71,8 @@ namespace AutoDataGrid.ViewModel
                 uintParameter.Active = false;
                 uintParameter.MinValue = value.Item2;
                 uintParameter.MaxValue = value.Item3;
-                uintParameter.Active = true;
                 uintParameter.Value = value.Item1;
+                uintParameter.Active = true;
             }
             else
                 throw new ArgumentException();
@@ -90,8 +90,8 @@ namespace AutoDataGrid.ViewModel
                 doubleParameter.Active = false;
                 doubleParameter.MinValue = value.Item2;
                 doubleParameter.MaxValue = value.Item3;
-                doubleParameter.Active = true;
                 doubleParameter.Value = value.Item1;
+                doubleParameter.Active = true;
             }
             else
                 throw new ArgumentException();
@@ -109,8 +109,8 @@ namespace AutoDataGrid.ViewModel
                 floatParameter.Active = false;
                 floatParameter.MinValue = value.Item2;
                 floatParameter.MaxValue = value.Item3;
-                floatParameter.Active = true;
                 floatParameter.Value = value.Item1;
+                floatParameter.Active = true;
             }
             else
                 throw new ArgumentException();

@@ -306,10 +306,10 @@ namespace AutoDataGrid.ViewModels
 
 		public override void Sort(string columnName)
 		{
+			base.Sort(columnName);
+
 			foreach(var item in Items.OfType<HierarchicalRowViewModel>())
 				item.Sort(columnName, _order);
-
-			base.Sort(columnName);
 		}
 
 		#region Rows Manage
@@ -526,8 +526,8 @@ namespace AutoDataGrid.ViewModels
 				// Moving is allowed only between neighbours at the same level, so a row cannot be
 				// moved into or out of another row's subtree.
 				return base.CanMoveDownRecord &&
-					(Items[Items.IndexOf(SelectedRecord) + 1] as HierarchicalRowViewModel).Level ==
-					(SelectedRecord as HierarchicalRowViewModel).Level;
+					(Items[Items.IndexOf(SelectedRecord) + 1] as HierarchicalRowViewModel)?.Level ==
+					(SelectedRecord as HierarchicalRowViewModel)?.Level;
 			}
 		}
 
@@ -536,8 +536,8 @@ namespace AutoDataGrid.ViewModels
 			get
 			{
 				return base.CanMoveUpRecord &&
-					(Items[Items.IndexOf(SelectedRecord) - 1] as HierarchicalRowViewModel).Level ==
-					(SelectedRecord as HierarchicalRowViewModel).Level;
+					(Items[Items.IndexOf(SelectedRecord) - 1] as HierarchicalRowViewModel)?.Level ==
+					(SelectedRecord as HierarchicalRowViewModel)?.Level;
 			}
 		}
 		#endregion

@@ -421,8 +421,28 @@ namespace AutoDataGrid.ViewModels
             OnPropertyChanged("HasContent");
         }
 
-        public void RefreshItems()
+        public void RefreshItems(BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.GetField)
         {
+            // Child rows are rebuilt from the model's collections they were made from.
+            var itemsNames = _items.Select(item => item.Collection).Where(item => item != null).Distinct().ToList();
+            if (_model == null || _parent == null || itemsNames.Count == 0) return;
+            _items.Clear();
+            foreach (string name in itemsNames)
+            {
+                PropertyInfo property = _type.GetProperties().LastOrDefault(item => item.Name == name);
+                if (property != null && property.GetValue(_model) is IEnumerable values)
+                {
+                    foreach (var item in values)
+                    {
+                        HierarchicalRowViewModel row = new HierarchicalRowViewModel(item, this, name, _parent, flags, itemsNames);
+                        _parent.ParseRecord(row, _parent.Columns);
+                        _items.Add(row);
+                    }
+                }
+            }
+            OnPropertyChanged("Items");
+            OnPropertyChanged("HasItems");
+            OnPropertyChanged("HasContent");
         }
 
         /// <summary>

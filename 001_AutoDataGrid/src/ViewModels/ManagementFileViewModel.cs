@@ -132,9 +132,8 @@ namespace AutoDataGrid.ViewModels
                 if (name == null)
                 {
                     // The default name is the file name without its extension, e.g.
-                    // "C:\data\report.csv" gives cutIndex 8 and length 14 - 8 = 6, so "report".
-                    int cutIndex = file.FullName.LastIndexOf('\\') + 1;
-                    name = file.FullName.Substring(cutIndex, file.FullName.LastIndexOf('.') - cutIndex);
+                    // "C:\data\report.csv" gives "report".
+                    name = Path.GetFileNameWithoutExtension(file.FullName);
                 }
                 // New pinned files go to the very top. New unpinned files go first after the
                 // pinned ones.

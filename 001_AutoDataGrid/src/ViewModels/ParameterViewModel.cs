@@ -180,10 +180,13 @@ namespace AutoDataGrid.ViewModels
             AnyChangeNotification?.Invoke();
         }
 
-        /// <summary>Writes the value back into the model, through the row.</summary>
+        /// <summary>
+        /// Writes the value back into the model, through the row; only once the cell is one of
+        /// its row's cells, so that building a cell never writes into the model.
+        /// </summary>
         public void UpdateSource(bool updateName)
         {
-            if (_parent != null)
+            if (_parent != null && ReferenceEquals(_parent.Parameters[_name], this))
             {
                 _parent.UpdateModel(this, updateName);
             }

@@ -20,7 +20,7 @@ namespace AutoDataGrid.ViewModels
         }
 
         /// <summary>
-        /// Sets the value without writing it back; the cell writes back only when enabled.
+        /// Sets the value without writing it back; the cell is active (writes back) only when enabled.
         /// </summary>
         protected ParameterViewModelTemplate(T value, RowViewModel parent, string name, bool enabled = true)
             : base(parent, name, enabled)
@@ -31,9 +31,7 @@ namespace AutoDataGrid.ViewModels
 
         public ParameterViewModelTemplate(RowViewModel parent, string name, T value, bool enabled = true)
             : this(value, parent, name, enabled)
-        {
-            _active = true;
-        }
+        { }
 
         public virtual T Value
         {

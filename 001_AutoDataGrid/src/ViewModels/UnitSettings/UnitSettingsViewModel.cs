@@ -165,7 +165,7 @@ namespace AutoDataGrid.ViewModels.UnitSettings
         /// <summary>
         /// Может ли быть удалён текущий ряд
         /// </summary>
-        public override bool CanDeleteRecord { get { return base.CanCopyRecord && (SelectedRecord.Model is UnitSettings) && (((SelectedRecord as HierarchicalRowViewModel).ParentRow as HierarchicalRowViewModel).SubItems.Count() > 1); } }
+        public override bool CanDeleteRecord { get { return base.CanDeleteRecord && (SelectedRecord.Model is UnitSettings) && (((SelectedRecord as HierarchicalRowViewModel).ParentRow as HierarchicalRowViewModel).SubItems.Count() > 1); } }
 
         /// <summary>
         /// Функция обработки свойств моделей
