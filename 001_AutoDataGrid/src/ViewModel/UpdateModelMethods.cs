@@ -465,21 +465,21 @@ namespace AutoDataGrid.ViewModel
             var propertyValue = property.GetValue(model);
             if (propertyValue is UnitValueVariants)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariants);
+                property.SetValue(model, NamedVariants(typeof(UnitValueVariants), (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariants));
             }
             else if (propertyValue is UnitValueVariantsRange)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(UnitValueVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariantsRange));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<string, double>, IEnumerable<string>>)
             {
                 // The same view model member as for UnitValueVariants is written here, so that
                 // member's type must be assignable to the plain SerializableTuple shape.
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariants);
+                property.SetValue(model, NamedVariants(typeof(UnitValueVariants), (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<string, double>, IEnumerable<string>, double, double>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(UnitValueVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariantsRange));
             }
             else if (propertyValue is Tuple<Tuple<string, double>, IEnumerable<string>>)
             {
@@ -508,19 +508,19 @@ namespace AutoDataGrid.ViewModel
             var propertyValue = property.GetValue(model);
             if (propertyValue is TypeValueVariants)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariants);
+                property.SetValue(model, NamedVariants(typeof(TypeValueVariants), (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariants));
             }
             else if (propertyValue is TypeValueVariantsRange)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(TypeValueVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariantsRange));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<int, double>, IEnumerable<string>>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariants);
+                property.SetValue(model, NamedVariants(typeof(TypeValueVariants), (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<int, double>, IEnumerable<string>, double, double>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(TypeValueVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).TypeValueVariantsRange));
             }
             else if (propertyValue is Tuple<Tuple<int, double>, IEnumerable<string>>)
             {
@@ -546,19 +546,19 @@ namespace AutoDataGrid.ViewModel
             var propertyValue = property.GetValue(model);
             if (propertyValue is TypeUnitValueVariants)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariants);
+                property.SetValue(model, NamedVariants(typeof(TypeUnitValueVariants), (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariants));
             }
             else if (propertyValue is TypeUnitValueVariantsRange)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(TypeUnitValueVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariantsRange));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<int, string, double>, IEnumerable<string>>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariants);
+                property.SetValue(model, NamedVariants(typeof(TypeUnitValueVariants), (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<int, string, double>, IEnumerable<string>, double, double>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(TypeUnitValueVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).TypeUnitValueVariantsRange));
             }
             else if (propertyValue is Tuple<Tuple<int, string, double>, IEnumerable<string>>)
             {
@@ -585,19 +585,19 @@ namespace AutoDataGrid.ViewModel
             var propertyValue = property.GetValue(model);
             if (propertyValue is BaseValueUnitVariants)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariants);
+                property.SetValue(model, NamedVariants(typeof(BaseValueUnitVariants), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariants));
             }
             else if (propertyValue is BaseValueUnitVariantsRange)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(BaseValueUnitVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariantsRange));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<double, string>, IEnumerable<string>>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariants);
+                property.SetValue(model, NamedVariants(typeof(BaseValueUnitVariants), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<double, string>, IEnumerable<string>, double, double>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(BaseValueUnitVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerUnitVariantsRange));
             }
             else if (propertyValue is Tuple<Tuple<double, string>, IEnumerable<string>>)
             {
@@ -624,19 +624,19 @@ namespace AutoDataGrid.ViewModel
             var propertyValue = property.GetValue(model);
             if (propertyValue is BaseValueTypeVariants)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariants);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeVariants), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariants));
             }
             else if (propertyValue is BaseValueTypeVariantsRange)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariantsRange));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<double, int>, IEnumerable<string>>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariants);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeVariants), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<double, int>, IEnumerable<string>, double, double>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeVariantsRange));
             }
             else if (propertyValue is Tuple<Tuple<double, int>, IEnumerable<string>>)
             {
@@ -663,19 +663,19 @@ namespace AutoDataGrid.ViewModel
             var propertyValue = property.GetValue(model);
             if (propertyValue is BaseValueTypeUnitVariants)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariants);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeUnitVariants), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariants));
             }
             else if (propertyValue is BaseValueTypeUnitVariantsRange)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeUnitVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariantsRange));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariants);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeUnitVariants), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>, double, double>)
             {
-                property.SetValue(model, (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariantsRange);
+                property.SetValue(model, NamedVariants(typeof(BaseValueTypeUnitVariantsRange), (parameter as ParameterUnitValueVariantsViewModel).ValueInnerTypeUnitVariantsRange));
             }
             else if (propertyValue is Tuple<Tuple<double, int, string>, IEnumerable<string>>)
             {
@@ -971,6 +971,17 @@ namespace AutoDataGrid.ViewModel
             // and this throws NullReferenceException.
             property.SetValue(model, (parameter as ParameterViewModelObject).Value);
             return;
+        }
+        /// <summary>
+        /// The view model's variants tuple rebuilt as the named type of its shape, which fits a
+        /// property typed as the named type or as its SerializableTuple base.
+        /// </summary>
+        internal static object NamedVariants(Type named, dynamic value)
+        {
+            object[] items = value.GetType().GetGenericArguments().Length > 2
+                ? new object[] { value.Item1, value.Item2, value.Item3, value.Item4 }
+                : new object[] { value.Item1, value.Item2 };
+            return Activator.CreateInstance(named, items);
         }
         /// <summary>
         /// Called only through reflection by name from UpdateModelObject, so renaming it breaks

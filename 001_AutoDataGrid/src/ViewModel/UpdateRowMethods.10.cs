@@ -27,7 +27,7 @@ namespace AutoDataGrid.ViewModel
                 en.Values = (System.Collections.Generic.IEnumerable<string>)value.Item2;
             }
             else if (value is Models.Tuple.SpecializedOverrides.BaseValueUnitVariantsRange ||
-                    value is Models.Tuple.SerializableTuple<Models.Tuple.SerializableTuple<double, string>, System.Collections.Generic.IEnumerable<string>> ||
+                    value is Models.Tuple.SerializableTuple<Models.Tuple.SerializableTuple<double, string>, System.Collections.Generic.IEnumerable<string>, double, double> ||
                     value is Tuple<Tuple<double, string>, System.Collections.Generic.IEnumerable<string>, double, double>)
             {
                 ParameterUnitValueVariantsViewModel en = parameter as ParameterUnitValueVariantsViewModel;

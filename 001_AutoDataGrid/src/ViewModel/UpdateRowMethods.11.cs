@@ -38,7 +38,7 @@ namespace AutoDataGrid.ViewModel
             }
                 
             else if (anotherTypeValueVariants is BaseValueTypeVariantsRange || 
-                anotherTypeValueVariants is SerializableTuple<SerializableTuple<double, int>, IEnumerable<string>> ||
+                anotherTypeValueVariants is SerializableTuple<SerializableTuple<double, int>, IEnumerable<string>, double, double> ||
                 anotherTypeValueVariants is System.Tuple<System.Tuple<double, int>, IEnumerable<string>, double, double>)
             {
                 parameterViewModelIncUnitVariants.UnitType = (int)anotherTypeValueVariants.Item1.Item2;

@@ -37,7 +37,7 @@ namespace AutoDataGrid.ViewModel
                 return;
             }
             else if (propertyValue is BaseValueTypeUnitVariantsRange ||
-                propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>> ||
+                propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>, double, double> ||
                 propertyValue is Tuple<Tuple<double, int, string>, IEnumerable<string>, double, double>)
             {
                 pUnitVariants.UnitType = propertyValue.Item1.Item2;

@@ -25,7 +25,7 @@ namespace AutoDataGrid.ViewModel
                 viewModel.Values = value.Item2;
             }
             else if (value is UnitValueVariantsRange
-                || value is SerializableTuple<SerializableTuple<string, double>, System.Collections.Generic.IEnumerable<string>>
+                || value is SerializableTuple<SerializableTuple<string, double>, System.Collections.Generic.IEnumerable<string>, double, double>
                 || value is Tuple<Tuple<string, double>, System.Collections.Generic.IEnumerable<string>, double, double>)
             {
                 viewModel.Unit = value.Item1.Item1;

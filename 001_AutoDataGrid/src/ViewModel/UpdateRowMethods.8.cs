@@ -25,7 +25,7 @@ namespace AutoDataGrid.ViewModel
                 parameterViewModel.Value = objectValue.Item1.Item2;
                 parameterViewModel.Values = objectValue.Item2;
             }
-            else if (objectValue is TypeValueVariantsRange || objectValue is SerializableTuple<SerializableTuple<int, double>, IEnumerable<string>> || objectValue is Tuple<Tuple<int, double>, IEnumerable<string>, double, double>)
+            else if (objectValue is TypeValueVariantsRange || objectValue is SerializableTuple<SerializableTuple<int, double>, IEnumerable<string>, double, double> || objectValue is Tuple<Tuple<int, double>, IEnumerable<string>, double, double>)
             {
                 parameterViewModel.UnitType = objectValue.Item1.Item1;
                 parameterViewModel.Value = objectValue.Item1.Item2;

@@ -34,7 +34,7 @@ namespace AutoDataGrid.ViewModel
                 parameterConcrete.Value = (double)variables.Item1.Item3;
                 parameterConcrete.Values = (IEnumerable<string>)variables.Item2;
             }
-            else if (variables is TypeUnitValueVariantsRange || variables is SerializableTuple<SerializableTuple<int, string, double>, IEnumerable<string>> || variables is Tuple<Tuple<int, string, double>, IEnumerable<string>, double, double>)
+            else if (variables is TypeUnitValueVariantsRange || variables is SerializableTuple<SerializableTuple<int, string, double>, IEnumerable<string>, double, double> || variables is Tuple<Tuple<int, string, double>, IEnumerable<string>, double, double>)
             {
                 parameterConcrete.UnitType = (int)variables.Item1.Item1;
                 parameterConcrete.Unit = (string)variables.Item1.Item2;

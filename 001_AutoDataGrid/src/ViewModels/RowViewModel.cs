@@ -1278,6 +1278,19 @@ namespace AutoDataGrid.ViewModels {
             _updateModelMethods.Add(typeof(ValueSwitchableVariants<object>), UpdateModelMethods.UpdateModelTupleSwitchableVariantsObject);
             _updateModelMethods.Add(typeof(ValueSwitchableVariantsString), UpdateModelMethods.UpdateModelTupleSwitchableVariantsString);
             _updateModelMethods.Add(typeof(ValueSwitchableVariantsObject), UpdateModelMethods.UpdateModelTupleSwitchableVariantsObject);
+            // The named variants types share the writers and refresh methods of their shapes.
+            _updateModelMethods.Add(typeof(UnitValueVariants), UpdateModelMethods.UpdateModelUnitValueVariants);
+            _updateModelMethods.Add(typeof(UnitValueVariantsRange), UpdateModelMethods.UpdateModelUnitValueVariants);
+            _updateModelMethods.Add(typeof(BaseValueUnitVariants), UpdateModelMethods.UpdateModelValueInnerUnitVariants);
+            _updateModelMethods.Add(typeof(BaseValueUnitVariantsRange), UpdateModelMethods.UpdateModelValueInnerUnitVariants);
+            _updateModelMethods.Add(typeof(TypeValueVariants), UpdateModelMethods.UpdateModelTypeValueVariants);
+            _updateModelMethods.Add(typeof(TypeValueVariantsRange), UpdateModelMethods.UpdateModelTypeValueVariants);
+            _updateModelMethods.Add(typeof(BaseValueTypeVariants), UpdateModelMethods.UpdateModelValueInnerTypeVariants);
+            _updateModelMethods.Add(typeof(BaseValueTypeVariantsRange), UpdateModelMethods.UpdateModelValueInnerTypeVariants);
+            _updateModelMethods.Add(typeof(TypeUnitValueVariants), UpdateModelMethods.UpdateModelTypeUnitValueVariants);
+            _updateModelMethods.Add(typeof(TypeUnitValueVariantsRange), UpdateModelMethods.UpdateModelTypeUnitValueVariants);
+            _updateModelMethods.Add(typeof(BaseValueTypeUnitVariants), UpdateModelMethods.UpdateModelValueInnerTypeUnitVariants);
+            _updateModelMethods.Add(typeof(BaseValueTypeUnitVariantsRange), UpdateModelMethods.UpdateModelValueInnerTypeUnitVariants);
             _updateModelMethods.Add(typeof(CollectionType), UpdateModelMethods.UpdateModelObjectTypedCollection);
             _updateModelMethods.Add(typeof(IEnumerable), UpdateModelMethods.UpdateModelObjectCollection);
             _updateModelMethods.Add(typeof(object), UpdateModelMethods.UpdateModelObject);
@@ -1401,6 +1414,18 @@ namespace AutoDataGrid.ViewModels {
             _updateRowMethods.Add(typeof(ValueSwitchableVariants<object>), UpdateRowMethods.UpdateRowTupleSwitchableVariantsObject);
             _updateRowMethods.Add(typeof(ValueSwitchableVariantsString), UpdateRowMethods.UpdateRowTupleSwitchableVariantsString);
             _updateRowMethods.Add(typeof(ValueSwitchableVariantsObject), UpdateRowMethods.UpdateRowTupleSwitchableVariantsObject);
+            _updateRowMethods.Add(typeof(UnitValueVariants), UpdateRowMethods.UpdateRowUnitValueVariants);
+            _updateRowMethods.Add(typeof(UnitValueVariantsRange), UpdateRowMethods.UpdateRowUnitValueVariants);
+            _updateRowMethods.Add(typeof(BaseValueUnitVariants), UpdateRowMethods.UpdateRowValueInnerUnitVariants);
+            _updateRowMethods.Add(typeof(BaseValueUnitVariantsRange), UpdateRowMethods.UpdateRowValueInnerUnitVariants);
+            _updateRowMethods.Add(typeof(TypeValueVariants), UpdateRowMethods.UpdateRowTypeValueVariants);
+            _updateRowMethods.Add(typeof(TypeValueVariantsRange), UpdateRowMethods.UpdateRowTypeValueVariants);
+            _updateRowMethods.Add(typeof(BaseValueTypeVariants), UpdateRowMethods.UpdateRowValueInnerTypeVariants);
+            _updateRowMethods.Add(typeof(BaseValueTypeVariantsRange), UpdateRowMethods.UpdateRowValueInnerTypeVariants);
+            _updateRowMethods.Add(typeof(TypeUnitValueVariants), UpdateRowMethods.UpdateRowTypeUnitValueVariants);
+            _updateRowMethods.Add(typeof(TypeUnitValueVariantsRange), UpdateRowMethods.UpdateRowTypeUnitValueVariants);
+            _updateRowMethods.Add(typeof(BaseValueTypeUnitVariants), UpdateRowMethods.UpdateRowValueInnerTypeUnitVariants);
+            _updateRowMethods.Add(typeof(BaseValueTypeUnitVariantsRange), UpdateRowMethods.UpdateRowValueInnerTypeUnitVariants);
             _updateRowMethods.Add(typeof(CollectionType), UpdateRowMethods.UpdateRowObjectTypedCollection);
             _updateRowMethods.Add(typeof(IEnumerable), UpdateRowMethods.UpdateRowObjectCollection);
             _updateRowMethods.Add(typeof(object), UpdateRowMethods.UpdateRowObject);
