@@ -49,14 +49,10 @@ namespace AutoDataGrid.ViewModels
             get { return _parent?.Parent; }
         }
 
-        /// <summary>Column of this cell: from the grid, else from the shared static columns.</summary>
+        /// <summary>Column of this cell: from its row's grid, else from the rows' shared static columns.</summary>
         public ColumnViewModel Column
         {
-            get
-            {
-                var columns = _parent != null ? _parent.Columns : RowViewModel.ColumnsStatic;
-                return columns?[_name];
-            }
+            get { return _parent?.Columns?[_name]; }
         }
 
         public new ResourceManager Manager
@@ -108,7 +104,7 @@ namespace AutoDataGrid.ViewModels
 
         public bool NameVisibility
         {
-            get { return _parent != null ? _parent.NameVisibility : RowViewModel.NameVisibilityStatic; }
+            get { return _parent == null || _parent.NameVisibility; }
         }
 
         public double NameWidth
@@ -118,7 +114,7 @@ namespace AutoDataGrid.ViewModels
 
         public bool CodeVisibility
         {
-            get { return _parent != null ? _parent.CodeVisibility : RowViewModel.CodeVisibilityStatic; }
+            get { return _parent == null || _parent.CodeVisibility; }
         }
 
         public double CodeWidth
@@ -128,7 +124,7 @@ namespace AutoDataGrid.ViewModels
 
         public string Symbol
         {
-            get { return _parent != null ? _parent.GetSymbol(_name) : Column?.Symbol; }
+            get { return _parent?.GetSymbol(_name); }
         }
 
         /// <summary>Symbol, else display name: the text shown before the value.</summary>
@@ -139,7 +135,7 @@ namespace AutoDataGrid.ViewModels
 
         public string Description
         {
-            get { return _parent != null ? _parent.GetDescription(_name) : Column?.Description; }
+            get { return _parent?.GetDescription(_name); }
         }
 
         public override void ChangeDisplayName()
