@@ -554,7 +554,6 @@ namespace AutoDataGrid.ViewModels
                     int index = i;
                     foreach (var child in children)
                     {
-                        child.IsSub = true;
                         child.Visibility = row.IsExpanded && row.Visibility;
                         InsertRow(++index, child);
                     }

@@ -410,8 +410,9 @@ namespace AutoDataGrid.ViewModels
 						if(firstItemProp == null || (items = firstItemProp.GetValue(hRow.Model) as IList) == null || items.Count != 0)
 							return AddRecordInner(SelectedType, hRow.ParentRow, hRow.Collection, flags);
 						// Element type of an array, or else the first generic argument, as for
-						// List<T>.
-						var type = firstItemProp.PropertyType.GetElementType() ?? firstItemProp.PropertyType.GenericTypeArguments[0];
+						// List<T>; for a property declared without one, that of the list it holds.
+						var type = firstItemProp.PropertyType.GetElementType() ?? firstItemProp.PropertyType.GenericTypeArguments.FirstOrDefault() ??
+						           items.GetType().GetElementType() ?? items.GetType().GenericTypeArguments[0];
 						var tRow = AddRecordInner(type, hRow, itemsName, flags);
 						SelectedRecord = tRow;
 						// The items columns are reapplied and the collection re-flattened so the

@@ -39,10 +39,11 @@ namespace AutoDataGrid.ViewModels
             set { SetValue(value); }
         }
 
+        /// <summary>The value, boxed; a value of another type (e.g. text from a view) is converted.</summary>
         public override object ValueBoxed
         {
             get { return Value; }
-            set { Value = (T)value; }
+            set { Value = value == null || value is T ? (T)value : (T)System.Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.CurrentCulture); }
         }
 
         /// <summary>Stores the value, raises its change and writes it back into the model.</summary>

@@ -4,8 +4,8 @@ using System.Windows.Controls;
 namespace AutoDataGrid.Controls.DataGrid
 {
     /// <summary>
-    /// OK dialog for a grid whose rows may be added, copied and deleted (CanAdd/CanCopy/CanDelete
-    /// of the DataGridViewModel in DataContext).
+    /// OK dialog for a grid whose rows may be added, copied, deleted and moved (the commands and
+    /// CanAdd/CanCopy/CanDelete of the DataGridViewModel in DataContext).
     /// </summary>
     public class ControlDataGridOKWindow : SimpleDataGridOKWindow
     {
@@ -15,15 +15,20 @@ namespace AutoDataGrid.Controls.DataGrid
             bar.Children.Add(CommandButton("+", "AddRecordCommand", "CanAdd"));
             bar.Children.Add(CommandButton("Copy", "CopyRecordCommand", "CanCopy"));
             bar.Children.Add(CommandButton("-", "DeleteRecordCommand", "CanDelete"));
+            bar.Children.Add(CommandButton("▲", "MoveUpRecordCommand", null));
+            bar.Children.Add(CommandButton("▼", "MoveDownRecordCommand", null));
             DockPanel.SetDock(bar, Dock.Top);
             ((DockPanel)Content).Children.Insert(0, bar);
         }
 
-        protected static Button CommandButton(string text, string command, string enabled)
+        protected static Button CommandButton(string text, string command, string visible)
         {
             var button = new Button { Content = text, MinWidth = 40, Margin = new Thickness(2) };
             button.SetBinding(Button.CommandProperty, command);
-            button.SetBinding(UIElement.IsEnabledProperty, enabled);
+            if (visible != null)
+            {
+                button.SetBinding(UIElement.VisibilityProperty, new System.Windows.Data.Binding(visible) { Converter = new BooleanToVisibilityConverter() });
+            }
             return button;
         }
     }
