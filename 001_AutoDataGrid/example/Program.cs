@@ -10,7 +10,22 @@ namespace AutoDataGrid.Example
     /// </summary>
     public static class Program
     {
-        public static void Main(string[] args)
+        public static int Main(string[] args)
+        {
+            try
+            {
+                Run(args);
+                return 0;
+            }
+            catch (TypeInitializationException e) when (e.InnerException is System.IO.FileNotFoundException)
+            {
+                // Rows register their cell types, WPF's ImageSource among them, when first used.
+                Console.Error.WriteLine("Rows need WPF, which this runtime lacks: " + e.InnerException.Message);
+                return 1;
+            }
+        }
+
+        private static void Run(string[] args)
         {
             var models = new[] { new ExampleData.ExampleData(ExampleData.ExampleData._maxDepth - 1), new ExampleData.ExampleData(ExampleData.ExampleData._maxDepth - 1) };
             var grid = new HierarchicalDataGridViewModel(models);

@@ -43,6 +43,5 @@ namespace AutoDataGrid.Resources
         public static string ValueOutOfRange => ResourceManager.GetString("ValueOutOfRange", Culture);
         public static string FileNotFound => ResourceManager.GetString("FileNotFound", Culture);
         public static string UnitNotAvailable => ResourceManager.GetString("UnitNotAvailable", Culture);
-        public static string ValidationError => ResourceManager.GetString("ValidationError", Culture);
     }
 }

@@ -30,21 +30,9 @@ namespace AutoDataGrid.ViewModels
     /// </summary>
     public class ObservableColumnDictionary : ObservableCollection<ColumnViewModel>
     {
-        public ObservableColumnDictionary()
-        { }
-
-        public ObservableColumnDictionary(IEnumerable<ColumnViewModel> columns)
-            : base(columns)
-        { }
-
         public ColumnViewModel this[string name]
         {
             get { return this.FirstOrDefault(item => item.Name == name); }
-        }
-
-        public bool ContainsKey(string name)
-        {
-            return this[name] != null;
         }
     }
 
