@@ -23,7 +23,7 @@ namespace AutoDataGrid.ViewModel
                 ParameterUnitValueVariantsViewModel en = parameter as ParameterUnitValueVariantsViewModel;
 
                 en.Unit = (string)value.Item1.Item2;
-                en.Value = (double)value.Item1.Item1;
+                en.ValueInner = (double)value.Item1.Item1;
                 en.Values = (System.Collections.Generic.IEnumerable<string>)value.Item2;
             }
             else if (value is Models.Tuple.SpecializedOverrides.BaseValueUnitVariantsRange ||
@@ -32,7 +32,7 @@ namespace AutoDataGrid.ViewModel
             {
                 ParameterUnitValueVariantsViewModel en = parameter as ParameterUnitValueVariantsViewModel;
                 en.Unit = (string)value.Item1.Item2;
-                // The ranged form writes ValueInner rather than Value.
+                // As in the plain form, the base value goes to ValueInner.
                 en.ValueInner = (double)value.Item1.Item1;
                 en.Values = (System.Collections.Generic.IEnumerable<string>)value.Item2;
                 // Item3 and Item4 carry the lower and upper bounds.

@@ -31,9 +31,9 @@ namespace AutoDataGrid.ViewModel
                 anotherTypeValueVariants is System.Tuple<System.Tuple<double, int>, IEnumerable<string>>)
             {
                 // Item1 pairs the measured value with its unit code. For example, Item1 = (2.5, 3)
-                // with Item2 = {"a", "b"} gives UnitType 3, Value 2.5 and the choices "a" and "b".
+                // with Item2 = {"a", "b"} gives UnitType 3, ValueInner 2.5 and the choices "a" and "b".
                 parameterViewModelIncUnitVariants.UnitType = (int)anotherTypeValueVariants.Item1.Item2;
-                parameterViewModelIncUnitVariants.Value = (double)anotherTypeValueVariants.Item1.Item1;
+                parameterViewModelIncUnitVariants.ValueInner = (double)anotherTypeValueVariants.Item1.Item1;
                 parameterViewModelIncUnitVariants.Values = (IEnumerable<string>)anotherTypeValueVariants.Item2;
             }
                 
@@ -42,7 +42,7 @@ namespace AutoDataGrid.ViewModel
                 anotherTypeValueVariants is System.Tuple<System.Tuple<double, int>, IEnumerable<string>, double, double>)
             {
                 parameterViewModelIncUnitVariants.UnitType = (int)anotherTypeValueVariants.Item1.Item2;
-                // The range form writes ValueInner rather than Value.
+                // As in the plain form, the base value goes to ValueInner.
                 parameterViewModelIncUnitVariants.ValueInner = (double)anotherTypeValueVariants.Item1.Item1;
                 parameterViewModelIncUnitVariants.Values = (IEnumerable<string>)anotherTypeValueVariants.Item2;
 

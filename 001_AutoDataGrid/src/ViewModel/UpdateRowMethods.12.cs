@@ -31,7 +31,7 @@ namespace AutoDataGrid.ViewModel
                 // allowed choices.
                 pUnitVariants.UnitType = propertyValue.Item1.Item2;
                 pUnitVariants.Unit = propertyValue.Item1.Item3;
-                pUnitVariants.Value = propertyValue.Item1.Item1;
+                pUnitVariants.ValueInner = propertyValue.Item1.Item1;
                 pUnitVariants.Values = propertyValue.Item2;
 
                 return;
@@ -42,7 +42,7 @@ namespace AutoDataGrid.ViewModel
             {
                 pUnitVariants.UnitType = propertyValue.Item1.Item2;
                 pUnitVariants.Unit = propertyValue.Item1.Item3;
-                // This branch sets ValueInner, not Value as the plain branch does.
+                // As in the plain branch, the base value goes to ValueInner.
                 pUnitVariants.ValueInner = propertyValue.Item1.Item1;
                 pUnitVariants.Values = propertyValue.Item2;
                 // Item3 and Item4 carry the minimum and maximum bounds.
