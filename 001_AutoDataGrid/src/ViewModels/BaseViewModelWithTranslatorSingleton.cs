@@ -11,7 +11,6 @@ namespace AutoDataGrid.ViewModels
     ]
     public abstract class BaseViewModelWithTranslatorSingleton : BaseViewModelWithTranslator
     {
-        [NonSerialized]
         private static Translator _translatorSingleton = new Translator();
 
         protected BaseViewModelWithTranslatorSingleton()

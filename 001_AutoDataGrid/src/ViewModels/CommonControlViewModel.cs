@@ -17,7 +17,6 @@ namespace AutoDataGrid.ViewModels
         protected bool _enabled = true;
         protected bool _visibility = true;
 
-        [NonSerialized]
         private static ResourceManager _manager;
 
         protected CommonControlViewModel()
