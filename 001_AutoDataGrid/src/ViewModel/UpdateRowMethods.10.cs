@@ -4,7 +4,7 @@ using AutoDataGrid.ViewModels;
 
 namespace AutoDataGrid.ViewModel
 {
-    internal static class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowValueInnerUnitVariants(ParameterViewModel parameter, 
                                                             System.Reflection.PropertyInfo property, 
@@ -23,16 +23,16 @@ namespace AutoDataGrid.ViewModel
                 ParameterUnitValueVariantsViewModel en = parameter as ParameterUnitValueVariantsViewModel;
 
                 en.Unit = (string)value.Item1.Item2;
-                en.Value = (double)value.Item1.Item1;
+                en.ValueInner = (double)value.Item1.Item1;
                 en.Values = (System.Collections.Generic.IEnumerable<string>)value.Item2;
             }
             else if (value is Models.Tuple.SpecializedOverrides.BaseValueUnitVariantsRange ||
-                    value is Models.Tuple.SerializableTuple<Models.Tuple.SerializableTuple<double, string>, System.Collections.Generic.IEnumerable<string>> ||
+                    value is Models.Tuple.SerializableTuple<Models.Tuple.SerializableTuple<double, string>, System.Collections.Generic.IEnumerable<string>, double, double> ||
                     value is Tuple<Tuple<double, string>, System.Collections.Generic.IEnumerable<string>, double, double>)
             {
                 ParameterUnitValueVariantsViewModel en = parameter as ParameterUnitValueVariantsViewModel;
                 en.Unit = (string)value.Item1.Item2;
-                // The ranged form writes ValueInner rather than Value.
+                // As in the plain form, the base value goes to ValueInner.
                 en.ValueInner = (double)value.Item1.Item1;
                 en.Values = (System.Collections.Generic.IEnumerable<string>)value.Item2;
                 // Item3 and Item4 carry the lower and upper bounds.

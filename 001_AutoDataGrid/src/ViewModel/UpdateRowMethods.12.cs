@@ -7,14 +7,11 @@ using AutoDataGrid.Models.Tuple.SpecializedOverrides;
 using AutoDataGrid.Models.Tuple;
 using Interfaces;
 using AutoDataGrid.Models;
-using AutoDataGrid.Methods;
-using Conditions;
-using Conditions.Basic;
 using AutoDataGrid.ViewModels;
 
 namespace AutoDataGrid.ViewModel
 {
-    static partial class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         /// <summary>
         /// Copies a unit-with-choices model property into a unit-variants row; any other value type
@@ -34,18 +31,18 @@ namespace AutoDataGrid.ViewModel
                 // allowed choices.
                 pUnitVariants.UnitType = propertyValue.Item1.Item2;
                 pUnitVariants.Unit = propertyValue.Item1.Item3;
-                pUnitVariants.Value = propertyValue.Item1.Item1;
+                pUnitVariants.ValueInner = propertyValue.Item1.Item1;
                 pUnitVariants.Values = propertyValue.Item2;
 
                 return;
             }
             else if (propertyValue is BaseValueTypeUnitVariantsRange ||
-                propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>> ||
+                propertyValue is SerializableTuple<SerializableTuple<double, int, string>, IEnumerable<string>, double, double> ||
                 propertyValue is Tuple<Tuple<double, int, string>, IEnumerable<string>, double, double>)
             {
                 pUnitVariants.UnitType = propertyValue.Item1.Item2;
                 pUnitVariants.Unit = propertyValue.Item1.Item3;
-                // This branch sets ValueInner, not Value as the plain branch does.
+                // As in the plain branch, the base value goes to ValueInner.
                 pUnitVariants.ValueInner = propertyValue.Item1.Item1;
                 pUnitVariants.Values = propertyValue.Item2;
                 // Item3 and Item4 carry the minimum and maximum bounds.

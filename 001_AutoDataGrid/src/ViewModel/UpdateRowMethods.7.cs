@@ -1,16 +1,13 @@
 using AutoDataGrid.ViewModels;
 using System;
 using System.Reflection;
-using AutoDataGrid.Interfaces;
-using AutoDataGrid.Readers;
 using AutoDataGrid.Models;
-using AutoDataGrid.Writers;
 using AutoDataGrid.Models.Tuple;
 using AutoDataGrid.Models.Tuple.SpecializedOverrides;
 
 namespace AutoDataGrid.ViewModel
 {
-    static partial class UpdateRowMethods
+    internal static partial class UpdateRowMethods
     {
         internal static void UpdateRowUnitValueVariants(ParameterViewModel parameter, PropertyInfo property, object model)
         {
@@ -28,7 +25,7 @@ namespace AutoDataGrid.ViewModel
                 viewModel.Values = value.Item2;
             }
             else if (value is UnitValueVariantsRange
-                || value is SerializableTuple<SerializableTuple<string, double>, System.Collections.Generic.IEnumerable<string>>
+                || value is SerializableTuple<SerializableTuple<string, double>, System.Collections.Generic.IEnumerable<string>, double, double>
                 || value is Tuple<Tuple<string, double>, System.Collections.Generic.IEnumerable<string>, double, double>)
             {
                 viewModel.Unit = value.Item1.Item1;

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using Interfaces;
-using DataTypes;
 
 namespace AutoDataGrid.ViewModels
 {
@@ -307,10 +306,10 @@ namespace AutoDataGrid.ViewModels
 
 		public override void Sort(string columnName)
 		{
+			base.Sort(columnName);
+
 			foreach(var item in Items.OfType<HierarchicalRowViewModel>())
 				item.Sort(columnName, _order);
-
-			base.Sort(columnName);
 		}
 
 		#region Rows Manage
@@ -411,8 +410,9 @@ namespace AutoDataGrid.ViewModels
 						if(firstItemProp == null || (items = firstItemProp.GetValue(hRow.Model) as IList) == null || items.Count != 0)
 							return AddRecordInner(SelectedType, hRow.ParentRow, hRow.Collection, flags);
 						// Element type of an array, or else the first generic argument, as for
-						// List<T>.
-						var type = firstItemProp.PropertyType.GetElementType() ?? firstItemProp.PropertyType.GenericTypeArguments[0];
+						// List<T>; for a property declared without one, that of the list it holds.
+						var type = firstItemProp.PropertyType.GetElementType() ?? firstItemProp.PropertyType.GenericTypeArguments.FirstOrDefault() ??
+						           items.GetType().GetElementType() ?? items.GetType().GenericTypeArguments[0];
 						var tRow = AddRecordInner(type, hRow, itemsName, flags);
 						SelectedRecord = tRow;
 						// The items columns are reapplied and the collection re-flattened so the
@@ -527,8 +527,8 @@ namespace AutoDataGrid.ViewModels
 				// Moving is allowed only between neighbours at the same level, so a row cannot be
 				// moved into or out of another row's subtree.
 				return base.CanMoveDownRecord &&
-					(Items[Items.IndexOf(SelectedRecord) + 1] as HierarchicalRowViewModel).Level ==
-					(SelectedRecord as HierarchicalRowViewModel).Level;
+					(Items[Items.IndexOf(SelectedRecord) + 1] as HierarchicalRowViewModel)?.Level ==
+					(SelectedRecord as HierarchicalRowViewModel)?.Level;
 			}
 		}
 
@@ -537,8 +537,8 @@ namespace AutoDataGrid.ViewModels
 			get
 			{
 				return base.CanMoveUpRecord &&
-					(Items[Items.IndexOf(SelectedRecord) - 1] as HierarchicalRowViewModel).Level ==
-					(SelectedRecord as HierarchicalRowViewModel).Level;
+					(Items[Items.IndexOf(SelectedRecord) - 1] as HierarchicalRowViewModel)?.Level ==
+					(SelectedRecord as HierarchicalRowViewModel)?.Level;
 			}
 		}
 		#endregion

@@ -11,6 +11,7 @@ using System.Windows;
 
 namespace AutoDataGrid.ViewModels.UnitSettings
 {
+    using UnitSettings = AutoDataGrid.Models.UnitSettings;
     /// <summary>
     /// Представляет модель представления таблицы настройки единиц измерения
     /// </summary>
@@ -164,7 +165,7 @@ namespace AutoDataGrid.ViewModels.UnitSettings
         /// <summary>
         /// Может ли быть удалён текущий ряд
         /// </summary>
-        public override bool CanDeleteRecord { get { return base.CanCopyRecord && (SelectedRecord.Model is UnitSettings) && (((SelectedRecord as HierarchicalRowViewModel).ParentRow as HierarchicalRowViewModel).SubItems.Count() > 1); } }
+        public override bool CanDeleteRecord { get { return base.CanDeleteRecord && (SelectedRecord.Model is UnitSettings) && (((SelectedRecord as HierarchicalRowViewModel).ParentRow as HierarchicalRowViewModel).SubItems.Count() > 1); } }
 
         /// <summary>
         /// Функция обработки свойств моделей
