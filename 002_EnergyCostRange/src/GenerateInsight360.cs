@@ -56,7 +56,9 @@ namespace EnergyCostRange
                 {
                     // The response stream is only opened and disposed. Any WebException, such as
                     // DNS failure or an HTTP error status, is treated as having no connection.
-                    using (client.OpenRead("https://insight360.autodesk.com/oneenergy"))
+                    // The probe's address is the add-in's setting "connectivityProbeUrl".
+                    var probeConfig = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = configFileName }, System.Configuration.ConfigurationUserLevel.None);
+                    using (client.OpenRead(probeConfig.AppSettings.Settings["connectivityProbeUrl"].Value))
                     {
                     }
                 }

@@ -10,5 +10,6 @@ namespace Autodesk.Revit
         ConnectionFailure,
         TokenExpired,
         OtherFailure,
+        Online,
     }
 }
