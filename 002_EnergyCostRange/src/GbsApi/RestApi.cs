@@ -237,8 +237,9 @@ namespace EnergyCostRange.GbsApi {
         public static Run GetRunIdByDashboardToken(Guid dashboardToken) {
             var requestUri = DashboardApiUri + string.Format(DashboardApiGetRunIdByDashboardToken, dashboardToken);
             _log.LogInfo("*GBSAPI* GetRunIdByDashboardToken Request URI: " + requestUri);
-            var httpWebResponse = (HttpWebResponse)CallGetApi(requestUri);
-            var webResponseStream = httpWebResponse.GetResponseStream();
+            // The response is disposed so that its connection goes back to the pool.
+            using (var httpWebResponse = (HttpWebResponse)CallGetApi(requestUri))
+            using (var webResponseStream = httpWebResponse.GetResponseStream())
             if (webResponseStream != null) {
                 var deserializeResponse = DataContractJsonDeserialize<Run>(new StreamReader(webResponseStream).ReadToEnd());
                 return deserializeResponse;
