@@ -48,9 +48,9 @@ namespace EO.WebBrowser
             {
                 var s = Regex.Replace(Html ?? "", "<(script|style|title)[^>]*>.*?</\\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 s = Regex.Replace(s, "<(br|/p|/div|/h\\d|/tr|/li|/table)[^>]*>", "\n", RegexOptions.IgnoreCase);
-                s = Regex.Replace(s, "</t[dh]>", "  ", RegexOptions.IgnoreCase);
+                s = Regex.Replace(s, "</t[dh]>", " | ", RegexOptions.IgnoreCase);
                 s = WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]*>", ""));
-                return Regex.Replace(Regex.Replace(s, "[ \\t\\r]+", " "), " ?\\n[ \\n]*", "\n").Trim();
+                return Regex.Replace(Regex.Replace(s, "[ \\t\\r]+", " "), " ?\\|? ?\\n[ \\n]*", "\n").Trim();
             }
         }
 

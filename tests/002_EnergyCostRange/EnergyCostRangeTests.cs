@@ -124,6 +124,17 @@ namespace Tests.EnergyCostRangeJobs
         }
 
         [Fact]
+        public void ShutdownDisposesTheOpenDialogs()
+        {
+            SignIn("alice");
+            Submit();
+            Run("EnergyCostRange.ShowInsight360");
+            var dialogs = new Form[] { Shown<AnalyzeDialog>(), Shown<ViewResult>() };
+            Assert.Equal(Result.Succeeded, new EnergyCostRange.Application().OnShutdown(Session.UIControlledApplication));
+            Assert.All(dialogs, d => Assert.True(d.IsDisposed));
+        }
+
+        [Fact]
         public void LoadsShowsTheReportAndImportsItsLoadsIntoTheModel()
         {
             SignIn("alice");
