@@ -34,7 +34,8 @@ namespace Autodesk.Revit
 
         /// <summary>
         /// Signs a request for the address and method: returns the OAuth parameters as
-        /// "name=value&amp;…" with percent-encoded values, or "" when nobody is signed in.
+        /// "name=value&amp;…" with percent-encoded values, or "" when nobody is signed in. The add-in
+        /// passes no request parameters, the default parsing mode and an empty consumer pair; they add nothing.
         /// </summary>
         public string SignRequest(string uri, List<RequestParam> requestParams, HttpMethod method, ParsingMode mode, string consumerKey, string consumerSecret)
         {

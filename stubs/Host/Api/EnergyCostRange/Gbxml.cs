@@ -53,7 +53,7 @@ namespace Autodesk.Revit.DB
                     new XElement(Gb + "ShellGeometry", new XAttribute("id", "sh-" + e.Id.IntegerValue),
                         new XElement(Gb + "ClosedShell", faces.Select(Loop)))));
                 foreach (var f in faces)
-                    campus.Add(new XElement(Gb + "Surface", new XAttribute("id", "su-" + e.Id.IntegerValue + "-" + f.Reference.ConvertToStableRepresentation(this).Split(':')[1]),
+                    campus.Add(new XElement(Gb + "Surface", new XAttribute("id", "su-" + e.Id.IntegerValue + "-" + faces.IndexOf(f)),
                         new XAttribute("surfaceType", f.FaceNormal.Z > 0.5 ? "Roof" : f.FaceNormal.Z < -0.5 ? (f.Origin.Z <= 0 ? "SlabOnGrade" : "RaisedFloor") : "ExteriorWall"),
                         new XElement(Gb + "AdjacentSpaceId", new XAttribute("spaceIdRef", "sp-" + e.Id.IntegerValue)),
                         new XElement(Gb + "PlanarGeometry", Loop(f))));
