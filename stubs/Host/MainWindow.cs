@@ -70,8 +70,6 @@ namespace Host
             }
             foreach (var addIn in Session.AddIns.Where(a => a.Type == "Command"))
                 ribbon.Controls.Add(MakeButton(addIn.Name, () => addIn.Run()));
-            foreach (var addIn in Session.AddIns.Where(a => a.Failure != null))
-                ShowMessage(addIn.Name + ": " + addIn.Failure);
         }
 
         /// <summary>Shows the active model's views and its title.</summary>
