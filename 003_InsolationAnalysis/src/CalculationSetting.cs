@@ -11,6 +11,9 @@ namespace InsolationAnalysis
   {
     #region Fields
 
+    /// <summary>The preset that the saved presets file gives; it is always the first.</summary>
+    public const int ESAVED_PRESET_FILE_ID = 0;
+
     /// <summary>
     /// The index of analysis types, which could be one of the predifined calc preset.
     /// </summary>

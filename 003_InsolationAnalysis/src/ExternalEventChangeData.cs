@@ -66,7 +66,7 @@ namespace InsolationAnalysis
             }
             else
             {
-                resAccumulator = DisplayEnumUtility.PVDataStringToEnumMap[dataText];
+                resAccumulator = (EnumResultAccumulator)DisplayEnumUtility.PVDataStringToEnumMap[dataText];
             }
 
             using (Autodesk.Revit.DB.Transaction trans = new Autodesk.Revit.DB.Transaction(doc))

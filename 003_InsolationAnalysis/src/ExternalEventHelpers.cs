@@ -18,7 +18,7 @@ namespace InsolationAnalysis
         /// Clean SpatialFieldManager
         /// </summary>
         /// <param name="parameters">Parameters</param>
-        public static void ClearSpatialFieldManager(object[] parameters)
+        public static void ClearSpatialFieldManager(params object[] parameters)
         {
             if (null == parameters || parameters.Length != 1)
                 return;
@@ -36,7 +36,7 @@ namespace InsolationAnalysis
         /// Reset analysis results
         /// </summary>
         /// <param name="parameters">Parameters</param>
-        public static void ResetAnalysisResults(object[] parameters)
+        public static void ResetAnalysisResults(params object[] parameters)
         {
             if (null == parameters || parameters.Length != 1)
                 return;

@@ -94,7 +94,7 @@ namespace InsolationAnalysis
         /// Parameters are stored before Raise because the handler runs later, on the host's idle
         /// loop, and reads them back from this slot.
         /// </summary>
-        public ExternalEventRequest Raise(ExternalEventTaskType type, object[] parameters)
+        public ExternalEventRequest Raise(ExternalEventTaskType type, params object[] parameters)
         {
             if (!m_params.ContainsKey(type) || (null == m_params[type]))
             {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using Form = System.Windows.Forms.Form;
 
 using Autodesk.Revit.DB;
 using Autodesk.Ecotect.EcotectServices;
-using WpfFileLocationSetting;
 
 using InsolationAnalysis.Controls;
 using InsolationAnalysis.Properties;
@@ -396,7 +396,7 @@ namespace InsolationAnalysis
                 spacing = m_calculationPtDistTable[customTrackBar_AnalysisGrid.Value].GetValueWithUnitString(m_displayUnit);
             }
             this.customTrackBar_AnalysisGrid.Text = String.Format(Properties.Resources.AnalysisPointsEstimate,
-                    spacing, this.m_pointEstimation.SetSigFigs(2));
+                    spacing, ((double)this.m_pointEstimation).SetSigFigs(2));
         }
 
         #region EventHandler

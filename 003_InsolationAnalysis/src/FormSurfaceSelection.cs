@@ -2,6 +2,7 @@
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using Form = System.Windows.Forms.Form;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;

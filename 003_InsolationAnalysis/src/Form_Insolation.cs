@@ -21,7 +21,7 @@ using Path = System.IO.Path;
 
 namespace InsolationAnalysis
 {
-  public class Form_Insolation : Form
+  public partial class Form_Insolation : Form
   {
     // Global variables;
 
@@ -890,7 +890,7 @@ namespace InsolationAnalysis
       // The building's yearly energy comes either from a directly entered total or from EUI times
       // area. Values at or below 0.001 count as not entered. For example, EUI 100 × area 2000 =
       // 200000. PV output of 50000 then gives a 25% offset.
-      if (buildingEnergySelection == EBuildingEnergy.BuildingEnergy && buildingEnergy > 0.001)
+      if (buildingEnergySelection == EBuildingEnergy.UserEntered && buildingEnergy > 0.001)
       {
         energyUsed = buildingEnergy;
       }
@@ -1659,7 +1659,7 @@ namespace InsolationAnalysis
       }
       else
       {
-        calcSetting.ResultAccumulator = DisplayEnumUtility.PVDataStringToEnumMap[this.dataTypeSelection];
+        calcSetting.ResultAccumulator = (EnumResultAccumulator)DisplayEnumUtility.PVDataStringToEnumMap[this.dataTypeSelection];
       }
 
       calcSetting.ResultUnits = DisplayEnumUtility.UnitStringToEnumMap[this.unitSelection];

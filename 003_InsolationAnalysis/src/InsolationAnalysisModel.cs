@@ -12,7 +12,7 @@ namespace InsolationAnalysis
     /// <summary>
     /// The model of this application, containing the application data.
     /// </summary>
-    public class InsolationAnalysisModel
+    public partial class InsolationAnalysisModel
     {
         private AnalyzeFacesMgr m_AnalyzeFacesMgr;
         private ShadingMaskMgr m_ShadingMaskMgr;

@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace InsolationAnalysis
 {
-    class MathUtility
+    static class MathUtility
     {
         /// <summary>
         /// Implement the method to adjust the built-up days for display.
@@ -14,7 +14,7 @@ namespace InsolationAnalysis
         /// </summary>
         /// <param name="d">double value</param>
         /// <param name="digits"> remain digits </param>
-        public static double SetSigFigs(double d, int digits)
+        public static double SetSigFigs(this double d, int digits)
         {
             // Values at or below 0.001, including all negatives, return 0.
             if (d > 0.001 )
@@ -33,7 +33,7 @@ namespace InsolationAnalysis
         /// </summary>
         /// <param name="distance">Distance</param>
         /// <param name="unitSystem">Length unit</param>
-        public static string GetValueWithUnitString(double distance,
+        public static string GetValueWithUnitString(this double distance,
                                                     DisplayUnit unitSystem)
         {
             string unitString;

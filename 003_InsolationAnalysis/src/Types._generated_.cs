@@ -54,6 +54,14 @@ namespace InsolationAnalysis
         Paused = 1,
         Stopped = 2,
         Completed = 3,
+        Calculating = InProgress,
+        Busy = InProgress,
+    }
+
+    public enum EAnalysisType
+    {
+        InsolationAnalysis = 0,
+        PVEnergy = 1,
     }
 
     public enum EnumLegend

@@ -10,7 +10,7 @@ using View = Autodesk.Revit.DB.View;
 
 namespace Host
 {
-    public class MainWindow : Form
+    public class MainWindow : System.Windows.Forms.Form
     {
         private readonly FlowLayoutPanel ribbon = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, MinimumSize = new Size(0, 40), Name = "ribbon" };
         private readonly ListBox views = new ListBox { Dock = DockStyle.Left, Width = 220, Name = "views" };

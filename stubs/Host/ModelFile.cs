@@ -29,6 +29,8 @@ namespace Host
             { "Floor", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Floor(), BuiltInCategory.OST_Floors) },
             { "Roof", Tuple.Create<Func<Element>, BuiltInCategory>(() => new FootPrintRoof(), BuiltInCategory.OST_Roofs) },
             { "Room", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Room(), BuiltInCategory.OST_Rooms) },
+            { "AnalysisDisplayStyle", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Autodesk.Revit.DB.Analysis.AnalysisDisplayStyle(), BuiltInCategory.OST_AnalysisDisplayStyle) },
+            { "Image", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ImageType(), BuiltInCategory.OST_RasterImages) },
         };
 
         public static Document Load(Autodesk.Revit.ApplicationServices.Application app, string path)

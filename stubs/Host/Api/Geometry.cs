@@ -104,7 +104,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Solid : GeometryObject
+    public partial class Solid : GeometryObject
     {
         internal Solid(Element owner, XYZ min, XYZ max)
         {
@@ -161,7 +161,7 @@ namespace Autodesk.Revit.DB
         public string ConvertToStableRepresentation(Document document) => ElementId.IntegerValue + ":" + FaceIndex;
     }
 
-    public abstract class Face : GeometryObject
+    public abstract partial class Face : GeometryObject
     {
         public abstract double Area { get; }
         public abstract Reference Reference { get; }

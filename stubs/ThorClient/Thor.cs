@@ -1,0 +1,24 @@
+// Stand-in for the weather-file download client. No network: a station's file is read from the local
+// folder DataFolder (Weather/ beside this assembly) as <usaf>_<wban>.wea, in the solar engine's plain
+// text weather format. A station with no file there fails as the offline service does.
+using System;
+using System.IO;
+
+namespace ThorClient
+{
+    public enum EnumWeatherFileFormat { MRA, WEA }
+
+    public class Thor
+    {
+        public static string DataFolder = Path.Combine(Path.GetDirectoryName(typeof(Thor).Assembly.Location), "Weather");
+
+        public Thor(string key, string secret, string serialNumber) { }
+
+        public byte[] GetWeatherFileData(int usaf, int wban, EnumWeatherFileFormat format)
+        {
+            var path = Path.Combine(DataFolder, usaf + "_" + wban + ".wea");
+            if (!File.Exists(path)) throw new IOException("The weather service is not reachable and has no local file for station " + usaf + "_" + wban + ".");
+            return File.ReadAllBytes(path);
+        }
+    }
+}
