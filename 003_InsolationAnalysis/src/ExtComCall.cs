@@ -143,7 +143,8 @@ namespace InsolationAnalysis
                     IntPtr mainWindowHwnd = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
                     // The panel is given Revit's main window as owner, so it stays on top of Revit
                     // and is minimised with it.
-                    form.Show(new JtWindowHandle(mainWindowHwnd));
+                    // Where the process has no main window handle (Mono), the panel is shown without an owner.
+                    form.Show(Control.FromHandle(mainWindowHwnd) != null ? new JtWindowHandle(mainWindowHwnd) : null);
 
                     form.UpdateInsolationDialog(true);
 

@@ -1,0 +1,94 @@
+// Helpers for the insolation tests: the add-in started once from a manifest, models opened from copies,
+// the host's idle pump and the panel's own message loop run until a condition holds.
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Host;
+using InsolationAnalysis;
+
+namespace Tests.Insolation
+{
+    internal static class InsolationSession
+    {
+        private static bool started;
+        public static readonly AddInId CommandId = new AddInId(new Guid("2faaa54c-bdad-46f0-bb90-6bfdf226a871"));
+        public static string Assembly => typeof(ExtComCall).Assembly.Location;
+
+        public static void Start()
+        {
+            if (started) return;
+            started = true;
+            TaskDialog.Answer = d => TaskDialogResult.Ok;
+            var manifest = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".addin");
+            File.WriteAllText(manifest, "<RevitAddIns><AddIn Type=\"Application\"><Name>Solar Analysis</Name><Assembly>" + Assembly +
+                "</Assembly><FullClassName>InsolationAnalysis.ExtComCall</FullClassName><AddInId>bb66ae3c-7c74-46ab-ad9b-2fc162a815d7</AddInId></AddIn></RevitAddIns>");
+            AddIn.LoadManifest(manifest);
+        }
+
+        /// <summary>Opens a copy of a model: the sample, or a model file of the tests' folder.</summary>
+        public static Document Open(string model = null)
+        {
+            Start();
+            var source = model == null ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sample.rvt")
+                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "003_InsolationAnalysis", model);
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            File.Copy(source, path);
+            return Session.Open(path);
+        }
+
+        public static Result RunCommand() => AddIn.RunCommand(Assembly, "InsolationAnalysis.ExtComCall", CommandId);
+
+        /// <summary>Runs the host's idle work and the windows' messages until the condition holds or time runs out.</summary>
+        public static bool Pump(Func<bool> until, int seconds = 60)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            do
+            {
+                Session.DoIdle();
+                System.Windows.Forms.Application.DoEvents();
+                if (until()) return true;
+                Thread.Sleep(20);
+            } while (DateTime.Now < end);
+            return until();
+        }
+
+        public static void Pump() => Pump(() => false, 0);
+
+        private static readonly System.Resources.ResourceManager resources = new System.Resources.ResourceManager("InsolationAnalysis.Properties.Resources", typeof(ExtComCall).Assembly);
+
+        /// <summary>A text of the add-in's resources.</summary>
+        public static string Res(string name) => resources.GetString(name);
+
+        public static Form_Insolation ThePanel => Form_Insolation.GetInstance();
+
+        /// <summary>A control of the panel (or another form) by its field name.</summary>
+        public static T Control<T>(object form, string name) where T : class =>
+            (T)form.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+
+        public static void Click(string button)
+        {
+            Control<System.Windows.Forms.Button>(ThePanel, button).PerformClick();
+            Pump();
+        }
+
+        /// <summary>Opens a model and the panel on its first 3D view.</summary>
+        public static Document OpenPanel(string model = null)
+        {
+            var doc = Open(model);
+            if (RunCommand() != Result.Succeeded) throw new InvalidOperationException(string.Join("\n", Session.Messages));
+            Pump(() => ThePanel.Visible);
+            Pump(() => false, 1);
+            return doc;
+        }
+
+        /// <summary>Closes every open model, as the host does when the user closes them.</summary>
+        public static void CloseAll()
+        {
+            foreach (var doc in Session.Documents.ToList()) Session.CloseDocument(doc, false);
+            Pump();
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Analysis;
+using Autodesk.Revit.UI;
+using Host;
+using Xunit;
+using static Tests.Insolation.InsolationSession;
+
+namespace Tests.Insolation
+{
+    /// <summary>Issue 4: the panel opened from the host, its background work, closing it, help.</summary>
+    [Collection("Host")]
+    public class PanelTests
+    {
+        [Fact]
+        public void CommandOnA3DViewOpensThePanelBoundToTheViewWithAStudyAndTheDisplayStyles()
+        {
+            var doc = OpenPanel();
+            try
+            {
+                Assert.True(ThePanel.Visible);
+                Assert.Equal(Session.ActiveView.Id, ThePanel.ActiveView.Id);
+                Assert.Equal(SunAndShadowType.MultiDayStudy, Session.ActiveView.SunAndShadowSettings.SunAndShadowType);
+                Assert.Contains("Solar Analysis - Default", new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_AnalysisDisplayStyle).Select(e => e.Name));
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void CommandOnAPlanViewIsRefusedWithItsMessage()
+        {
+            var doc = Open();
+            try
+            {
+                Session.Activate(doc, doc.GetElement(new ElementId(30)) as View);
+                TaskDialog.Shown.Clear();
+                Assert.Equal(Result.Cancelled, RunCommand());
+                Assert.Contains(TaskDialog.Shown, d => d.MainInstruction == Res("ViewNotValid2DView"));
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void OpeningAModelBindsTheSharedParametersAndGivesTheModelItsId()
+        {
+            var doc = Open("TwoViews.rvt");
+            try
+            {
+                Assert.False(string.IsNullOrEmpty(doc.ProjectInformation.LookupParameter("SR Document GUID").AsString()));
+                Assert.All(new FilteredElementCollector(doc).OfClass(typeof(View)).Cast<View>(),
+                    v => Assert.NotNull(v.LookupParameter("SR View Calculation Settings")));
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void SwitchingViewsRebindsThePanel()
+        {
+            var doc = OpenPanel("TwoViews.rvt");
+            try
+            {
+                var solar = (View)doc.GetElement(new ElementId(22));
+                Session.Activate(doc, solar);
+                Pump(() => false, 1);
+                Assert.Equal(solar.Id, ThePanel.ActiveView.Id);
+                Assert.True(Control<System.Windows.Forms.Button>(ThePanel, "button_SurfaceSelection").Enabled);
+                Session.Activate(doc, (View)doc.GetElement(new ElementId(30)));
+                Pump(() => false, 1);
+                Assert.False(Control<System.Windows.Forms.Button>(ThePanel, "button_SurfaceSelection").Enabled);
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void CloseButtonHidesThePanelAndSavesItsSettingsToTheView()
+        {
+            var doc = OpenPanel();
+            try
+            {
+                var setting = Session.ActiveView.LookupParameter("SR View Calculation Settings");
+                using (var t = new Transaction(doc, "clear")) { t.Start(); setting.Set(""); t.Commit(); }
+                Click("button_Close");
+                Assert.True(Pump(() => !ThePanel.Visible));
+                Assert.Contains("PresetIndex=\"0\"", setting.AsString());
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void CloseBoxHidesThePanel()
+        {
+            OpenPanel();
+            try
+            {
+                ThePanel.Close();
+                Assert.True(Pump(() => !ThePanel.Visible));
+                Assert.False(ThePanel.IsDisposed);
+            }
+            finally { CloseAll(); }
+        }
+    }
+}
