@@ -306,6 +306,12 @@ namespace InsolationAnalysis
         calcMethodString, true);
       }
       
+      calcMethodString = xmlDoc.DocumentElement.GetAttribute("AutoUpdateResults");
+      if (!string.IsNullOrWhiteSpace(calcMethodString))
+      {
+        calcSetting.AutoUpdateResults = Boolean.Parse(calcMethodString);
+      }
+
       calcMethodString = xmlDoc.DocumentElement.GetAttribute("SurfaceSelection");
       if (!string.IsNullOrWhiteSpace(calcMethodString))
       {
@@ -754,7 +760,7 @@ namespace InsolationAnalysis
       this.m_PaybackLimit = 50;
 
       // A relative path, not resolved here.
-      this.m_WeatherDataFilePath = @"\Weather Data\USA_Boston_Ma.wea";
+      this.m_WeatherDataFilePath = @"\Weather Data\USA_Boston_Ma.wea".Replace('\\', System.IO.Path.DirectorySeparatorChar);
       
     }
 

@@ -875,7 +875,7 @@ namespace InsolationAnalysis
             }
 
             // Create temp shared parameters file.
-            tempFilesPath = Path.GetTempPath() + "\\MRA\\";
+            tempFilesPath = Path.Combine(Path.GetTempPath(), "MRA") + Path.DirectorySeparatorChar;
             try
             {
                 if (!Directory.Exists(tempFilesPath))
@@ -895,7 +895,7 @@ namespace InsolationAnalysis
             // Path.GetDirectoryName on a path ending in a separator returns the folder itself, so
             // with a temp path of C:\Temp\ the file becomes
             // C:\Temp\\MRA\InsolationSharedParameters.txt.
-            tempFilename = Path.GetDirectoryName(tempFilesPath) + "\\InsolationSharedParameters.txt";
+            tempFilename = Path.Combine(Path.GetDirectoryName(tempFilesPath), "InsolationSharedParameters.txt");
             if (!File.Exists(tempFilename))
             {
                 File.CreateText(tempFilename).Close();

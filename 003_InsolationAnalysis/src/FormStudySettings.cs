@@ -496,7 +496,8 @@ namespace InsolationAnalysis
         {
             // The cast truncates the spacing to a whole number, so 1.5 becomes 1. This runs only
             // on later slider moves, after SetInfoForAnalysisGridSelection has stored the table.
-            customTrackBar_AnalysisGrid.Distance = (int)m_calculationPtDistTable[customTrackBar_AnalysisGrid.Value];
+            if (m_calculationPtDistTable != null && m_calculationPtDistTable.ContainsKey(customTrackBar_AnalysisGrid.Value))
+                customTrackBar_AnalysisGrid.Distance = (int)m_calculationPtDistTable[customTrackBar_AnalysisGrid.Value];
             this.studySettingsChanged = true;
 
             UpdatePointEstimation();

@@ -267,7 +267,7 @@ namespace InsolationAnalysis
 
                 // The path is built from the folder one level above the assembly folder plus the
                 // setting's relative path, and is cached on the model so later runs reuse it.
-                WeatherDataFile = fullPathName.Substring(0, fullPathName.LastIndexOf('\\')) + calcPackage.CalcSetting.WeatherDataFilePath;
+                WeatherDataFile = fullPathName.Substring(0, fullPathName.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + calcPackage.CalcSetting.WeatherDataFilePath;
                 calcPackage.Model.WeatherDataFile = WeatherDataFile;
             }
             else
@@ -520,11 +520,15 @@ namespace InsolationAnalysis
         }
 
         /// <summary>
-        /// Runs on the form's thread. It can be invoked more than once for the same run, since more
-        /// than one worker may see the finish count reached.
+        /// Runs on the form's thread. More than one worker may see the finish count reached and post
+        /// it; only the first call acts.
         /// </summary>
         private void PostAnalysisCallback(AnalysisPackage calcPackage)
         {
+            // More than one worker may post the end of the same run; it is handled once.
+            if (calcPackage.IsCompleted())
+                return;
+
             View activeView = calcPackage.View;
             if (null != activeView)
             {

@@ -38,6 +38,8 @@ namespace InsolationAnalysis
             m_Model = model;
             m_View = view;
             m_ViewId = view.Id;
+            if (null != calcSetting)
+                m_CalcSetting = calcSetting;
             m_Model.SunSettingsChanged += SunSettingsChanged;
             m_Model.DisplayStyleChanged += DisplayStyleChanged;
             m_Model.ActiveViewChanged += ActiveViewChanged;

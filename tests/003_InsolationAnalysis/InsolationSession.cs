@@ -74,6 +74,18 @@ namespace Tests.Insolation
             Pump();
         }
 
+        /// <summary>Picks all mass faces with the surfaces list, presses Analyze and waits for the results.</summary>
+        public static void PickAllMassFacesAndAnalyse()
+        {
+            Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
+            Pump(() => false, 1);
+            Click("button_Analyze");
+            var model = InsolationAnalysisModel.GetInstance();
+            if (!Pump(() => model.AnalysisPackage != null && model.AnalysisPackage.IsCompleted(), 120))
+                throw new TimeoutException(typeof(ExtComCall).Assembly.Location + string.Join("\n", Session.Messages));
+            Pump(() => false, 1);
+        }
+
         /// <summary>Opens a model and the panel on its first 3D view.</summary>
         public static Document OpenPanel(string model = null)
         {

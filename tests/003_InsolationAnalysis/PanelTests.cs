@@ -98,5 +98,40 @@ namespace Tests.Insolation
             }
             finally { CloseAll(); }
         }
+
+        [Fact]
+        public void ChangingAMassClearsTheStaleResults()
+        {
+            var doc = OpenPanel("TwoViews.rvt");
+            try
+            {
+                PickAllMassFacesAndAnalyse();
+                var model = InsolationAnalysis.InsolationAnalysisModel.GetInstance();
+                Assert.True(model.VisualizationMgr.GetSchemaIndex(Session.ActiveView) >= 0);
+                using (var t = new Transaction(doc, "Move mass")) { t.Start(); doc.GetElement(new ElementId(101)).Name = "Low moved"; t.Commit(); }
+                Assert.True(Pump(() => model.VisualizationMgr.GetSchemaIndex(Session.ActiveView) < 0, 10));
+                Assert.Empty(SpatialFieldManager.GetSpatialFieldManager(Session.ActiveView).Fields);
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void ClosingTheModelStopsTheAnalysisAndHidesThePanel()
+        {
+            OpenPanel("TwoViews.rvt");
+            var model = InsolationAnalysis.InsolationAnalysisModel.GetInstance();
+            InsolationAnalysis.AnalysisPackage package = null;
+            try
+            {
+                Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
+                Pump(() => false, 1);
+                Click("button_Analyze");
+                Assert.True(Pump(() => model.AnalysisPackage?.CalculationPoints != null, 20));
+                package = model.AnalysisPackage;
+            }
+            finally { CloseAll(); }
+            Assert.True(Pump(() => !ThePanel.Visible, 10));
+            Assert.True(package.IsStopped());
+        }
     }
 }

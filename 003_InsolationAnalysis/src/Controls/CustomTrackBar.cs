@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace InsolationAnalysis.Controls
 {
     /// <summary>
-    /// A flat slider with its caption beside it: the track takes Distance percent of the width and the
-    /// Text is drawn in the rest. It moves by mouse (click or drag), arrow keys (SmallChange), Page keys
+    /// A flat slider with its caption beside it: the track takes half the width and the Text is drawn
+    /// in the rest. Distance holds the distance the value stands for (e.g. the grid spacing). It moves by mouse (click or drag), arrow keys (SmallChange), Page keys
     /// and the wheel (LargeChange).
     /// </summary>
     public class CustomTrackBar : Control
@@ -26,7 +26,7 @@ namespace InsolationAnalysis.Controls
         public CustomTrackBar()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint
-                     | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
+                     | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor, true);
             LargeChange = 2;
             SmallChange = 1;
             ColorSchema = ColorSchemas.Default;
@@ -42,17 +42,10 @@ namespace InsolationAnalysis.Controls
         public uint LargeChange { get; set; }
         public uint SmallChange { get; set; }
 
-        /// <summary>The track's share of the width, in percent.</summary>
         public int Distance
         {
             get { return m_distance; }
-            set
-            {
-                if (value < 1 || value > 100)
-                    throw new ArgumentOutOfRangeException("Distance", Properties.Resources.ExceptionMsgTrackBarSize);
-                m_distance = value;
-                Invalidate();
-            }
+            set { m_distance = value; }
         }
 
         public int ThumbSize
@@ -123,7 +116,7 @@ namespace InsolationAnalysis.Controls
             get
             {
                 int thumbWidth = ThumbWidth;
-                int width = Math.Max(thumbWidth + 2, ClientSize.Width * m_distance / 100 - 4);
+                int width = Math.Max(thumbWidth + 2, ClientSize.Width / 2 - 4);
                 return new Rectangle(2 + thumbWidth / 2, ClientSize.Height / 2 - 3, width - thumbWidth, 6);
             }
         }
@@ -157,7 +150,6 @@ namespace InsolationAnalysis.Controls
             Graphics g = e.Graphics;
             try
             {
-                g.Clear(BackColor);
                 Rectangle track = TrackArea;
                 using (Brush outer = new SolidBrush(TrackBarOuterColor))
                     g.FillRectangle(outer, track.Left - 2, track.Top - 2, track.Width + 4, track.Height + 4);
