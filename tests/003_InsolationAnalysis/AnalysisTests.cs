@@ -208,10 +208,13 @@ namespace Tests.Insolation
                 Model.ExternalEventMgr.Raise(ExternalEventTaskType.ExportResultsToCSV, Session.ActiveView, path);
                 Assert.True(Pump(() => File.Exists(path) && new FileInfo(path).Length > 0, 10));
                 Pump(() => false, 1);
-                var text = File.ReadAllText(path);
-                var shown = Sfm.Fields.Values.SelectMany(f => f.Values).Select(v => v.Values[Sfm.CurrentMeasurement]).ToList();
-                foreach (var value in new[] { shown.Min(), shown.Max() })
-                    Assert.Contains(value.ToString(CultureInfo.CurrentCulture), text);
+                // Per surface: id, type, category, object id, average, area, total; faces in pick order (top, bottom, south, ...).
+                var surfaces = File.ReadAllLines(path).Select(l => l.Split(',')).Where(f => f.Length == 7 && f[2] == "Mass").ToList();
+                Func<int, int, double> average = (id, face) => double.Parse(surfaces.Where(f => f[3] == id.ToString()).ElementAt(face)[4], CultureInfo.CurrentCulture);
+                Assert.Equal(12, surfaces.Count);
+                Assert.Equal(FaceMean(100, 2), average(100, 2), 6);
+                Assert.True(average(100, 2) < average(101, 2));
+                Assert.True(surfaces.Select(f => f[4]).Distinct().Count() > 5);
             }
             finally { CloseAll(); File.Delete(path); }
         }

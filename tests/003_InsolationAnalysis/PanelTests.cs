@@ -133,5 +133,31 @@ namespace Tests.Insolation
             Assert.True(Pump(() => !ThePanel.Visible, 10));
             Assert.True(package.IsStopped());
         }
+    
+        [Fact]
+        public void SettingsSavedToTheViewComeBackWhenThePanelOpensAgain()
+        {
+            OpenPanel("TwoViews.rvt");
+            try
+            {
+                Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
+                Pump(() => false, 1);
+                Click("button_Close");
+                Assert.True(Pump(() => !ThePanel.Visible));
+                Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 1;
+                Assert.Equal(Result.Succeeded, RunCommand());
+                Pump(() => false, 1);
+                Assert.Equal(2, Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex);
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void AutoUpdateResultsIsReadBackFromTheSavedSetting()
+        {
+            var setting = new InsolationAnalysis.CalculationSetting { AutoUpdateResults = true };
+            var text = InsolationAnalysis.CalculationSetting.PersistToXMLString(setting);
+            Assert.True(InsolationAnalysis.CalculationSetting.ParseFromXMLString(text).AutoUpdateResults);
+        }
     }
 }
