@@ -242,5 +242,26 @@ namespace Tests.Insolation
             }
             finally { CloseAll(); }
         }
+    
+        [Fact]
+        public void AWeatherStationFarFromTheSiteIsQueriedAndCanStopTheAnalysis()
+        {
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "003_InsolationAnalysis");
+            File.WriteAllText(Path.Combine(folder, "Far.rvt"), File.ReadAllText(Path.Combine(folder, "TwoViews.rvt")).Replace("latitude=\"42.3601\"", "latitude=\"10\""));
+            OpenPanel("Far.rvt");
+            var answer = TaskDialog.Answer;
+            TaskDialog.Answer = d => d.Title == Res("TaskWeaStnFarAwayTitle") ? TaskDialogResult.CommandLink1 : TaskDialogResult.Ok;
+            try
+            {
+                TaskDialog.Shown.Clear();
+                Control<ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
+                Pump(() => false, 1);
+                Click("button_Analyze");
+                Assert.True(Pump(() => TaskDialog.Shown.Any(d => d.Title == Res("TaskWeaStnFarAwayTitle")), 20));
+                Pump(() => false, 2);
+                Assert.Null(Sfm);
+            }
+            finally { TaskDialog.Answer = answer; CloseAll(); }
+        }
     }
 }
