@@ -11,6 +11,9 @@ namespace InsolationAnalysis
   {
     #region Fields
 
+    /// <summary>The preset that the saved presets file gives; it is always the first.</summary>
+    public const int ESAVED_PRESET_FILE_ID = 0;
+
     /// <summary>
     /// The index of analysis types, which could be one of the predifined calc preset.
     /// </summary>
@@ -303,6 +306,12 @@ namespace InsolationAnalysis
         calcMethodString, true);
       }
       
+      calcMethodString = xmlDoc.DocumentElement.GetAttribute("AutoUpdateResults");
+      if (!string.IsNullOrWhiteSpace(calcMethodString))
+      {
+        calcSetting.AutoUpdateResults = Boolean.Parse(calcMethodString);
+      }
+
       calcMethodString = xmlDoc.DocumentElement.GetAttribute("SurfaceSelection");
       if (!string.IsNullOrWhiteSpace(calcMethodString))
       {
@@ -751,7 +760,7 @@ namespace InsolationAnalysis
       this.m_PaybackLimit = 50;
 
       // A relative path, not resolved here.
-      this.m_WeatherDataFilePath = @"\Weather Data\USA_Boston_Ma.wea";
+      this.m_WeatherDataFilePath = @"\Weather Data\USA_Boston_Ma.wea".Replace('\\', System.IO.Path.DirectorySeparatorChar);
       
     }
 

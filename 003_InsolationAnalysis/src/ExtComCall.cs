@@ -143,7 +143,8 @@ namespace InsolationAnalysis
                     IntPtr mainWindowHwnd = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
                     // The panel is given Revit's main window as owner, so it stays on top of Revit
                     // and is minimised with it.
-                    form.Show(new JtWindowHandle(mainWindowHwnd));
+                    // Where the process has no main window handle (Mono), the panel is shown without an owner.
+                    form.Show(Control.FromHandle(mainWindowHwnd) != null ? new JtWindowHandle(mainWindowHwnd) : null);
 
                     form.UpdateInsolationDialog(true);
 
@@ -874,7 +875,7 @@ namespace InsolationAnalysis
             }
 
             // Create temp shared parameters file.
-            tempFilesPath = Path.GetTempPath() + "\\MRA\\";
+            tempFilesPath = Path.Combine(Path.GetTempPath(), "MRA") + Path.DirectorySeparatorChar;
             try
             {
                 if (!Directory.Exists(tempFilesPath))
@@ -894,7 +895,7 @@ namespace InsolationAnalysis
             // Path.GetDirectoryName on a path ending in a separator returns the folder itself, so
             // with a temp path of C:\Temp\ the file becomes
             // C:\Temp\\MRA\InsolationSharedParameters.txt.
-            tempFilename = Path.GetDirectoryName(tempFilesPath) + "\\InsolationSharedParameters.txt";
+            tempFilename = Path.Combine(Path.GetDirectoryName(tempFilesPath), "InsolationSharedParameters.txt");
             if (!File.Exists(tempFilename))
             {
                 File.CreateText(tempFilename).Close();

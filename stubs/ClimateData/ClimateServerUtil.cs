@@ -38,8 +38,17 @@ namespace ClimateData
                 var time = new DateTime(Year, (int)f[0], (int)f[1], (int)f[2], 0, 0);
                 hours[time] = new WeatherDataHour { Time = time, dni = f[3], dhi = f[4], ghi = f[5] };
             }
+            WeatherDataByDays = new Dictionary<int, IList<WeatherDataHour>>();
+            for (int day = 1; day <= 365; day++)
+            {
+                var date = new DateTime(Year, 1, 1).AddDays(day - 1);
+                WeatherDataByDays[day] = Enumerable.Range(0, 24).Select(h => At(date.AddHours(h))).ToList();
+            }
             return hours.Count > 0;
         }
+
+        /// <summary>The last loaded station's hours by day of the year (1-365), 24 a day.</summary>
+        public static Dictionary<int, IList<WeatherDataHour>> WeatherDataByDays { get; private set; }
 
         private WeatherDataHour At(DateTime time)
         {

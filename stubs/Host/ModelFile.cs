@@ -31,6 +31,8 @@ namespace Host
             { "Room", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Room(), BuiltInCategory.OST_Rooms) },
             { "ViewFamilyType", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ViewFamilyType(), BuiltInCategory.OST_Views) },
             { "ViewSchedule", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ViewSchedule { ViewType = ViewType.Schedule }, BuiltInCategory.OST_Views) },
+            { "AnalysisDisplayStyle", Tuple.Create<Func<Element>, BuiltInCategory>(() => new Autodesk.Revit.DB.Analysis.AnalysisDisplayStyle(), BuiltInCategory.OST_AnalysisDisplayStyle) },
+            { "Image", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ImageType(), BuiltInCategory.OST_RasterImages) },
         };
 
         public static Document Load(Autodesk.Revit.ApplicationServices.Application app, string path)

@@ -46,7 +46,7 @@ namespace RevitRaaS
 
         private static string AskUser()
         {
-            using (var form = new Form { Text = "Sign in", Width = 360, Height = 140, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
+            using (var form = new System.Windows.Forms.Form { Text = "Sign in", Width = 360, Height = 140, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
             {
                 var box = new TextBox { Left = 12, Top = 30, Width = 320 };
                 var ok = new Button { Text = "Sign in", Left = 176, Top = 60, DialogResult = DialogResult.OK };

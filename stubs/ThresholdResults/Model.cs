@@ -132,16 +132,17 @@ namespace ThresholdResults
             var application = app.Application;
             if (string.IsNullOrEmpty(application.SharedParametersFilename))
                 application.SharedParametersFilename = Path.Combine(Path.GetTempPath(), "LightingAnalysisSharedParameters.txt");
+            if (!File.Exists(application.SharedParametersFilename)) File.WriteAllText(application.SharedParametersFilename, "");
             var file = application.OpenSharedParameterFile();
             if (file == null) return false;
-            var group = file.Groups.get_Item(Resources.ParameterGroup) ?? file.Groups.Create(Resources.ParameterGroup);
+            var group = file.Groups[Resources.ParameterGroup] ?? file.Groups.Create(Resources.ParameterGroup);
             var rooms = application.Create.NewCategorySet();
             rooms.Insert(Category.GetCategory(doc, BuiltInCategory.OST_Rooms));
             InTransaction("Add lighting analysis parameters", () =>
             {
                 foreach (var name in names)
                 {
-                    var definition = group.Definitions.get_Item(name) ??
+                    var definition = group.Definitions[name] ??
                         group.Definitions.Create(new ExternalDefinitionCreationOptions(name, name.StartsWith("Percent") ? ParameterType.Number : ParameterType.Area));
                     doc.ParameterBindings.Insert(definition, application.Create.NewInstanceBinding(rooms));
                 }

@@ -90,7 +90,7 @@ namespace Autodesk.Revit.DB
     public partial class Element
     {
         /// <summary>Hidden when the view hides the element's category.</summary>
-        public bool IsHidden(View view) => Category != null && !view.GetVisibility(Category);
+        public bool IsHidden(View view) => Category != null && view != null && !view.GetVisibility(Category);
 
         /// <summary>The model has no design options: every element is in the main model.</summary>
         public DesignOption DesignOption => null;
