@@ -82,6 +82,7 @@ namespace Host
                 case View v:
                     v.IsTemplate = (bool?)x.Attribute("template") ?? false;
                     v.displayStyle = (DisplayStyle)Enum.Parse(typeof(DisplayStyle), (string)x.Attribute("displayStyle") ?? "Shading");
+                    v.SyncVisualStyle();
                     break;
                 case SunAndShadowSettings sun:
                     sun.Load((SunAndShadowType)Enum.Parse(typeof(SunAndShadowType), (string)x.Attribute("type") ?? "StillImage"),

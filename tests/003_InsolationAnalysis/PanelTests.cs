@@ -41,6 +41,26 @@ namespace Tests.Insolation
         }
 
         [Fact]
+        public void CommandOnAWireframeViewAsksForAnotherVisualStyle()
+        {
+            var doc = Open();
+            try
+            {
+                using (var t = new Transaction(doc, "style"))
+                {
+                    t.Start();
+                    Session.ActiveView.DisplayStyle = DisplayStyle.Wireframe;
+                    t.Commit();
+                }
+                TaskDialog.Shown.Clear();
+                Assert.Equal(Result.Cancelled, RunCommand());
+                Assert.Contains(TaskDialog.Shown, d => d.MainInstruction == string.Format(Res("QueryViewStyle"), Res("VisualStyleWireframe")));
+                Assert.False(ThePanel.Visible);
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
         public void OpeningAModelBindsTheSharedParametersAndGivesTheModelItsId()
         {
             var doc = Open("TwoViews.rvt");

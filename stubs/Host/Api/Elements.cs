@@ -245,6 +245,7 @@ namespace Autodesk.Revit.DB
         HOST_AREA_COMPUTED = -1012805,
         ROOM_AREA = -1006902,
         LEVEL_ELEV = -1007100,
+        VIEW_VISUAL_STYLE = -1005000,
     }
 
     public enum BuiltInCategory

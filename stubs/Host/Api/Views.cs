@@ -138,7 +138,8 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB
 {
-    public enum DisplayStyle { Wireframe, HLR, Shading, ShadingWithEdges, Rendering, Realistic, FlatColors }
+    /// <summary>A view's visual style; its number is the view's "Visual Style" parameter (1 wireframe, 7 consistent colours).</summary>
+    public enum DisplayStyle { Wireframe = 1, HLR = 2, Shading = 3, ShadingWithEdges = 4, Rendering = 5, Realistic = 6, FlatColors = 7 }
 
     public partial class View
     {
@@ -152,9 +153,18 @@ namespace Autodesk.Revit.DB
                 Document?.RequireTransaction();
                 var old = displayStyle;
                 displayStyle = value;
-                Document?.Record(() => displayStyle = old);
+                SyncVisualStyle();
+                Document?.Record(() => { displayStyle = old; SyncVisualStyle(); });
                 Document?.Touch(this);
             }
+        }
+
+        /// <summary>Shows the visual style as the view's graphics parameter "Visual Style".</summary>
+        internal void SyncVisualStyle()
+        {
+            var p = AddParameter("Visual Style", StorageType.Integer, BuiltInParameter.VIEW_VISUAL_STYLE);
+            p.Definition.ParameterGroup = BuiltInParameterGroup.PG_GRAPHICS;
+            p.Value = (int)displayStyle;
         }
     }
 }
