@@ -35,6 +35,9 @@ namespace Host
             { "Image", Tuple.Create<Func<Element>, BuiltInCategory>(() => new ImageType(), BuiltInCategory.OST_RasterImages) },
         };
 
+        /// <summary>The file's tag of each element class.</summary>
+        private static readonly Dictionary<Type, string> Tags = Kinds.ToDictionary(k => k.Value.Item1().GetType(), k => k.Key);
+
         public static Document Load(Autodesk.Revit.ApplicationServices.Application app, string path)
         {
             var root = XDocument.Load(path).Root;
@@ -153,7 +156,7 @@ namespace Host
 
         private static XElement SaveElement(Document doc, Element e)
         {
-            var tag = Kinds.First(k => k.Value.Item2 == (BuiltInCategory)e.Category.Id.IntegerValue && k.Value.Item1().GetType() == e.GetType()).Key;
+            var tag = Tags[e.GetType()];
             var x = new XElement(tag, new XAttribute("id", e.Id.IntegerValue), new XAttribute("name", e.Name ?? ""));
             if (e.LevelId != ElementId.InvalidElementId) x.Add(new XAttribute("level", e.LevelId.IntegerValue));
             if (e.Box != null) x.Add(new XAttribute("min", Xyz(e.Box.Min)), new XAttribute("max", Xyz(e.Box.Max)));

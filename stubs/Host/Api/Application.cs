@@ -17,9 +17,7 @@ namespace Autodesk.Revit.ApplicationServices
         public event EventHandler<DocumentChangedEventArgs> DocumentChanged;
 
         public string VersionName => "Host stand-in 2017";
-        public string VersionNumber => "2017";
         public string VersionBuild => "20170101_0000(x64)";
-        public string Language => "English_USA";
 
         internal void RaiseOpened(Document doc) => DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(doc));
         internal void RaiseClosing(DocumentClosingEventArgs args) => DocumentClosing?.Invoke(this, args);
@@ -34,11 +32,8 @@ namespace Autodesk.Revit.ApplicationServices
         private readonly object journalLock = new object();
 
         public string VersionName => Controlled.VersionName;
-        public string VersionNumber => Controlled.VersionNumber;
         public string VersionBuild => Controlled.VersionBuild;
-        public string Language => Controlled.Language;
         public DocumentSet Documents => new DocumentSet(Host.Session.Documents);
-        public string Username => Environment.UserName;
 
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add { Controlled.DocumentOpened += value; } remove { Controlled.DocumentOpened -= value; } }
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add { Controlled.DocumentClosing += value; } remove { Controlled.DocumentClosing -= value; } }

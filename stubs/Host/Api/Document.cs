@@ -122,8 +122,6 @@ namespace Autodesk.Revit.DB
         public string GetName() => name;
         public void SetName(string newName) { name = newName; }
         public bool HasStarted() => status == TransactionStatus.Started;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
-        public TransactionStatus GetStatus() => status;
 
         public TransactionStatus Start(string transactionName)
         {

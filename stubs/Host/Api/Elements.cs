@@ -95,17 +95,6 @@ namespace Autodesk.Revit.DB
             Document.Touch(this);
         }
 
-        public bool DeleteEntity(Schema schema)
-        {
-            Document.RequireTransaction();
-            Entity old;
-            if (!entities.TryGetValue(schema.GUID, out old)) return false;
-            entities.Remove(schema.GUID);
-            Document.Record(() => entities[schema.GUID] = old);
-            Document.Touch(this);
-            return true;
-        }
-
         public override string ToString() => GetType().FullName;
     }
 
@@ -207,7 +196,6 @@ namespace Autodesk.Revit.DB
         public double AsDouble() => value is double d ? d : 0.0;
         public int AsInteger() => value is int i ? i : 0;
         public ElementId AsElementId() => value as ElementId ?? ElementId.InvalidElementId;
-        public string AsValueString() => value?.ToString();
 
         public bool Set(string text) => Assign(StorageType.String, text);
         public bool Set(double number) => Assign(StorageType.Double, number);

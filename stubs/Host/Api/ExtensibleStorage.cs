@@ -35,11 +35,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             }
         }
 
-        public static IList<Schema> ListSchemas()
-        {
-            lock (registry) return registry.Values.ToList();
-        }
-
         internal static Schema Register(Schema schema)
         {
             lock (registry)
@@ -80,7 +75,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         internal FieldBuilder(Field field) { Field = field; }
         internal Field Field { get; }
         public FieldBuilder SetDocumentation(string text) { Field.Documentation = text; return this; }
-        public FieldBuilder SetUnitType(int unitType) => this;
     }
 
     public class SchemaBuilder
@@ -95,7 +89,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public SchemaBuilder SetSchemaName(string schemaName) { name = schemaName; return this; }
         public SchemaBuilder SetReadAccessLevel(AccessLevel level) { read = level; return this; }
         public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { write = level; return this; }
-        public SchemaBuilder SetVendorId(string vendorId) => this;
         public SchemaBuilder SetDocumentation(string text) => this;
 
         public FieldBuilder AddSimpleField(string fieldName, Type type) => Add(new Field(fieldName, type, ContainerType.Simple, null));

@@ -23,15 +23,8 @@ namespace Autodesk.Revit.DB
         public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
 
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
-        public XYZ Normalize() { var l = GetLength(); return l == 0 ? this : this / l; }
         public double DistanceTo(XYZ p) => (this - p).GetLength();
-        public double DotProduct(XYZ p) => X * p.X + Y * p.Y + Z * p.Z;
         public XYZ CrossProduct(XYZ p) => new XYZ(Y * p.Z - Z * p.Y, Z * p.X - X * p.Z, X * p.Y - Y * p.X);
-        public XYZ Add(XYZ p) => this + p;
-        public XYZ Subtract(XYZ p) => this - p;
-        public XYZ Multiply(double d) => this * d;
-        public XYZ Negate() => this * -1;
-        public bool IsAlmostEqualTo(XYZ p) => DistanceTo(p) < 1e-9;
 
         public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
@@ -73,7 +66,6 @@ namespace Autodesk.Revit.DB
     public class Options
     {
         public bool ComputeReferences { get; set; }
-        public bool IncludeNonVisibleObjects { get; set; }
         public View View { get; set; }
     }
 
@@ -123,14 +115,12 @@ namespace Autodesk.Revit.DB
             };
             Faces = new FaceArray(faces);
             Volume = dx * dy * dz;
-            SurfaceArea = faces.Sum(f => f.Area);
         }
 
         internal XYZ Min { get; }
         internal XYZ Max { get; }
         public FaceArray Faces { get; }
         public double Volume { get; }
-        public double SurfaceArea { get; }
     }
 
     public class FaceArray : IEnumerable
@@ -169,7 +159,6 @@ namespace Autodesk.Revit.DB
         public abstract XYZ Evaluate(UV point);
         public abstract XYZ ComputeNormal(UV point);
         public abstract Mesh Triangulate();
-        public virtual Mesh Triangulate(double levelOfDetail) => Triangulate();
 
         public bool IsInside(UV point)
         {
@@ -218,7 +207,6 @@ namespace Autodesk.Revit.DB
         internal Mesh(IEnumerable<MeshTriangle> triangles) { this.triangles = triangles.ToList(); }
         public int NumTriangles => triangles.Count;
         public MeshTriangle get_Triangle(int index) => triangles[index];
-        public IList<XYZ> Vertices => triangles.SelectMany(t => t.Points).Distinct().ToList();
     }
 
     public class MeshTriangle
@@ -230,10 +218,8 @@ namespace Autodesk.Revit.DB
 
     public class Transform
     {
-        public static Transform Identity => new Transform();
         public XYZ Origin { get; set; } = XYZ.Zero;
         public XYZ OfPoint(XYZ p) => p + Origin;
-        public XYZ OfVector(XYZ v) => v;
     }
 
     public partial class Element

@@ -31,7 +31,6 @@ namespace Autodesk.Revit.UI
 
         public UIApplication Application { get; }
         public View View { get; }
-        public IDictionary<string, string> JournalData { get; } = new Dictionary<string, string>();
     }
 
     public partial class UIApplication
@@ -46,7 +45,6 @@ namespace Autodesk.Revit.UI
         public event EventHandler<IdlingEventArgs> Idling { add { Host.Session.Idling += value; } remove { Host.Session.Idling -= value; } }
         public event EventHandler<ViewActivatedEventArgs> ViewActivated { add { Host.Session.ViewActivated += value; } remove { Host.Session.ViewActivated -= value; } }
 
-        public UIDocument OpenAndActivateDocument(string path) => new UIDocument(Host.Session.Open(path));
     }
 
     public partial class UIControlledApplication
@@ -72,7 +70,6 @@ namespace Autodesk.Revit.UI
         }
 
         public List<RibbonPanel> GetRibbonPanels(Tab tab) => Host.Session.Panels.Where(p => p.Tab == tab).ToList();
-        public List<RibbonPanel> GetRibbonPanels() => GetRibbonPanels(Tab.AddIns);
     }
 
     public partial class UIDocument
@@ -141,7 +138,6 @@ namespace Autodesk.Revit.UI
 
         public string AssemblyName { get; }
         public string ClassName { get; }
-        public string AvailabilityClassName { get; set; }
     }
 
     public class RibbonItem
@@ -151,7 +147,6 @@ namespace Autodesk.Revit.UI
         public string Name { get; }
         public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
-        public string ItemText { get { return Data.Text; } set { Data.Text = value; } }
         public string ToolTip { get { return Data.ToolTip; } set { Data.ToolTip = value; } }
     }
 
@@ -207,7 +202,6 @@ namespace Autodesk.Revit.UI
 
         public static ExternalEvent Create(IExternalEventHandler handler) => new ExternalEvent(handler);
 
-        public bool IsPending { get { lock (this) return pending; } }
 
         public ExternalEventRequest Raise()
         {
@@ -237,12 +231,7 @@ namespace Autodesk.Revit.UI
 
 namespace Autodesk.Revit.UI.Events
 {
-    public class IdlingEventArgs : EventArgs
-    {
-        public void SetRaiseWithoutDelay() { }
-    }
-
-    public enum ViewActivatedStatus { Succeeded }
+    public class IdlingEventArgs : EventArgs { }
 
     public class ViewActivatedEventArgs : EventArgs
     {
@@ -256,6 +245,5 @@ namespace Autodesk.Revit.UI.Events
         public Document Document { get; }
         public View PreviousActiveView { get; }
         public View CurrentActiveView { get; }
-        public ViewActivatedStatus Status => ViewActivatedStatus.Succeeded;
     }
 }

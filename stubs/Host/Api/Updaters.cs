@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
     {
         public AddInId(Guid guid) { GUID = guid; }
         public Guid GUID { get; }
-        public Guid GetGUID() => GUID;
         public override bool Equals(object obj) => obj is AddInId a && a.GUID == GUID;
         public override int GetHashCode() => GUID.GetHashCode();
     }
@@ -24,8 +23,6 @@ namespace Autodesk.Revit.DB
 
         internal AddInId AddInId { get; }
         internal Guid Guid { get; }
-        public Guid GetGUID() => Guid;
-        public AddInId GetAddInId() => AddInId;
         public override bool Equals(object obj) => obj is UpdaterId u && u.Guid == Guid;
         public override int GetHashCode() => Guid.GetHashCode();
     }
@@ -77,7 +74,6 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetAddedElementIds() => added.ToList();
         public ICollection<ElementId> GetModifiedElementIds() => modified.ToList();
         public ICollection<ElementId> GetDeletedElementIds() => deleted.ToList();
-        public bool IsChangeTriggered(ElementId id, ChangeType type) => modified.Contains(id) || added.Contains(id);
     }
 
     public static class UpdaterRegistry
@@ -100,6 +96,7 @@ namespace Autodesk.Revit.DB
         }
 
         public static void RegisterUpdater(IUpdater updater, Document document, bool isOptional) => RegisterUpdater(updater, isOptional);
+
 
         public static bool IsUpdaterRegistered(UpdaterId id) => updaters.ContainsKey(id);
 

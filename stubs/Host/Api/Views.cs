@@ -116,10 +116,8 @@ namespace Autodesk.Revit.DB
         }
 
         public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) => WherePasses(new ElementCategoryFilter(categoryId));
         public FilteredElementCollector OfClass(Type type) => WherePasses(new ElementClassFilter(type));
         public FilteredElementCollector WhereElementIsNotElementType() => this;
-        public FilteredElementCollector WhereElementIsElementType() { items = Enumerable.Empty<Element>(); return this; }
 
         public FilteredElementCollector WherePasses(ElementFilter filter)
         {
@@ -128,9 +126,6 @@ namespace Autodesk.Revit.DB
         }
 
         public IList<Element> ToElements() => items.ToList();
-        public ICollection<ElementId> ToElementIds() => items.Select(e => e.Id).ToList();
-        public Element FirstElement() => items.FirstOrDefault();
-        public int GetElementCount() => items.Count();
         public IEnumerator<Element> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
