@@ -20,13 +20,8 @@ internal class InterfaceBridgeCreator { }
 
 internal static class MapOfBridgeCreators
 {
-    private static readonly System.Collections.Generic.Dictionary<Type, InterfaceBridgeCreator> map =
-        new System.Collections.Generic.Dictionary<Type, InterfaceBridgeCreator>();
-
-    internal static void add(Type type, InterfaceBridgeCreator creator)
-    {
-        lock (map) map[type] = creator;
-    }
+    // Nothing native asks for a bridge here, so the creators are not kept.
+    internal static void add(Type type, InterfaceBridgeCreator creator) { }
 }
 
 internal static unsafe class Module1

@@ -48,7 +48,7 @@ namespace Autodesk.Revit
         {
             lock (this)
             {
-                if (token != null) File.Delete(Path.Combine(SignInFolder, token));
+                if (token != null) File.Delete(Path.Combine(SignInSession.Folder, token));
                 userId = token = secret = null;
             }
         }
@@ -60,21 +60,12 @@ namespace Autodesk.Revit
             {
                 var bytes = new byte[24];
                 using (var random = RandomNumberGenerator.Create()) random.GetBytes(bytes);
-                Directory.CreateDirectory(SignInFolder);
+                Directory.CreateDirectory(SignInSession.Folder);
                 var newToken = Guid.NewGuid().ToString("N");
                 secret = Convert.ToBase64String(bytes);
-                File.WriteAllText(Path.Combine(SignInFolder, newToken), user + "\n" + secret);
+                File.WriteAllText(Path.Combine(SignInSession.Folder, newToken), user + "\n" + secret);
                 userId = user;
                 token = newToken;
-            }
-        }
-
-        internal static string SignInFolder
-        {
-            get
-            {
-                var folder = Environment.GetEnvironmentVariable("HOST_SIGNIN_DIR");
-                return string.IsNullOrEmpty(folder) ? Path.Combine(Path.GetTempPath(), "host-signin") : folder;
             }
         }
 
@@ -98,11 +89,8 @@ namespace Autodesk.Revit
                 "oauth_token=" + tokenNow,
                 "oauth_version=1.0",
             };
-            var signed = pairs.Concat(parts.Length > 1 ? parts[1].Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries) : new string[0])
-                .OrderBy(p => p, StringComparer.Ordinal);
-            var text = method + "&" + Uri.EscapeDataString(parts[0]) + "&" + Uri.EscapeDataString(string.Join("&", signed));
-            using (var hmac = new HMACSHA1(Encoding.UTF8.GetBytes("&" + Uri.EscapeDataString(secretNow))))
-                pairs.Add("oauth_signature=" + Uri.EscapeDataString(Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text)))));
+            var query = parts.Length > 1 ? parts[1].Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            pairs.Add("oauth_signature=" + Uri.EscapeDataString(SignInSession.Signature(method, parts[0], pairs.Concat(query).ToList(), secretNow)));
             return pairs;
         }
     }

@@ -10,10 +10,8 @@ namespace EO.WebBrowser
 {
     public static class Runtime
     {
-        /// <summary>The keys handed in; this plain browser has no licensing of its own.</summary>
-        public static readonly System.Collections.Generic.List<string> Licenses = new System.Collections.Generic.List<string>();
-
-        public static void AddLicense(string license) { lock (Licenses) Licenses.Add(license); }
+        /// <summary>This plain browser has no licensing of its own.</summary>
+        public static void AddLicense(string license) { }
     }
 
     public class WebView
@@ -21,7 +19,6 @@ namespace EO.WebBrowser
         private readonly CookieContainer cookies = new CookieContainer();
 
         public bool AllowDropLoad { get; set; }
-        public bool IsLoading { get; private set; }
 
         /// <summary>The address of the page shown, after redirects.</summary>
         public string Url { get; private set; }
@@ -60,7 +57,6 @@ namespace EO.WebBrowser
 
         public void LoadUrl(string url)
         {
-            IsLoading = true;
             IsLoadingChanged?.Invoke(this, EventArgs.Empty);
             try
             {
@@ -79,7 +75,6 @@ namespace EO.WebBrowser
             {
                 Html = "<title>Cannot reach the page</title>" + WebUtility.HtmlEncode(e.Message);
             }
-            IsLoading = false;
             IsLoadingChanged?.Invoke(this, EventArgs.Empty);
             Loaded?.Invoke(this, EventArgs.Empty);
         }

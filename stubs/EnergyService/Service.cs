@@ -19,7 +19,6 @@ using System.Linq;
 using System.Net;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -40,7 +39,7 @@ namespace EnergyService
         public int Id;
         public Project Project;
         public string Title, Owner;
-        public Guid ClientToken, DashboardToken;
+        public Guid DashboardToken;
         public XDocument Gbxml;
         public Loads Loads;
         public DateTime Created;
@@ -149,13 +148,14 @@ namespace EnergyService
                 using (var zip = new ZipArchive(new MemoryStream(Convert.FromBase64String(item.Base64EncodedGbxml))))
                 using (var entry = zip.Entries.First(e => e.FullName.EndsWith(".xml")).Open())
                     gbxml = XDocument.Load(entry);
+                var loads = Loads.Of(gbxml);
                 Run run;
                 lock (this)
                 {
                     run = new Run
                     {
-                        Id = Runs.Count + 1, Project = project, Title = item.RunTitle, Owner = user, ClientToken = item.ClientToken,
-                        DashboardToken = item.DashboardToken ?? Guid.Empty, Gbxml = gbxml, Loads = Loads.Of(gbxml), Created = DateTime.UtcNow,
+                        Id = Runs.Count + 1, Project = project, Title = item.RunTitle, Owner = user,
+                        DashboardToken = item.DashboardToken ?? Guid.Empty, Gbxml = gbxml, Loads = loads, Created = DateTime.UtcNow,
                     };
                     Runs.Add(run);
                 }
@@ -219,7 +219,6 @@ namespace EnergyService
         /// <summary>Opens a session for a correctly signed address and sends the browser on to where it leads.</summary>
         private void Redirect(HttpListenerRequest request, HttpListenerResponse response)
         {
-            var query = request.RawUrl.Contains("?") ? request.RawUrl.Substring(request.RawUrl.IndexOf('?') + 1) : "";
             var user = Verify(request, new string[0]);
             var target = request.QueryString["oauth_redirect_url"];
             if (user == null || target == null) { Reply(response, 401, "text/html", Html("Sign-in required", "<p>The sign-in address is not signed by a signed-in user.</p>")); return; }
@@ -283,14 +282,11 @@ namespace EnergyService
             var token = value("oauth_token");
             var signature = value("oauth_signature");
             if (token == null || signature == null || token.Any(c => !char.IsLetterOrDigit(c))) return null;
-            var folder = Environment.GetEnvironmentVariable("HOST_SIGNIN_DIR");
-            var file = Path.Combine(string.IsNullOrEmpty(folder) ? Path.Combine(Path.GetTempPath(), "host-signin") : folder, token);
+            var file = Path.Combine(SignInSession.Folder, token);
             if (!File.Exists(file)) return null;
             var session = File.ReadAllText(file).Split('\n');
-            var text = request.HttpMethod + "&" + Uri.EscapeDataString("http://" + request.UserHostName + raw[0]) + "&" +
-                Uri.EscapeDataString(string.Join("&", pairs.Where(p => !p.StartsWith("oauth_signature=")).OrderBy(p => p, StringComparer.Ordinal)));
-            using (var hmac = new HMACSHA1(Encoding.UTF8.GetBytes("&" + Uri.EscapeDataString(session[1]))))
-                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text))) == signature ? session[0] : null;
+            var signed = SignInSession.Signature(request.HttpMethod, "http://" + request.UserHostName + raw[0], pairs.Where(p => !p.StartsWith("oauth_signature=")), session[1]);
+            return signed == signature ? session[0] : null;
         }
 
         private static void Reply(HttpListenerResponse response, int status, string type, string body)
