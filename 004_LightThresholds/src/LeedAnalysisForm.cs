@@ -122,18 +122,12 @@ namespace LightThresholds
         /// <summary>"All" checks or clears every level and is checked when they all are; the quote follows the levels checked.</summary>
         private void LevelChecked(int index)
         {
+            checkingAll = true;
             if (index == 0)
-            {
-                checkingAll = true;
                 for (int i = 1; i < levels.Items.Count; i++) levels.SetItemChecked(i, levels.GetItemChecked(0));
-                checkingAll = false;
-            }
             else
-            {
-                checkingAll = true;
                 levels.SetItemChecked(0, Enumerable.Range(1, levels.Items.Count - 1).All(levels.GetItemChecked));
-                checkingAll = false;
-            }
+            checkingAll = false;
             UpdateCost();
         }
 
@@ -150,8 +144,7 @@ namespace LightThresholds
             UpdateCost();
             if (GetSelectedLevels().Count == 0) problem = Resources.NoLevelsSelected;
             else if (!roomsDefined && type != AnalysisType.none && type != AnalysisType.SolarAccess) problem = Resources.RoomsNeeded;
-            else if (available >= 0 && cost > available) problem = Resources.NotEnoughCredits + "\n" +
-                string.Format(Resources.RequiredCredits, cost) + "\n" + string.Format(Resources.AvailableCredits, available);
+            else if (available >= 0 && cost > available) problem = Resources.NotEnoughCredits + "\n" + credits.Text;
             if (problem == null) return true;
             new TaskDialog(Resources.Title) { TitleAutoPrefix = false, MainInstruction = problem }.Show();
             return false;

@@ -6,13 +6,10 @@ namespace JobMonitor
 {
     public class JobMonitor
     {
-        /// <param name="pollInterval">How often a job's state is asked for, in milliseconds.</param>
+        /// <param name="pollInterval">How often a job's state is asked for, in milliseconds; the jobs here are asked on every poll.</param>
         public JobMonitor(double pollInterval)
         {
-            PollInterval = pollInterval;
         }
-
-        public double PollInterval { get; }
 
         /// <summary>The jobs, in the order they were submitted or reconnected.</summary>
         public IList<JobBase> Jobs { get; } = new List<JobBase>();

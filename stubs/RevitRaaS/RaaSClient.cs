@@ -59,7 +59,7 @@ namespace RevitRaaS
         }
 
         public RenderHeader MakeEmptyRenderHeader(string consumerKey, string addinVersion, bool email) =>
-            new RenderHeader { ConsumerKey = consumerKey, Email = email, UserInfo = new UserInfo { UserId = GetUserId() } };
+            new RenderHeader { UserInfo = new UserInfo { UserId = GetUserId() } };
 
         /// <summary>Writes the active model, seen from the given 3D view, as the scene file to upload.</summary>
         public RaaSResult ExportCurrentDocumentToSpd(ref string fileName, ref RenderSetting settings, int viewId)

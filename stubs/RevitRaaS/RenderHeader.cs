@@ -15,8 +15,6 @@ namespace RevitRaaS
     {
         public UserInfo UserInfo { get; set; } = new UserInfo();
         public IList<Scene> Scenes { get; set; } = new List<Scene>();
-        internal string ConsumerKey { get; set; }
-        internal bool Email { get; set; }
     }
 
     public class SceneInfo

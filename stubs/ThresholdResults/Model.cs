@@ -3,7 +3,6 @@
 // date, floors per level, and room results made from the finished jobs' result files.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;

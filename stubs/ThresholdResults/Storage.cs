@@ -65,8 +65,11 @@ namespace ThresholdResults
             }
         }
 
-        private static IDictionary<string, string> Values(Document doc) =>
-            doc.ProjectInformation.GetEntity(Schema).IsValid() ? doc.ProjectInformation.GetEntity(Schema).Get<IDictionary<string, string>>("Values") : new Dictionary<string, string>();
+        private static IDictionary<string, string> Values(Document doc)
+        {
+            var entity = doc.ProjectInformation.GetEntity(Schema);
+            return entity.IsValid() ? entity.Get<IDictionary<string, string>>("Values") : new Dictionary<string, string>();
+        }
 
         internal static string Get(Document doc, string key)
         {

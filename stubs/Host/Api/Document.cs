@@ -13,6 +13,8 @@ namespace Autodesk.Revit.DB
         internal int nextId = 1000;
         internal Transaction openTransaction;
         internal List<Action> undo;
+        /// <summary>Undo steps of the transactions committed in the open transaction group.</summary>
+        internal List<Action> groupUndo;
         internal HashSet<int> added, modified, deleted;
         internal readonly Dictionary<int, Element> removed = new Dictionary<int, Element>();
 

@@ -143,15 +143,17 @@ namespace Autodesk.Revit.DB
         public DisplayStyle DisplayStyle
         {
             get { return displayStyle; }
-            set
-            {
-                Document?.RequireTransaction();
-                var old = displayStyle;
-                displayStyle = value;
-                SyncVisualStyle();
-                Document?.Record(() => { displayStyle = old; SyncVisualStyle(); });
-                Document?.Touch(this);
-            }
+            set { SetTracked(() => displayStyle, v => { displayStyle = v; SyncVisualStyle(); }, value); }
+        }
+
+        /// <summary>Changes a view property inside the open transaction, with its undo step.</summary>
+        internal void SetTracked<T>(Func<T> get, Action<T> set, T value)
+        {
+            Document?.RequireTransaction();
+            var old = get();
+            set(value);
+            Document?.Record(() => set(old));
+            Document?.Touch(this);
         }
 
         /// <summary>Shows the visual style as the view's graphics parameter "Visual Style".</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the host API members the insolation add-in calls beyond the core: shared parameters
-// and their bindings, view overrides and visibility, display units, the project position, the sun
+// and their bindings, view overrides, display units, the project position, the sun
 // settings' site values, top faces of roofs, edges, families (masses here are in-place), images.
 using System;
 using System.Collections;
@@ -265,7 +265,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Element
     {
-        /// <summary>Nothing is hidden element by element in this model; a hidden category hides its elements.</summary>
         public Location Location => Box == null ? null : new LocationPoint(new XYZ((Box.Min.X + Box.Max.X) / 2, (Box.Min.Y + Box.Max.Y) / 2, Box.Min.Z));
     }
 

@@ -2,16 +2,9 @@
 // groups, the model's gbXML id and unit conversion (shared parameters: Api/Insolation/Model.cs).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Document
-    {
-        /// <summary>Undo steps of the transactions committed in the open transaction group.</summary>
-        internal List<Action> groupUndo;
-    }
-
     /// <summary>Groups transactions: RollBack undoes every transaction committed since Start.</summary>
     public class TransactionGroup : IDisposable
     {

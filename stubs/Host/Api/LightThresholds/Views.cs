@@ -43,16 +43,6 @@ namespace Autodesk.Revit.DB
             var id = category.Id.IntegerValue;
             SetTracked(() => !hiddenCategories.Contains(id), v => { if (v) hiddenCategories.Remove(id); else hiddenCategories.Add(id); }, visible);
         }
-
-        /// <summary>Changes a view property inside the open transaction, with its undo step.</summary>
-        internal void SetTracked<T>(Func<T> get, Action<T> set, T value)
-        {
-            Document?.RequireTransaction();
-            var old = get();
-            set(value);
-            Document?.Record(() => set(old));
-            Document?.Touch(this);
-        }
     }
 
     public partial class View3D
