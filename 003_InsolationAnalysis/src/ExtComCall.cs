@@ -144,7 +144,7 @@ namespace InsolationAnalysis
                     // The panel is given Revit's main window as owner, so it stays on top of Revit
                     // and is minimised with it.
                     // Where the process has no main window handle (Mono), the panel is shown without an owner.
-                    form.Show(Control.FromHandle(mainWindowHwnd) != null ? new JtWindowHandle(mainWindowHwnd) : null);
+                    form.Show(mainWindowHwnd != IntPtr.Zero ? new JtWindowHandle(mainWindowHwnd) : null);
 
                     form.UpdateInsolationDialog(true);
 
@@ -893,8 +893,7 @@ namespace InsolationAnalysis
             }
 
             // Path.GetDirectoryName on a path ending in a separator returns the folder itself, so
-            // with a temp path of C:\Temp\ the file becomes
-            // C:\Temp\\MRA\InsolationSharedParameters.txt.
+            // the file lands in the MRA folder.
             tempFilename = Path.Combine(Path.GetDirectoryName(tempFilesPath), "InsolationSharedParameters.txt");
             if (!File.Exists(tempFilename))
             {

@@ -16,10 +16,16 @@ namespace InsolationAnalysis
     {
         private const string SpatialFieldManagerName = "Solar Analysis Results";
 
-        // Per view UniqueId: the field index of each face, the registered result index and the analysis type shown.
-        private readonly Dictionary<string, Dictionary<Reference, int>> m_viewFaceFields = new Dictionary<string, Dictionary<Reference, int>>();
-        private readonly Dictionary<string, int> m_viewSchemaIndex = new Dictionary<string, int>();
-        private readonly Dictionary<string, int> m_viewAnalysisType = new Dictionary<string, int>();
+        /// <summary>What a view shows: the field index of each face, the registered result index and the analysis type.</summary>
+        private class ViewResults
+        {
+            public Dictionary<Reference, int> FaceFields;
+            public int SchemaIndex;
+            public int AnalysisType;
+        }
+
+        // Per view UniqueId.
+        private readonly Dictionary<string, ViewResults> m_views = new Dictionary<string, ViewResults>();
 
         /// <summary>
         /// Sets up the view's spatial field manager for the faces: a result schema in the setting's units
@@ -46,15 +52,13 @@ namespace InsolationAnalysis
                     fields[faceRef] = sfm.AddSpatialField(faceRef);
             }
 
-            m_viewSchemaIndex[view.UniqueId] = sfm.RegisterResult(schema);
-            m_viewFaceFields[view.UniqueId] = fields;
-            m_viewAnalysisType[view.UniqueId] = calcSetting.AnalysisType;
+            m_views[view.UniqueId] = new ViewResults { SchemaIndex = sfm.RegisterResult(schema), FaceFields = fields, AnalysisType = calcSetting.AnalysisType };
             return true;
         }
 
         public bool IsInitialized(View view)
         {
-            return ViewUtility.IsViewValid(view) && m_viewFaceFields.ContainsKey(view.UniqueId)
+            return ViewUtility.IsViewValid(view) && m_views.ContainsKey(view.UniqueId)
                 && null != SpatialFieldManager.GetSpatialFieldManager(view);
         }
 
@@ -68,18 +72,18 @@ namespace InsolationAnalysis
                 return false;
 
             InsolationAnalysisModel model = Singleton<InsolationAnalysisModel>.GetInstance();
-            if (!IsInitialized(view) || m_viewAnalysisType[view.UniqueId] != calcSetting.AnalysisType)
+            if (!IsInitialized(view) || m_views[view.UniqueId].AnalysisType != calcSetting.AnalysisType)
             {
                 if (!Initialize(view, model.AnalyzeFacesMgr.GetViewAnalyzeFaces(view.UniqueId), calcSetting))
                     return false;
             }
 
             SpatialFieldManager sfm = SpatialFieldManager.GetSpatialFieldManager(view);
-            int schemaIndex = m_viewSchemaIndex[view.UniqueId];
+            int schemaIndex = m_views[view.UniqueId].SchemaIndex;
             bool isPV = calcSetting.AnalysisType != (int)EAnalysisType.InsolationAnalysis;
             int measurements = sfm.NumberOfMeasurements;
 
-            foreach (KeyValuePair<Reference, int> field in m_viewFaceFields[view.UniqueId])
+            foreach (KeyValuePair<Reference, int> field in m_views[view.UniqueId].FaceFields)
             {
                 List<UV> uvs = cpMgr.GetCalculationPointUVs(field.Key, calcSetting.Complexity);
                 List<CalculationPoint> cps = cpMgr.GetCalculationPoints(field.Key, calcSetting.Complexity);
@@ -127,19 +131,17 @@ namespace InsolationAnalysis
 
         public void ClearFaceRef(string viewUniqueId)
         {
-            m_viewFaceFields.Remove(viewUniqueId);
-            m_viewSchemaIndex.Remove(viewUniqueId);
-            m_viewAnalysisType.Remove(viewUniqueId);
+            m_views.Remove(viewUniqueId);
         }
 
         /// <summary>The index of the view's registered result, or -1 when the view shows no results.</summary>
         public int GetSchemaIndex(View view)
         {
-            if (!ViewUtility.IsViewValid(view) || !m_viewSchemaIndex.ContainsKey(view.UniqueId))
+            if (!ViewUtility.IsViewValid(view) || !m_views.ContainsKey(view.UniqueId))
                 return -1;
 
             SpatialFieldManager sfm = SpatialFieldManager.GetSpatialFieldManager(view);
-            int index = m_viewSchemaIndex[view.UniqueId];
+            int index = m_views[view.UniqueId].SchemaIndex;
             if (null == sfm || !sfm.GetRegisteredResults().Contains(index))
                 return -1;
             return index;
@@ -153,7 +155,7 @@ namespace InsolationAnalysis
             InsolationAnalysisModel model = Singleton<InsolationAnalysisModel>.GetInstance();
             UIMemoryModel memoryModel = model.UIMemoryModelMgr.GetMemoryModelForView(view);
             // Another analysis type needs other values in the fields.
-            if (m_viewAnalysisType[view.UniqueId] != analysisType && null != memoryModel)
+            if (m_views[view.UniqueId].AnalysisType != analysisType && null != memoryModel)
             {
                 CalculationSetting setting = new CalculationSetting(memoryModel.CalcSetting);
                 setting.AnalysisType = analysisType;

@@ -31,9 +31,9 @@ namespace Autodesk.Ecotect.EcotectServices
     public class Point3D
     {
         public Point3D(float x, float y, float z) { X = x; Y = y; Z = z; }
-        public float X { get; set; }
-        public float Y { get; set; }
-        public float Z { get; set; }
+        public float X { get; }
+        public float Y { get; }
+        public float Z { get; }
     }
 
     internal static class Sky
@@ -168,11 +168,9 @@ namespace Autodesk.Ecotect.EcotectServices
         private readonly CumulativeSky sky = new CumulativeSky();
         private WeatherData weather;
 
-        public EnumCalculationMethod CalculationMethod { get; private set; }
-
         public CumulativeSky getCumulativeSky() => sky;
         public WeatherData getWeatherData() => weather;
-        public void setSolarCalculationMethod(EnumCalculationMethod method) { CalculationMethod = method; }
+        public void setSolarCalculationMethod(EnumCalculationMethod method) { }
 
         public bool setWeatherFile(string path, ref EnumResultLoadWeatherData result)
         {
@@ -213,7 +211,6 @@ namespace Autodesk.Ecotect.EcotectServices
             this.normal = normal;
         }
 
-        public Point3D getPosition() => position;
         public Point3D getNormal() => normal;
         public ShadingMask getShadingMask() => mask;
         public bool hasShadingMask() => mask != null;
@@ -271,7 +268,6 @@ namespace Autodesk.Ecotect.EcotectServices
     internal static class Scene
     {
         internal static readonly List<double[]> Triangles = new List<double[]>();
-        internal static double[] Min = { 0, 0, 0 }, Max = { 0, 0, 0 };
         private static double[][] prepared = new double[0][];
 
         internal static void Prepare()
@@ -297,9 +293,10 @@ namespace Autodesk.Ecotect.EcotectServices
         internal static bool Hits(double ox, double oy, double oz, double dx, double dy, double dz)
         {
             var tris = prepared;
+            double[] o = { ox, oy, oz }, d = { dx, dy, dz };
             foreach (var t in tris)
             {
-                if (!RayBox(ox, oy, oz, dx, dy, dz, t)) continue;
+                if (!RayBox(o, d, t)) continue;
                 double px = dy * t[8] - dz * t[7], py = dz * t[6] - dx * t[8], pz = dx * t[7] - dy * t[6];
                 double det = t[3] * px + t[4] * py + t[5] * pz;
                 if (Math.Abs(det) < 1e-12) continue;
@@ -316,10 +313,9 @@ namespace Autodesk.Ecotect.EcotectServices
             return false;
         }
 
-        private static bool RayBox(double ox, double oy, double oz, double dx, double dy, double dz, double[] t)
+        private static bool RayBox(double[] o, double[] d, double[] t)
         {
             double tmin = 0, tmax = double.MaxValue;
-            double[] o = { ox, oy, oz }, d = { dx, dy, dz };
             for (int i = 0; i < 3; i++)
             {
                 double lo = t[9 + i] - 1e-9, hi = t[12 + i] + 1e-9;
@@ -351,23 +347,8 @@ namespace Autodesk.Ecotect.EcotectServices
             lock (Scene.Triangles) Scene.Triangles.Add(new[] { x0, y0, z0, x1, y1, z1, x2, y2, z2 });
         }
 
-        /// <summary>Grows the scene's box a little around its triangles.</summary>
-        public static void InflateBoundingBox()
-        {
-            lock (Scene.Triangles)
-            {
-                double[] min = { double.MaxValue, double.MaxValue, double.MaxValue }, max = { double.MinValue, double.MinValue, double.MinValue };
-                foreach (var t in Scene.Triangles)
-                    for (int k = 0; k < 9; k++)
-                    {
-                        min[k % 3] = Math.Min(min[k % 3], t[k]);
-                        max[k % 3] = Math.Max(max[k % 3], t[k]);
-                    }
-                for (int i = 0; i < 3; i++) { min[i] -= 1; max[i] += 1; }
-                Scene.Min = min;
-                Scene.Max = max;
-            }
-        }
+        /// <summary>The ray casts test each triangle's own box (made in Scene.Prepare), so the scene keeps no box of its own.</summary>
+        public static void InflateBoundingBox() { }
     }
 
     public static class SpatialTreeUtil

@@ -23,9 +23,8 @@ namespace Autodesk.Ecotect.EcotectServices
         private static readonly int[] MonthStart = { 0, 31, 59, 90, 120, 151, 181, 212, 243, 273, 304, 334 };
         private readonly float[,] direct = new float[365, 24];
         private readonly float[,] diffuse = new float[365, 24];
-        private double latitude, longitude, timeZone;
+        private double latitude, longitude;
 
-        public string LocationName { get; private set; }
 
         public bool loadFile_WEA(string path, int flags, ref EnumResultLoadWeatherData result)
         {
@@ -44,10 +43,10 @@ namespace Autodesk.Ecotect.EcotectServices
                     var f = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                     switch (f[0].ToUpperInvariant())
                     {
-                        case "LOCATION": LocationName = line.Substring(8).Trim(); continue;
+                        case "LOCATION": continue;
                         case "LATITUDE": latitude = Number(f[1]); hasLatitude = true; continue;
                         case "LONGITUDE": longitude = Number(f[1]); continue;
-                        case "TIMEZONE": timeZone = Number(f[1]); continue;
+                        case "TIMEZONE": continue;
                     }
                     int month = (int)Number(f[0]), day = (int)Number(f[1]), hour = (int)Number(f[2]);
                     int doy = MonthStart[month - 1] + day - 1;
@@ -69,7 +68,6 @@ namespace Autodesk.Ecotect.EcotectServices
 
         public double getLatitudeInRadians() => latitude * Math.PI / 180;
         public double getLongitudeInRadians() => longitude * Math.PI / 180;
-        public double getTimeZone() => timeZone;
 
         /// <summary>Direct normal irradiance (W/m2) of the hour that starts at hour on day (0-364).</summary>
         public float getHourlyDirectRad(int day, int hour) => direct[day, hour];

@@ -10,7 +10,7 @@ namespace ThorClient
 
     public class Thor
     {
-        public static string DataFolder = Path.Combine(Path.GetDirectoryName(typeof(Thor).Assembly.Location), "Weather");
+        private static readonly string DataFolder = Path.Combine(Path.GetDirectoryName(typeof(Thor).Assembly.Location), "Weather");
 
         public Thor(string key, string secret, string serialNumber) { }
 

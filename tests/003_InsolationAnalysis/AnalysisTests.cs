@@ -93,9 +93,7 @@ namespace Tests.Insolation
             TaskDialog.Answer = d => d.CommandLinks.Contains(Res("QueryAnalysisStoppingLink1")) ? TaskDialogResult.CommandLink1 : TaskDialogResult.Ok;
             try
             {
-                Control<ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
-                Pump(() => false, 1);
-                Click("button_Analyze");
+                StartAnalysisOfAllMassFaces();
                 Assert.True(Pump(() => Model.AnalysisPackage?.CalculationStatus == EnumAnalysisStatus.InProgress, 20));
                 Click("button_Analyze");
                 Assert.True(Pump(() => Model.AnalysisPackage.CalculationStatus == EnumAnalysisStatus.Stopped, 20));
@@ -254,9 +252,7 @@ namespace Tests.Insolation
             try
             {
                 TaskDialog.Shown.Clear();
-                Control<ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
-                Pump(() => false, 1);
-                Click("button_Analyze");
+                StartAnalysisOfAllMassFaces();
                 Assert.True(Pump(() => TaskDialog.Shown.Any(d => d.Title == Res("TaskWeaStnFarAwayTitle")), 20));
                 Pump(() => false, 2);
                 Assert.Null(Sfm);

@@ -74,12 +74,18 @@ namespace Tests.Insolation
             Pump();
         }
 
-        /// <summary>Picks all mass faces with the surfaces list, presses Analyze and waits for the results.</summary>
-        public static void PickAllMassFacesAndAnalyse()
+        /// <summary>Picks all mass faces with the surfaces list and presses Analyze.</summary>
+        public static void StartAnalysisOfAllMassFaces()
         {
             Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
             Pump(() => false, 1);
             Click("button_Analyze");
+        }
+
+        /// <summary>Picks all mass faces with the surfaces list, presses Analyze and waits for the results.</summary>
+        public static void PickAllMassFacesAndAnalyse()
+        {
+            StartAnalysisOfAllMassFaces();
             var model = InsolationAnalysisModel.GetInstance();
             if (!Pump(() => model.AnalysisPackage != null && model.AnalysisPackage.IsCompleted(), 120))
                 throw new TimeoutException(typeof(ExtComCall).Assembly.Location + string.Join("\n", Session.Messages));

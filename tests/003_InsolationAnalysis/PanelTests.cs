@@ -143,9 +143,7 @@ namespace Tests.Insolation
             InsolationAnalysis.AnalysisPackage package = null;
             try
             {
-                Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
-                Pump(() => false, 1);
-                Click("button_Analyze");
+                StartAnalysisOfAllMassFaces();
                 Assert.True(Pump(() => model.AnalysisPackage?.CalculationPoints != null, 20));
                 package = model.AnalysisPackage;
             }

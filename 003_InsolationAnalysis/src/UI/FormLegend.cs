@@ -31,12 +31,19 @@ namespace InsolationAnalysis.UI
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            LegendBitmap = new Bitmap(ClientSize.Width, ClientSize.Height);
-            using (Graphics g = Graphics.FromImage(LegendBitmap))
+            LegendBitmap = RenderLegend(ClientSize, BackColor, m_view);
+        }
+
+        /// <summary>The legend drawn into a new bitmap of the given size.</summary>
+        internal static Bitmap RenderLegend(Size size, System.Drawing.Color back, View view)
+        {
+            var bitmap = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
+            using (Graphics g = Graphics.FromImage(bitmap))
             {
-                g.Clear(BackColor);
-                DrawLegend(g, ClientRectangle, m_view);
+                g.Clear(back);
+                DrawLegend(g, new Rectangle(Point.Empty, size), view);
             }
+            return bitmap;
         }
 
         protected override void OnPaint(PaintEventArgs e)

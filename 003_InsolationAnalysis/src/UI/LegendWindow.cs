@@ -62,12 +62,7 @@ namespace InsolationAnalysis.UI
         /// <summary>Keeps a snapshot of the legend as drawn now.</summary>
         public void SaveBitmapFromWindow()
         {
-            m_savedBitmap = new Bitmap(Math.Max(1, ClientSize.Width), Math.Max(1, ClientSize.Height));
-            using (Graphics g = Graphics.FromImage(m_savedBitmap))
-            {
-                g.Clear(BackColor);
-                FormLegend.DrawLegend(g, ClientRectangle, ActiveView);
-            }
+            m_savedBitmap = FormLegend.RenderLegend(ClientSize, BackColor, ActiveView);
         }
 
         /// <summary>Puts the saved legend snapshot into the project as an image, for printing.</summary>

@@ -14,11 +14,9 @@ namespace Autodesk.Revit.DB.Analysis
         public AnalysisResultSchema(string name, string description)
         {
             Name = name;
-            Description = description;
         }
 
         public string Name { get; set; }
-        public string Description { get; set; }
         public int CurrentUnits { get; set; }
 
         public void SetUnits(IList<string> names, IList<double> unitMultipliers)
@@ -59,7 +57,6 @@ namespace Autodesk.Revit.DB.Analysis
         public Reference Reference { get; }
         public IList<UV> Points { get; internal set; } = new List<UV>();
         public IList<ValueAtPoint> Values { get; internal set; } = new List<ValueAtPoint>();
-        public int ResultIndex { get; internal set; } = -1;
     }
 
     public class SpatialFieldManager
@@ -135,8 +132,6 @@ namespace Autodesk.Revit.DB.Analysis
             return nextField++;
         }
 
-        public void RemoveSpatialField(int index) => fields.Remove(index);
-
         public void UpdateSpatialFieldPrimitive(int index, FieldDomainPoints points, FieldValues values, int resultIndex)
         {
             SpatialField field;
@@ -148,7 +143,6 @@ namespace Autodesk.Revit.DB.Analysis
             GetResultSchema(resultIndex);
             field.Points = uv.ToList();
             field.Values = values.Values.ToList();
-            field.ResultIndex = resultIndex;
             var shown = field.Values.Select(v => v.Values[currentMeasurement]).DefaultIfEmpty(0).ToList();
             Host.Session.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture,
                 "Results on {0} face {1} ({2}): {3} points, {4:0.##} to {5:0.##}", view.Document.GetElement(field.Reference.ElementId)?.Name,
@@ -159,19 +153,14 @@ namespace Autodesk.Revit.DB.Analysis
     public class AnalysisDisplayColoredSurfaceSettings
     {
         public bool ShowGridLines { get; set; }
-        public bool ShowContourLines { get; set; }
     }
-
-    public enum AnalysisDisplayStyleColorSettingsType { GradientColor, SolidColorRanges }
 
     public class AnalysisDisplayColorSettings
     {
-        private IList<AnalysisDisplayColorEntry> entries = new List<AnalysisDisplayColorEntry>();
         public Color MinColor { get; set; } = new Color(0, 0, 255);
         public Color MaxColor { get; set; } = new Color(255, 0, 0);
-        public AnalysisDisplayStyleColorSettingsType ColorSettingsType { get; set; }
-        public void SetIntermediateColors(IList<AnalysisDisplayColorEntry> map) { entries = map.ToList(); }
-        public IList<AnalysisDisplayColorEntry> GetIntermediateColors() => entries.ToList();
+        /// <summary>Nothing is rendered here, so the colours between the two ends are not kept.</summary>
+        public void SetIntermediateColors(IList<AnalysisDisplayColorEntry> map) { }
     }
 
     public class AnalysisDisplayColorEntry
@@ -183,15 +172,11 @@ namespace Autodesk.Revit.DB.Analysis
     public class AnalysisDisplayLegendSettings
     {
         public bool ShowLegend { get; set; } = true;
-        public bool ShowUnits { get; set; } = true;
-        public bool ShowDataDescription { get; set; } = true;
         public int NumberOfSteps { get; set; } = 10;
     }
 
     public class AnalysisDisplayStyle : Element
     {
-        internal AnalysisDisplayColoredSurfaceSettings surface = new AnalysisDisplayColoredSurfaceSettings();
-        internal AnalysisDisplayColorSettings colors = new AnalysisDisplayColorSettings();
         internal AnalysisDisplayLegendSettings legend = new AnalysisDisplayLegendSettings();
 
         public static AnalysisDisplayStyle CreateAnalysisDisplayStyle(Document document, string name, AnalysisDisplayColoredSurfaceSettings surfaceSettings,
@@ -199,18 +184,16 @@ namespace Autodesk.Revit.DB.Analysis
         {
             document.RequireTransaction();
             if (!IsNameUnique(document, name, null)) throw new Exceptions.ArgumentException("An analysis display style of that name exists.");
-            var style = document.Add(new AnalysisDisplayStyle { surface = surfaceSettings, colors = colorSettings, legend = legendSettings });
+            var style = document.Add(new AnalysisDisplayStyle { legend = legendSettings });
             style.Category = Categories.Get(BuiltInCategory.OST_AnalysisDisplayStyle);
             style.Name = name;
             return style;
         }
 
-        public static bool IsNameUnique(Document document, string name, AnalysisDisplayStyle excluded) =>
+        private static bool IsNameUnique(Document document, string name, AnalysisDisplayStyle excluded) =>
             !document.AllElements.OfType<AnalysisDisplayStyle>().Any(s => s != excluded && s.Name == name);
 
         public AnalysisDisplayLegendSettings GetLegendSettings() => legend;
-        public AnalysisDisplayColorSettings GetColorSettings() => colors;
-        public AnalysisDisplayColoredSurfaceSettings GetColoredSurfaceSettings() => surface;
     }
 }
 

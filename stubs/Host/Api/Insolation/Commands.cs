@@ -18,8 +18,6 @@ namespace Autodesk.Revit.UI
 
         public string Name { get; }
         internal PostableCommand? Postable { get; }
-        public bool CanHaveBinding => true;
-
         public static RevitCommandId LookupPostableCommandId(PostableCommand command) => new RevitCommandId(command.ToString(), command);
 
         public static RevitCommandId LookupCommandId(string name)

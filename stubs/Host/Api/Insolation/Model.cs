@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public enum BuiltInParameterGroup { INVALID = -1, PG_GRAPHICS = -5000100, PG_DATA = -5000000 }
+    public enum BuiltInParameterGroup { INVALID = -1, PG_GRAPHICS = -5000100 }
     public enum ParameterType { Invalid, Text, Integer, Number, Length, Area, YesNo }
     public enum DisplayUnit { IMPERIAL = 1, METRIC = 2 }
     public enum MassDisplayTemporaryOverrideType { None, ShowMassFormAndFloors, ShowMassByViewSettings }
@@ -21,16 +21,9 @@ namespace Autodesk.Revit.DB
 
     public class ExternalDefinition : Definition
     {
-        internal ExternalDefinition(string name, ParameterType type, bool visible, DefinitionGroup group) : base(name)
-        {
-            ParameterType = type;
-            Visible = visible;
-            OwnerGroup = group;
-        }
+        internal ExternalDefinition(string name, ParameterType type) : base(name) { ParameterType = type; }
 
         public ParameterType ParameterType { get; }
-        public bool Visible { get; }
-        public DefinitionGroup OwnerGroup { get; }
 
         internal StorageType StorageType =>
             ParameterType == ParameterType.Text ? StorageType.String
@@ -64,7 +57,7 @@ namespace Autodesk.Revit.DB
                 else if (f[0] == "PARAM")
                 {
                     var g = Groups[f[4]] ?? Groups.Add(f[4]);
-                    g.Definitions.Add(new ExternalDefinition(f[1], (ParameterType)Enum.Parse(typeof(ParameterType), f[2]), bool.Parse(f[3]), g));
+                    g.Definitions.Add(new ExternalDefinition(f[1], (ParameterType)Enum.Parse(typeof(ParameterType), f[2])));
                 }
             }
         }
@@ -126,7 +119,7 @@ namespace Autodesk.Revit.DB
         {
             if (this[options.Name] != null) throw new Exceptions.ArgumentException("A parameter of that name exists in the group.");
             file.Append(string.Join("\t", "PARAM", options.Name, options.Type, options.Visible, group.Name));
-            return Add(new ExternalDefinition(options.Name, options.Type, options.Visible, group));
+            return Add(new ExternalDefinition(options.Name, options.Type));
         }
 
         internal ExternalDefinition Add(ExternalDefinition d)
@@ -198,9 +191,6 @@ namespace Autodesk.Revit.DB
         internal ProjectPosition(double angle) { Angle = angle; }
         /// <summary>The angle from project north to true north (radians).</summary>
         public double Angle { get; }
-        public double EastWest => 0;
-        public double NorthSouth => 0;
-        public double Elevation => 0;
     }
 
     public class ProjectLocation
@@ -355,7 +345,6 @@ namespace Autodesk.Revit.DB
         internal GeometryInstance(GeometryElement symbol, Transform transform) { SymbolGeometry = symbol; Transform = transform; }
         public GeometryElement SymbolGeometry { get; }
         public Transform Transform { get; }
-        public GeometryElement GetInstanceGeometry() => SymbolGeometry;
     }
 
     public class Edge : GeometryObject
@@ -371,10 +360,7 @@ namespace Autodesk.Revit.DB
         private readonly List<Edge> edges;
         internal EdgeArray(IEnumerable<Edge> edges) { this.edges = edges.ToList(); }
         public int Size => edges.Count;
-        public bool IsEmpty => edges.Count == 0;
         public Edge get_Item(int index) => edges[index];
-        [System.Runtime.CompilerServices.IndexerName("ItemOf")]
-        public Edge this[int index] => edges[index];
         public IEnumerator GetEnumerator() => edges.GetEnumerator();
     }
 
@@ -383,9 +369,6 @@ namespace Autodesk.Revit.DB
         private readonly List<EdgeArray> loops;
         internal EdgeArrayArray(IEnumerable<EdgeArray> loops) { this.loops = loops.ToList(); }
         public int Size => loops.Count;
-        public bool IsEmpty => loops.Count == 0;
-        public EdgeArray get_Item(int index) => loops[index];
-        [System.Runtime.CompilerServices.IndexerName("ItemOf")]
         public EdgeArray this[int index] => loops[index];
         public IEnumerator GetEnumerator() => loops.GetEnumerator();
     }
@@ -429,8 +412,7 @@ namespace Autodesk.Revit.DB
     }
 
     public class Panel : FamilyInstance { }
-    public class GenericForm : Element { }
-    public class Form : GenericForm { }
+    public class Form : Element { }
 
     public class GridNode
     {
@@ -456,19 +438,17 @@ namespace Autodesk.Revit.DB
 
     public class FamilyTypeSet : IEnumerable
     {
-        internal readonly List<string> names = new List<string>();
-        public int Size => names.Count;
-        public IEnumerator GetEnumerator() => names.GetEnumerator();
+        public int Size => 0;
+        public IEnumerator GetEnumerator() => new object[0].GetEnumerator();
     }
 
-    /// <summary>A family document's parameters and types (no family document is opened here).</summary>
+    /// <summary>A family document's parameters and types; no family document is ever opened here (Document.EditFamily refuses).</summary>
     public class FamilyManager
     {
-        private readonly Dictionary<string, FamilyParameter> parameters = new Dictionary<string, FamilyParameter>();
         public FamilyTypeSet Types { get; } = new FamilyTypeSet();
-        public FamilyParameter get_Parameter(string name) { FamilyParameter p; return parameters.TryGetValue(name, out p) ? p : null; }
-        public FamilyParameter AddParameter(string name, BuiltInParameterGroup group, ParameterType type, bool isInstance) => parameters[name] = new FamilyParameter(name);
-        public void NewType(string name) => Types.names.Add(name);
+        public FamilyParameter get_Parameter(string name) => null;
+        public FamilyParameter AddParameter(string name, BuiltInParameterGroup group, ParameterType type, bool isInstance) => null;
+        public void NewType(string name) { }
         public void AssociateElementParameterToFamilyParameter(Parameter elementParameter, FamilyParameter familyParameter) { }
         public void Set(FamilyParameter parameter, double value) { }
         public void Set(FamilyParameter parameter, string value) { }

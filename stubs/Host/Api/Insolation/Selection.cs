@@ -26,12 +26,11 @@ namespace Autodesk.Revit.UI.Selection
 
         private static readonly string[] FaceNames = { "top", "bottom", "south", "north", "east", "west" };
         private readonly Document document;
-        private List<ElementId> selected = new List<ElementId>();
 
         internal Selection(Document document) { this.document = document; }
 
-        public ICollection<ElementId> GetElementIds() => selected.ToList();
-        public void SetElementIds(ICollection<ElementId> ids) { selected = ids.ToList(); }
+        /// <summary>Selecting only highlights here, and there is no view to highlight in.</summary>
+        public void SetElementIds(ICollection<ElementId> ids) { }
 
         public IList<Reference> PickObjects(ObjectType type, ISelectionFilter filter, string prompt) => PickObjects(type, filter, prompt, new List<Reference>());
 
