@@ -61,34 +61,20 @@ namespace AutoDataGrid.ViewModels
         }
 
         public DataGridViewModel(IEnumerable<RowViewModel> records, ResourceManager manager = null, bool isRoot = true)
-            : this(manager)
-        {
-            _canSaveLoad = isRoot;
-            AddRecords(records);
-        }
+            : this(records, (Type)null, (IEnumerable<ColumnViewModel>)null, manager, isRoot)
+        { }
 
         public DataGridViewModel(IEnumerable objects, ResourceManager manager = null, BindingFlags flags = DefaultFlags, bool reference = true, bool isRoot = true)
-            : this(manager)
-        {
-            _canSaveLoad = isRoot;
-            AddObjects(objects, null, flags, reference);
-        }
+            : this(objects, (Type)null, (IEnumerable<ColumnViewModel>)null, manager, flags, reference, isRoot)
+        { }
 
         public DataGridViewModel(IEnumerable<RowViewModel> records, IEnumerable<ColumnViewModel> columns, ResourceManager manager = null, bool isRoot = true)
-            : this(manager)
-        {
-            _canSaveLoad = isRoot;
-            SetColumns(columns);
-            AddRecords(records);
-        }
+            : this(records, (Type)null, columns, manager, isRoot)
+        { }
 
         public DataGridViewModel(IEnumerable objects, Type type, ResourceManager manager = null, BindingFlags flags = DefaultFlags, bool reference = true, bool isRoot = true)
-            : this(manager)
-        {
-            _canSaveLoad = isRoot;
-            _selectedType = type;
-            AddObjects(objects, null, flags, reference);
-        }
+            : this(objects, type, (IEnumerable<ColumnViewModel>)null, manager, flags, reference, isRoot)
+        { }
 
         public DataGridViewModel(IEnumerable<RowViewModel> records, Type type, IEnumerable<ColumnViewModel> columns, ResourceManager manager = null, bool isRoot = true)
             : this(manager)
@@ -530,7 +516,6 @@ namespace AutoDataGrid.ViewModels
         /// <summary>Fits a row just added to the columns and selects it.</summary>
         protected void AfterRowAdd(RowViewModel row, BindingFlags flags)
         {
-            if (row.Parent == null) row.Parent = this;
             ParseRecord(row, _columns);
             row.Enabled = Enabled;
             SelectedRecord = row;

@@ -1,4 +1,4 @@
-using System.Globalization;
+using AutoDataGrid.Converters;
 using AutoDataGrid.Resources;
 
 namespace AutoDataGrid.ViewModels
@@ -11,7 +11,7 @@ namespace AutoDataGrid.ViewModels
     {
         public string this[string key]
         {
-            get { return key == null ? null : Texts.ResourceManager.GetString(key, CultureInfo.CurrentUICulture) ?? key; }
+            get { return DisplayNameConverter.GetDisplayName(key, Texts.ResourceManager); }
         }
     }
 }
