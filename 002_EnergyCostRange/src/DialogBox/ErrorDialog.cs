@@ -11,7 +11,7 @@ namespace EnergyCostRange.DialogBox
     {
         private Label lblMessage;
 
-        private Button btnClose;
+        public Button btnClose;
 
         public ErrorDialog(string title, string message)
         {
