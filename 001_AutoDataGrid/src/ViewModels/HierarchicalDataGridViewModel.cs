@@ -137,26 +137,26 @@ namespace AutoDataGrid.ViewModels
 
 		public override RowViewModel NewRowViewModel(object obj, BindingFlags flags, bool orderFromBase = true)
 		{
-			var row = new HierarchicalRowViewModel(obj, null, null, this, flags, null, orderFromBase);
+			var row = new HierarchicalRowViewModel(obj, null, null, this, flags, _itemsColumns, orderFromBase);
 			return row;
 		}
 		public override RowViewModel NewRowViewModel(object obj, IEnumerable<string> columns, BindingFlags flags)
 		{
-			var row = new HierarchicalRowViewModel(obj, null, columns, null, this, flags, null);
+			var row = new HierarchicalRowViewModel(obj, null, columns, null, this, flags, _itemsColumns);
 			return row;
 		}
 
 		public virtual HierarchicalRowViewModel NewRowViewModel(object obj, HierarchicalRowViewModel parentRow,
 		                                                        string collection, BindingFlags flags, bool orderFromBase = true)
 		{
-			var row = new HierarchicalRowViewModel(obj, parentRow, collection, this, flags, null, orderFromBase);
+			var row = new HierarchicalRowViewModel(obj, parentRow, collection, this, flags, _itemsColumns, orderFromBase);
 			return row;
 		}
 		public virtual HierarchicalRowViewModel NewRowViewModel(object obj, HierarchicalRowViewModel parentRow,
 		                                                        IEnumerable<string> columns, string collection,
 		                                                        BindingFlags flags)
 		{
-			var row = new HierarchicalRowViewModel(obj, parentRow, columns, collection, this, flags, null);
+			var row = new HierarchicalRowViewModel(obj, parentRow, columns, collection, this, flags, _itemsColumns);
 			return row;
 		}
 
