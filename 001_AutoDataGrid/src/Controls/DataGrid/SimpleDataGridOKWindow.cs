@@ -45,11 +45,15 @@ namespace AutoDataGrid.Controls.DataGrid
             foreach (var column in grid.Columns.Where(item => item.Visibility && item.ColumnType != ColumnType.ExpanderColumn))
             {
                 bool nameColumn = column.ColumnType == ColumnType.ObjectNameColumn;
+                // A cell its row locks (a read-only property, a unit setting) cannot be edited.
+                var cellStyle = new Style(typeof(DataGridCell));
+                cellStyle.Setters.Add(new Setter(UIElement.IsEnabledProperty, new Binding("[" + column.Name + "].Enabled")));
                 _grid.Columns.Add(new DataGridTextColumn
                 {
                     Header = column.DisplayName ?? column.Name,
                     Binding = new Binding(nameColumn ? column.Name : "[" + column.Name + "].ValueBoxed"),
-                    IsReadOnly = nameColumn || !column.Enabled || !grid.Enabled
+                    IsReadOnly = nameColumn || !column.Enabled || !grid.Enabled,
+                    CellStyle = nameColumn ? null : cellStyle
                 });
             }
         }
