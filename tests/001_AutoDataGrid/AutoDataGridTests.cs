@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Threading;
 using System.Windows.Input;
 using AutoDataGrid.ExampleData;
@@ -183,6 +184,12 @@ namespace AutoDataGrid.Tests
 
         public class Translated : BaseViewModelWithTranslatorSingletonPlain { }
 
+        public class NamesByCulture : ResourceManager
+        {
+            public override string GetString(string name) => GetString(name, null);
+            public override string GetString(string name, CultureInfo culture) => (culture ?? CultureInfo.CurrentUICulture).Name + " " + name;
+        }
+
         [Fact]
         public void LanguageSwitchSetsTheCultureAndRefreshesTranslatedViewModels()
         {
@@ -193,11 +200,18 @@ namespace AutoDataGrid.Tests
                 var translated = new Translated();
                 var raised = new List<string>();
                 translated.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+                var grid = new DataGridViewModel(new RowViewModel[0], new[]
+                {
+                    new ColumnViewModel("Width"),
+                    new ColumnViewModel("Depth") { Unit = "mm", DisplayName = "Depth (mm)" }
+                }, new NamesByCulture());
 
                 selector.SelectedLanguage = new CultureInfo("ru-RU");
 
                 Assert.Equal("ru-RU", Thread.CurrentThread.CurrentUICulture.Name);
                 Assert.Contains("Translator", raised);
+                Assert.Equal("ru-RU Width", grid.Columns["Width"].DisplayName);
+                Assert.Equal("ru-RU Depth (mm)", grid.Columns["Depth"].DisplayName);
                 Assert.Equal(Texts.Tab, translated.Translator["Tab"]);
                 Assert.Equal("NoSuchText", translated.Translator["NoSuchText"]);
             }

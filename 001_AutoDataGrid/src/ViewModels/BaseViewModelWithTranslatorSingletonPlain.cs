@@ -50,13 +50,20 @@ namespace AutoDataGrid.ViewModels
         #region Translation
         /// <summary>
         /// Does not call the base; it raises Translator changed on every registered instance,
-        /// including this one.
+        /// including this one. Registered view models of other kinds (grids) are retranslated.
         /// </summary>
         public override void OnTranslationChange()
         {
             foreach (var translatorViewModel in _translatorViewModels)
             {
-                translatorViewModel.OnPropertyChanged("Translator");
+                if (translatorViewModel is BaseViewModelWithTranslatorSingletonPlain)
+                {
+                    translatorViewModel.OnPropertyChanged("Translator");
+                }
+                else
+                {
+                    translatorViewModel.OnTranslationChange();
+                }
             }
         }
         #endregion

@@ -58,6 +58,8 @@ namespace AutoDataGrid.ViewModels
             _moveUpRecordCommand = new CommandHelper(obj => MoveUpRecord(), obj => CanMoveUpRecord);
             _moveDownRecordCommand = new CommandHelper(obj => MoveDownRecord(), obj => CanMoveDownRecord);
             _sortCommand = new CommandHelper(obj => ChangeOrder(obj as string), null);
+            // A language switch reaches the grid through the translators' list.
+            BaseViewModelWithTranslatorSingletonPlain.TranslatorViewModels.Add(this);
         }
 
         public DataGridViewModel(IEnumerable<RowViewModel> records, ResourceManager manager = null, bool isRoot = true)
@@ -378,6 +380,45 @@ namespace AutoDataGrid.ViewModels
         public override void ChangeDisplayName()
         {
             DisplayName = DisplayNameConverter.GetDisplayName(_name, Manager);
+        }
+
+        /// <summary>
+        /// After a language switch: the columns whose names the resources hold are named again (a
+        /// unit shown after the name stays), then the rows and their cells, which read the columns.
+        /// </summary>
+        public override void OnTranslationChange()
+        {
+            foreach (var column in _columns)
+            {
+                string translated = DisplayNameConverter.GetManagedDisplayName(column.Name, Manager);
+                if (translated == null) continue;
+                // The unit HideParameterUnits put after the name, with the spaces before it.
+                string shown = column.DisplayName ?? string.Empty;
+                string unitText = "(" + column.Unit + ")";
+                bool unitShown = column.Unit != null && shown.EndsWith(unitText);
+                column.DisplayName = translated + (unitShown ? shown.Substring(shown.Remove(shown.Length - unitText.Length).TrimEnd().Length) : string.Empty);
+            }
+            foreach (var row in _items)
+            {
+                TranslateRow(row);
+            }
+            base.OnTranslationChange();
+        }
+
+        protected static void TranslateRow(RowViewModel row)
+        {
+            row.OnTranslationChange();
+            foreach (var parameter in row.Parameters.Values)
+            {
+                parameter.OnTranslationChange();
+            }
+            if (row is HierarchicalRowViewModel hRow && hRow.Items != null)
+            {
+                foreach (var child in hRow.Items)
+                {
+                    TranslateRow(child);
+                }
+            }
         }
 
         public string GetDisplayName(string name)
