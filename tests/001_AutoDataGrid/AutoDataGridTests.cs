@@ -49,6 +49,19 @@ namespace AutoDataGrid.Tests
         }
 
         [Fact]
+        public void TypeAndValueOfACellAreKeptInTheBaseUnit()
+        {
+            var cell = new ParameterUnitValueViewModel(null, "Angle", 2, 0.0);
+            cell.UnitChange = "°";
+            cell.Value = 10;
+
+            var kept = cell.TypeValue;
+            var read = new ParameterUnitValueViewModel(null, "Angle", kept.Item1, kept.Item2);
+            read.UnitChange = "°";
+            Assert.Equal(10, read.Value, 9);
+        }
+
+        [Fact]
         public void CellOutOfRangeReportsItsErrorWithTheRowName()
         {
             var cell = new ParameterDoubleViewModel(null, "Width", 5, 0, 3);

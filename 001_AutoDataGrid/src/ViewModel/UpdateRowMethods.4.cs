@@ -33,14 +33,14 @@ namespace AutoDataGrid.ViewModel
             if (value is TypeValue || value is SerializableTuple<int, double> || value is Tuple<int, double>)
             {
                 innerParameter.UnitType = (int)value.Item1;
-                innerParameter.Value = (double)value.Item2;
+                innerParameter.ValueInner = (double)value.Item2;
             }
             else if (value is TypeValueRange || value is SerializableTuple<int, double, double, double> || value is Tuple<int, double, double, double>)
             {
                 innerParameter.UnitType = (int)value.Item1;
-                innerParameter.Value = (double)value.Item2;
-                innerParameter.MinValue = (double)value.Item3;
-                innerParameter.MaxValue = (double)value.Item4;
+                innerParameter.ValueInner = (double)value.Item2;
+                innerParameter.MinValueInner = (double)value.Item3;
+                innerParameter.MaxValueInner = (double)value.Item4;
             }
             else
             {

@@ -376,7 +376,7 @@ namespace AutoDataGrid.ViewModels
 
         public TypeValue TypeValue
         {
-            get { return new TypeValue(_unitType, Value); } 
+            get { return new TypeValue(_unitType, ValueInner); } 
             set 
             { 
                 // UnitType resets the unit to the type's base unit, so the value here is taken in
@@ -400,7 +400,7 @@ namespace AutoDataGrid.ViewModels
         {
             get
             {
-                return new TypeValueRange(_unitType, Value, MinValue, MaxValue);
+                return new TypeValueRange(_unitType, ValueInner, MinValueInner, MaxValueInner);
             }
 
             set
