@@ -19,14 +19,7 @@ namespace AutoDataGrid.Converters
         public static string GetManagedDisplayName(string name, ResourceManager manager)
         {
             if (string.IsNullOrEmpty(name)) return null;
-            try
-            {
-                return (manager ?? Texts.ResourceManager).GetString(name);
-            }
-            catch (MissingManifestResourceException)
-            {
-                return null;
-            }
+            return (manager ?? Texts.ResourceManager).GetString(name);
         }
     }
 }

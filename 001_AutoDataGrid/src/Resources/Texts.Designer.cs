@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Resources;
 
 namespace AutoDataGrid.Resources
@@ -20,28 +19,25 @@ namespace AutoDataGrid.Resources
             }
         }
 
-        /// <summary>Culture of the lookups; null follows the thread's UI culture.</summary>
-        public static CultureInfo Culture { get; set; }
-
-        public static string AllFiles => ResourceManager.GetString("AllFiles", Culture);
-        public static string BrowseFiles => ResourceManager.GetString("BrowseFiles", Culture);
-        public static string BrowseFilesDescription => ResourceManager.GetString("BrowseFilesDescription", Culture);
-        public static string ConfirmReplaceFile => ResourceManager.GetString("ConfirmReplaceFile", Culture);
-        public static string CurrentFileType => ResourceManager.GetString("CurrentFileType", Culture);
-        public static string ForceBaseUnit => ResourceManager.GetString("ForceBaseUnit", Culture);
-        public static string OrderAscending => ResourceManager.GetString("OrderAscending", Culture);
-        public static string OrderDescending => ResourceManager.GetString("OrderDescending", Culture);
-        public static string ParametersCategory => ResourceManager.GetString("ParametersCategory", Culture);
-        public static string RefreshContent => ResourceManager.GetString("RefreshContent", Culture);
-        public static string RefreshContentDescription => ResourceManager.GetString("RefreshContentDescription", Culture);
-        public static string Show => ResourceManager.GetString("Show", Culture);
-        public static string ShowRelatedItems => ResourceManager.GetString("ShowRelatedItems", Culture);
-        public static string SwitchParametersGroupVisibility => ResourceManager.GetString("SwitchParametersGroupVisibility", Culture);
-        public static string Tab => ResourceManager.GetString("Tab", Culture);
-        public static string This => ResourceManager.GetString("This", Culture);
-        public static string Warning => ResourceManager.GetString("Warning", Culture);
-        public static string ValueOutOfRange => ResourceManager.GetString("ValueOutOfRange", Culture);
-        public static string FileNotFound => ResourceManager.GetString("FileNotFound", Culture);
-        public static string UnitNotAvailable => ResourceManager.GetString("UnitNotAvailable", Culture);
+        public static string AllFiles => ResourceManager.GetString("AllFiles");
+        public static string BrowseFiles => ResourceManager.GetString("BrowseFiles");
+        public static string BrowseFilesDescription => ResourceManager.GetString("BrowseFilesDescription");
+        public static string ConfirmReplaceFile => ResourceManager.GetString("ConfirmReplaceFile");
+        public static string CurrentFileType => ResourceManager.GetString("CurrentFileType");
+        public static string ForceBaseUnit => ResourceManager.GetString("ForceBaseUnit");
+        public static string OrderAscending => ResourceManager.GetString("OrderAscending");
+        public static string OrderDescending => ResourceManager.GetString("OrderDescending");
+        public static string ParametersCategory => ResourceManager.GetString("ParametersCategory");
+        public static string RefreshContent => ResourceManager.GetString("RefreshContent");
+        public static string RefreshContentDescription => ResourceManager.GetString("RefreshContentDescription");
+        public static string Show => ResourceManager.GetString("Show");
+        public static string ShowRelatedItems => ResourceManager.GetString("ShowRelatedItems");
+        public static string SwitchParametersGroupVisibility => ResourceManager.GetString("SwitchParametersGroupVisibility");
+        public static string Tab => ResourceManager.GetString("Tab");
+        public static string This => ResourceManager.GetString("This");
+        public static string Warning => ResourceManager.GetString("Warning");
+        public static string ValueOutOfRange => ResourceManager.GetString("ValueOutOfRange");
+        public static string FileNotFound => ResourceManager.GetString("FileNotFound");
+        public static string UnitNotAvailable => ResourceManager.GetString("UnitNotAvailable");
     }
 }

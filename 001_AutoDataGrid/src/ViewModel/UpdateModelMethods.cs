@@ -473,8 +473,6 @@ namespace AutoDataGrid.ViewModel
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<string, double>, IEnumerable<string>>)
             {
-                // The same view model member as for UnitValueVariants is written here, so that
-                // member's type must be assignable to the plain SerializableTuple shape.
                 property.SetValue(model, NamedVariants(typeof(UnitValueVariants), (parameter as ParameterUnitValueVariantsViewModel).UnitValueVariants));
             }
             else if (propertyValue is SerializableTuple<SerializableTuple<string, double>, IEnumerable<string>, double, double>)

@@ -136,9 +136,9 @@ namespace AutoDataGrid.ViewModels
         {
             get
             {
-                // Splitting on both marks strips any order mark already in the display name; without
-                // a display name the name is used.
-                var data = (_displayName ?? _name ?? string.Empty).Split(new string[] { Texts.OrderAscending, Texts.OrderDescending }, StringSplitOptions.None);
+                // Splitting on both marks strips any order mark already in the display name; the
+                // display name must not be null here.
+                var data = _displayName.Split(new string[] { Texts.OrderAscending, Texts.OrderDescending }, StringSplitOptions.None);
                 // The current mark and the step are appended, the step only when it is not zero.
                 // Example: "Speed", Ascending, step 2 gives "Speed" + ascending mark + "2".
                 return data[0] + this.OrderMark + ((this.SortStep == 0) ? string.Empty : this.SortStep.ToString());

@@ -35,7 +35,6 @@ namespace AutoDataGrid.ViewModels
         protected ResourceManager _manager;
         protected Type _selectedType;
         protected string _firstColumnName;
-        protected string _tableName;
         protected double _visualScale = 1;
         protected double _maxRowHeight = 300;
         protected bool _canAdd = true;
@@ -226,11 +225,6 @@ namespace AutoDataGrid.ViewModels
             }
         }
 
-        public string TableName
-        {
-            get { return _tableName; }
-        }
-
         public double VisualScale
         {
             get { return _visualScale; }
@@ -327,12 +321,6 @@ namespace AutoDataGrid.ViewModels
         public static string DefaultFileExtension
         {
             get { return "adg"; }
-        }
-
-        /// <summary>Whether every hierarchical row is expanded.</summary>
-        public bool AllExpanded
-        {
-            get { return _items.OfType<HierarchicalRowViewModel>().All(item => item.IsExpanded); }
         }
 
         public CommandHelper AddRecordCommand { get { return _addRecordCommand; } }
@@ -447,10 +435,12 @@ namespace AutoDataGrid.ViewModels
             }
         }
 
-        /// <summary>Raised when a hierarchical row is expanded or collapsed.</summary>
+        /// <summary>
+        /// Called when a hierarchical row is expanded or collapsed; the grid keeps no expansion
+        /// state of its own.
+        /// </summary>
         public void CheckExpanded()
         {
-            OnPropertyChanged("AllExpanded");
         }
 
         /// <summary>
@@ -773,17 +763,16 @@ namespace AutoDataGrid.ViewModels
             }
             column.ChangeOrder();
             column.SortColumnName = null;
+            _order = column.Order;
             Sort(columnName);
         }
 
         /// <summary>
-        /// Sorts the rows by the column in its current order (rows keep their order when it is
-        /// none). Child rows shown in the grid stay after their parent rows.
+        /// Sorts the rows by the column in the grid's current order (rows keep their order when it
+        /// is none). Child rows shown in the grid stay after their parent rows.
         /// </summary>
         public virtual void Sort(string columnName)
         {
-            ColumnViewModel column = _columns[columnName];
-            _order = column != null ? column.Order : Order.None;
             if (_order == Order.None) return;
             foreach (var row in _items)
             {
@@ -895,9 +884,7 @@ namespace AutoDataGrid.ViewModels
         /// <summary>Names the grid after its table file.</summary>
         public void SetTableName(string fileName)
         {
-            _tableName = fileName;
             Name = Path.GetFileNameWithoutExtension(fileName);
-            OnPropertyChanged("TableName");
         }
 
         #endregion

@@ -306,10 +306,10 @@ namespace AutoDataGrid.ViewModels
 
 		public override void Sort(string columnName)
 		{
-			base.Sort(columnName);
-
 			foreach(var item in Items.OfType<HierarchicalRowViewModel>())
 				item.Sort(columnName, _order);
+
+			base.Sort(columnName);
 		}
 
 		#region Rows Manage

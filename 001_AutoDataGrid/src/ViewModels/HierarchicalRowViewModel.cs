@@ -421,7 +421,7 @@ namespace AutoDataGrid.ViewModels
             OnPropertyChanged("HasContent");
         }
 
-        public void RefreshItems(BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.GetField)
+        public void RefreshItems()
         {
             // Child rows are rebuilt from the model's collections they were made from.
             var itemsNames = _items.Select(item => item.Collection).Where(item => item != null).Distinct().ToList();
@@ -434,7 +434,7 @@ namespace AutoDataGrid.ViewModels
                 {
                     foreach (var item in values)
                     {
-                        HierarchicalRowViewModel row = new HierarchicalRowViewModel(item, this, name, _parent, flags, itemsNames);
+                        HierarchicalRowViewModel row = new HierarchicalRowViewModel(item, this, name, _parent, itemsNames: itemsNames);
                         _parent.ParseRecord(row, _parent.Columns);
                         _items.Add(row);
                     }

@@ -51,7 +51,7 @@ namespace AutoDataGrid.ViewModels
                 {
                     // Column settings file is keyed by parameter name and element type name, so
                     // the same name with another type gets its own settings.
-                    string fileName = Name + "." + _type?.Name + "." + DataGridViewModel.DefaultFileExtension + ".settings";
+                    string fileName = Name + "." + _type.Name + "." + DataGridViewModel.DefaultFileExtension + ".settings";
                     // When Copy is set the grid edits a copy of the items rather than the live
                     // sequence.
                     var items = Copy ? CollectionCopy(Value) : Value;

@@ -42,12 +42,6 @@ namespace AutoDataGrid.ViewModels
             set { _changeContentCommand = value; }
         }
 
-        /// <summary>Whether the view offers to clear the content.</summary>
-        public bool IsRemovable
-        {
-            get { return _isRemovable; }
-        }
-
         public string ButtonName
         {
             get

@@ -14,7 +14,7 @@ namespace AutoDataGrid.ViewModels
     public static class PropertyValidation
     {
         /// <summary>Error when value lies outside [min; max]; limits (if any) ends the text.</summary>
-        public static string ValidateComparable<T>(T value, T min, T max, string name, string limits) where T : IComparable<T>
+        private static string ValidateComparable<T>(T value, T min, T max, string name, string limits) where T : IComparable<T>
         {
             if (value.CompareTo(min) < 0 || value.CompareTo(max) > 0)
             {
