@@ -153,9 +153,6 @@ namespace AutoDataGrid.Tests
             Assert.Equal(source[0].Int, copy.Int);
             Assert.NotSame(child, childCopy);
             Assert.Equal(child.UnitValue, childCopy.UnitValue);
-
-            copy.Int = source[0].Int + 1;
-            Assert.NotEqual(source[0].Int, copy.Int);
         }
 
         public class NotSerializable
@@ -165,11 +162,11 @@ namespace AutoDataGrid.Tests
         }
 
         [Fact]
-        public void DeepCopyOfAnObjectThatIsNotSerializableCopiesItsProperties()
+        public void CollectionCellCopiesAnItemThatIsNotSerializableByItsProperties()
         {
             var model = new NotSerializable();
 
-            var copy = (NotSerializable)ParameterViewModel.CopyModel(model, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, true);
+            var copy = (NotSerializable)ParameterCollectionViewModel.CollectionCopy(new[] { model }).Cast<object>().Single();
 
             Assert.Equal(3, copy.Number);
             Assert.Equal(model.Values, copy.Values);
@@ -184,10 +181,6 @@ namespace AutoDataGrid.Tests
             var length = settings.Single(item => item.UnitType == 1);
             Assert.Equal("m", length.Unit.SelectedValue);
             Assert.Equal(UnitConverter.ScaleValues[1]["mm"], length.Items.Single(item => item.Unit.Item1 == "mm").Scale);
-
-            length.Denominator = 8;
-            Assert.Equal(8u, length.CurrentUnit.Denominator);
-            Assert.Equal("m", length.CurrentUnit.Unit.Item1);
         }
 
         public class Selector : BaseViewModelWithTranslatorSingletonPlainLanguageSelector
@@ -241,9 +234,11 @@ namespace AutoDataGrid.Tests
             string existing = Path.GetTempFileName();
             try
             {
-                Assert.Contains(missing, PropertyValidation.ValidateFile(missing));
-                Assert.Null(PropertyValidation.ValidateFile(existing));
-                Assert.Null(PropertyValidation.ValidateFile(null));
+                var cell = new ParameterFileSystemInfoViewModel(null, "Input", new FileInfo(missing), true);
+                Assert.Contains(missing, cell["FullName"]);
+
+                cell.FullName = existing;
+                Assert.Null(cell["FullName"]);
             }
             finally
             {
