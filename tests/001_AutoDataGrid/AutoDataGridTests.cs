@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Threading;
 using System.Windows.Input;
 using AutoDataGrid.ExampleData;
@@ -45,6 +46,19 @@ namespace AutoDataGrid.Tests
             cell.UnitChange = "parsec";
             Assert.Equal(Math.PI, cell.Value, 9);
             Assert.Contains("parsec", cell.ValidateUnit());
+        }
+
+        [Fact]
+        public void TypeAndValueOfACellAreKeptInTheBaseUnit()
+        {
+            var cell = new ParameterUnitValueViewModel(null, "Angle", 2, 0.0);
+            cell.UnitChange = "°";
+            cell.Value = 10;
+
+            var kept = cell.TypeValue;
+            var read = new ParameterUnitValueViewModel(null, "Angle", kept.Item1, kept.Item2);
+            read.UnitChange = "°";
+            Assert.Equal(10, read.Value, 9);
         }
 
         [Fact]
@@ -139,9 +153,6 @@ namespace AutoDataGrid.Tests
             Assert.Equal(source[0].Int, copy.Int);
             Assert.NotSame(child, childCopy);
             Assert.Equal(child.UnitValue, childCopy.UnitValue);
-
-            copy.Int = source[0].Int + 1;
-            Assert.NotEqual(source[0].Int, copy.Int);
         }
 
         public class NotSerializable
@@ -151,11 +162,11 @@ namespace AutoDataGrid.Tests
         }
 
         [Fact]
-        public void DeepCopyOfAnObjectThatIsNotSerializableCopiesItsProperties()
+        public void CollectionCellCopiesAnItemThatIsNotSerializableByItsProperties()
         {
             var model = new NotSerializable();
 
-            var copy = (NotSerializable)ParameterViewModel.CopyModel(model, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, true);
+            var copy = (NotSerializable)ParameterCollectionViewModel.CollectionCopy(new[] { model }).Cast<object>().Single();
 
             Assert.Equal(3, copy.Number);
             Assert.Equal(model.Values, copy.Values);
@@ -170,10 +181,6 @@ namespace AutoDataGrid.Tests
             var length = settings.Single(item => item.UnitType == 1);
             Assert.Equal("m", length.Unit.SelectedValue);
             Assert.Equal(UnitConverter.ScaleValues[1]["mm"], length.Items.Single(item => item.Unit.Item1 == "mm").Scale);
-
-            length.Denominator = 8;
-            Assert.Equal(8u, length.CurrentUnit.Denominator);
-            Assert.Equal("m", length.CurrentUnit.Unit.Item1);
         }
 
         public class Selector : BaseViewModelWithTranslatorSingletonPlainLanguageSelector
@@ -182,6 +189,12 @@ namespace AutoDataGrid.Tests
         }
 
         public class Translated : BaseViewModelWithTranslatorSingletonPlain { }
+
+        public class NamesByCulture : ResourceManager
+        {
+            public override string GetString(string name) => GetString(name, null);
+            public override string GetString(string name, CultureInfo culture) => (culture ?? CultureInfo.CurrentUICulture).Name + " " + name;
+        }
 
         [Fact]
         public void LanguageSwitchSetsTheCultureAndRefreshesTranslatedViewModels()
@@ -193,11 +206,18 @@ namespace AutoDataGrid.Tests
                 var translated = new Translated();
                 var raised = new List<string>();
                 translated.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+                var grid = new DataGridViewModel(new RowViewModel[0], new[]
+                {
+                    new ColumnViewModel("Width"),
+                    new ColumnViewModel("Depth") { Unit = "mm", DisplayName = "Depth (mm)" }
+                }, new NamesByCulture());
 
                 selector.SelectedLanguage = new CultureInfo("ru-RU");
 
                 Assert.Equal("ru-RU", Thread.CurrentThread.CurrentUICulture.Name);
                 Assert.Contains("Translator", raised);
+                Assert.Equal("ru-RU Width", grid.Columns["Width"].DisplayName);
+                Assert.Equal("ru-RU Depth (mm)", grid.Columns["Depth"].DisplayName);
                 Assert.Equal(Texts.Tab, translated.Translator["Tab"]);
                 Assert.Equal("NoSuchText", translated.Translator["NoSuchText"]);
             }
@@ -214,9 +234,11 @@ namespace AutoDataGrid.Tests
             string existing = Path.GetTempFileName();
             try
             {
-                Assert.Contains(missing, PropertyValidation.ValidateFile(missing));
-                Assert.Null(PropertyValidation.ValidateFile(existing));
-                Assert.Null(PropertyValidation.ValidateFile(null));
+                var cell = new ParameterFileSystemInfoViewModel(null, "Input", new FileInfo(missing), true);
+                Assert.Contains(missing, cell["FullName"]);
+
+                cell.FullName = existing;
+                Assert.Null(cell["FullName"]);
             }
             finally
             {

@@ -35,7 +35,6 @@ namespace AutoDataGrid.ViewModels
         protected ResourceManager _manager;
         protected Type _selectedType;
         protected string _firstColumnName;
-        protected string _tableName;
         protected double _visualScale = 1;
         protected double _maxRowHeight = 300;
         protected bool _canAdd = true;
@@ -58,6 +57,8 @@ namespace AutoDataGrid.ViewModels
             _moveUpRecordCommand = new CommandHelper(obj => MoveUpRecord(), obj => CanMoveUpRecord);
             _moveDownRecordCommand = new CommandHelper(obj => MoveDownRecord(), obj => CanMoveDownRecord);
             _sortCommand = new CommandHelper(obj => ChangeOrder(obj as string), null);
+            // A language switch reaches the grid through the translators' list.
+            BaseViewModelWithTranslatorSingletonPlain.TranslatorViewModels.Add(this);
         }
 
         public DataGridViewModel(IEnumerable<RowViewModel> records, ResourceManager manager = null, bool isRoot = true)
@@ -224,11 +225,6 @@ namespace AutoDataGrid.ViewModels
             }
         }
 
-        public string TableName
-        {
-            get { return _tableName; }
-        }
-
         public double VisualScale
         {
             get { return _visualScale; }
@@ -327,12 +323,6 @@ namespace AutoDataGrid.ViewModels
             get { return "adg"; }
         }
 
-        /// <summary>Whether every hierarchical row is expanded.</summary>
-        public bool AllExpanded
-        {
-            get { return _items.OfType<HierarchicalRowViewModel>().All(item => item.IsExpanded); }
-        }
-
         public CommandHelper AddRecordCommand { get { return _addRecordCommand; } }
         public CommandHelper CopyRecordCommand { get { return _copyRecordCommand; } }
         public CommandHelper DeleteRecordCommand { get { return _deleteRecordCommand; } }
@@ -380,6 +370,45 @@ namespace AutoDataGrid.ViewModels
             DisplayName = DisplayNameConverter.GetDisplayName(_name, Manager);
         }
 
+        /// <summary>
+        /// After a language switch: the columns whose names the resources hold are named again (a
+        /// unit shown after the name stays), then the rows and their cells, which read the columns.
+        /// </summary>
+        public override void OnTranslationChange()
+        {
+            foreach (var column in _columns)
+            {
+                string translated = DisplayNameConverter.GetManagedDisplayName(column.Name, Manager);
+                if (translated == null) continue;
+                // The unit HideParameterUnits put after the name, with the spaces before it.
+                string shown = column.DisplayName ?? string.Empty;
+                string unitText = "(" + column.Unit + ")";
+                bool unitShown = column.Unit != null && shown.EndsWith(unitText);
+                column.DisplayName = translated + (unitShown ? shown.Substring(shown.Remove(shown.Length - unitText.Length).TrimEnd().Length) : string.Empty);
+            }
+            foreach (var row in _items)
+            {
+                TranslateRow(row);
+            }
+            base.OnTranslationChange();
+        }
+
+        protected static void TranslateRow(RowViewModel row)
+        {
+            row.OnTranslationChange();
+            foreach (var parameter in row.Parameters.Values)
+            {
+                parameter.OnTranslationChange();
+            }
+            if (row is HierarchicalRowViewModel hRow && hRow.Items != null)
+            {
+                foreach (var child in hRow.Items)
+                {
+                    TranslateRow(child);
+                }
+            }
+        }
+
         public string GetDisplayName(string name)
         {
             ColumnViewModel column = _columns[name];
@@ -406,10 +435,12 @@ namespace AutoDataGrid.ViewModels
             }
         }
 
-        /// <summary>Raised when a hierarchical row is expanded or collapsed.</summary>
+        /// <summary>
+        /// Called when a hierarchical row is expanded or collapsed; the grid keeps no expansion
+        /// state of its own.
+        /// </summary>
         public void CheckExpanded()
         {
-            OnPropertyChanged("AllExpanded");
         }
 
         /// <summary>
@@ -732,17 +763,16 @@ namespace AutoDataGrid.ViewModels
             }
             column.ChangeOrder();
             column.SortColumnName = null;
+            _order = column.Order;
             Sort(columnName);
         }
 
         /// <summary>
-        /// Sorts the rows by the column in its current order (rows keep their order when it is
-        /// none). Child rows shown in the grid stay after their parent rows.
+        /// Sorts the rows by the column in the grid's current order (rows keep their order when it
+        /// is none). Child rows shown in the grid stay after their parent rows.
         /// </summary>
         public virtual void Sort(string columnName)
         {
-            ColumnViewModel column = _columns[columnName];
-            _order = column != null ? column.Order : Order.None;
             if (_order == Order.None) return;
             foreach (var row in _items)
             {
@@ -854,9 +884,7 @@ namespace AutoDataGrid.ViewModels
         /// <summary>Names the grid after its table file.</summary>
         public void SetTableName(string fileName)
         {
-            _tableName = fileName;
             Name = Path.GetFileNameWithoutExtension(fileName);
-            OnPropertyChanged("TableName");
         }
 
         #endregion
