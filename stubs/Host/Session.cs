@@ -101,9 +101,11 @@ namespace Host
             lock (raised) raised.Enqueue(e);
         }
 
-        /// <summary>What the host does when idle: runs raised external events, then the Idling event.</summary>
+        /// <summary>What the host does when idle: runs raised external events, then the Idling event; while a
+        /// modal dialog is open the host is not idle.</summary>
         public static void DoIdle()
         {
+            if (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal)) return;
             while (true)
             {
                 ExternalEvent next;
