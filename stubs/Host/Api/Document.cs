@@ -103,6 +103,7 @@ namespace Autodesk.Revit.DB
             PathName = System.IO.Path.GetFullPath(path);
             Title = System.IO.Path.GetFileNameWithoutExtension(path);
             Save();
+            IsReadOnlyFile = false;
         }
 
         public bool Close(bool saveModified) => Host.Session.CloseDocument(this, saveModified);
