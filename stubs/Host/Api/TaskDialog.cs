@@ -92,6 +92,12 @@ namespace Autodesk.Revit.UI
                     b.Click += (s, e) => { result = TaskDialogResult.Close; form.Close(); };
                     buttons.Controls.Add(b);
                 }
+                else if (AllowCancellation && CommonButtons == TaskDialogCommonButtons.None)
+                {
+                    var b = new Button { Text = "Cancel" };
+                    b.Click += (s, e) => { result = TaskDialogResult.Cancel; form.Close(); };
+                    buttons.Controls.Add(b);
+                }
                 form.Controls.Add(panel);
                 form.Controls.Add(buttons);
                 form.ShowDialog(Host.Session.Window);
