@@ -35,9 +35,6 @@ namespace Autodesk.Revit.ApplicationServices
         public string VersionBuild => Controlled.VersionBuild;
         public DocumentSet Documents => new DocumentSet(Host.Session.Documents);
 
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add { Controlled.DocumentOpened += value; } remove { Controlled.DocumentOpened -= value; } }
-        public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add { Controlled.DocumentClosing += value; } remove { Controlled.DocumentClosing -= value; } }
-        public event EventHandler<DocumentChangedEventArgs> DocumentChanged { add { Controlled.DocumentChanged += value; } remove { Controlled.DocumentChanged -= value; } }
 
         /// <summary>Appends to the journal; safe from any thread.</summary>
         public void WriteJournalComment(string comment, bool timeStamp)
@@ -60,7 +57,6 @@ namespace Autodesk.Revit.DB
         private readonly List<Document> docs;
         internal DocumentSet(IEnumerable<Document> docs) { this.docs = docs.ToList(); }
         public int Size => docs.Count;
-        public bool IsEmpty => docs.Count == 0;
         public IEnumerator GetEnumerator() => docs.GetEnumerator();
         public DocumentSetIterator ForwardIterator() => new DocumentSetIterator(docs);
     }
@@ -88,7 +84,6 @@ namespace Autodesk.Revit.DB.Events
 
     public class DocumentCreatedEventArgs : RevitAPIEventArgs
     {
-        internal DocumentCreatedEventArgs(Document doc) { Document = doc; }
         public Document Document { get; }
     }
 

@@ -106,12 +106,10 @@ namespace Autodesk.Revit.DB
             IsReadOnlyFile = false;
         }
 
-        public bool Close(bool saveModified) => Host.Session.CloseDocument(this, saveModified);
-
         public override string ToString() => Title;
     }
 
-    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
+    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
 
     public partial class Transaction : IDisposable
     {
@@ -122,7 +120,6 @@ namespace Autodesk.Revit.DB
         public Transaction(Document document) { this.document = document; }
         public Transaction(Document document, string name) : this(document) { this.name = name; }
 
-        public string GetName() => name;
         public void SetName(string newName) { name = newName; }
         public bool HasStarted() => status == TransactionStatus.Started;
 

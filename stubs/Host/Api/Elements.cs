@@ -28,9 +28,6 @@ namespace Autodesk.Revit.DB
     public class ElementSet : IEnumerable
     {
         private readonly List<Element> items = new List<Element>();
-        public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
-        public bool Insert(Element e) { if (items.Contains(e)) return false; items.Add(e); return true; }
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -199,7 +196,6 @@ namespace Autodesk.Revit.DB
 
         public bool Set(string text) => Assign(StorageType.String, text);
         public bool Set(double number) => Assign(StorageType.Double, number);
-        public bool Set(int number) => Assign(StorageType.Integer, number);
         public bool Set(ElementId id) => Assign(StorageType.ElementId, id);
 
         internal object Value { get { return value; } set { this.value = value; } }
@@ -222,8 +218,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Parameter> items;
         internal ParameterSet(List<Parameter> items) { this.items = items.ToList(); }
-        public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -238,11 +232,9 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInCategory
     {
-        INVALID = -1,
         OST_Mass = -2003400,
         OST_Floors = -2000032,
         OST_Roofs = -2000035,
-        OST_Walls = -2000011,
         OST_Rooms = -2000160,
         OST_Levels = -2000240,
         OST_Views = -2000279,

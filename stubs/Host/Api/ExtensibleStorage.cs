@@ -89,7 +89,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public SchemaBuilder SetSchemaName(string schemaName) { name = schemaName; return this; }
         public SchemaBuilder SetReadAccessLevel(AccessLevel level) { read = level; return this; }
         public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { write = level; return this; }
-        public SchemaBuilder SetDocumentation(string text) => this;
 
         public FieldBuilder AddSimpleField(string fieldName, Type type) => Add(new Field(fieldName, type, ContainerType.Simple, null));
         public FieldBuilder AddArrayField(string fieldName, Type type) => Add(new Field(fieldName, type, ContainerType.Array, null));
@@ -128,8 +127,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             Schema = schema;
         }
 
-        public Entity(Guid guid) : this(Schema.Lookup(guid)) { }
-
         internal Entity(Entity other)
         {
             Schema = other.Schema;
@@ -158,12 +155,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             Check(field);
             if (value == null) throw new Exceptions.ArgumentNullException("value");
             values[field.FieldName] = value;
-        }
-
-        public void Clear(Field field)
-        {
-            Check(field);
-            values.Remove(field.FieldName);
         }
 
         private Field FieldOf(string fieldName)

@@ -30,15 +30,12 @@ namespace Autodesk.Revit.DB
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static XYZ operator *(XYZ a, double d) => new XYZ(a.X * d, a.Y * d, a.Z * d);
         public static XYZ operator *(double d, XYZ a) => a * d;
-        public static XYZ operator /(XYZ a, double d) => new XYZ(a.X / d, a.Y / d, a.Z / d);
 
         public override string ToString() => FormattableString.Invariant($"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})");
     }
 
     public class UV
     {
-        public static readonly UV Zero = new UV(0, 0);
-        public UV() { }
         public UV(double u, double v) { U = u; V = v; }
         public double U { get; }
         public double V { get; }
@@ -49,7 +46,6 @@ namespace Autodesk.Revit.DB
     {
         public XYZ Min { get; set; }
         public XYZ Max { get; set; }
-        public bool Enabled { get; set; } = true;
     }
 
     public class BoundingBoxUV
@@ -66,10 +62,9 @@ namespace Autodesk.Revit.DB
     public class Options
     {
         public bool ComputeReferences { get; set; }
-        public View View { get; set; }
     }
 
-    public enum Visibility { Visible, Invisible, Snappable }
+    public enum Visibility { Visible, Invisible }
 
     public abstract class GeometryObject
     {
@@ -128,7 +123,6 @@ namespace Autodesk.Revit.DB
         private readonly List<Face> faces;
         internal FaceArray(IEnumerable<Face> faces) { this.faces = faces.ToList(); }
         public int Size => faces.Count;
-        public bool IsEmpty => faces.Count == 0;
         public Face get_Item(int index) => faces[index];
         [System.Runtime.CompilerServices.IndexerName("ItemOf")]
         public Face this[int index] => faces[index];
@@ -259,6 +253,5 @@ namespace Autodesk.Revit.DB.Architecture
     public partial class Room : Element
     {
         public double Area => Box == null ? 0 : (Box.Max.X - Box.Min.X) * (Box.Max.Y - Box.Min.Y);
-        public Level Level => Document?.GetElement(LevelId) as Level;
     }
 }

@@ -43,8 +43,6 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument => Host.Session.ActiveDocument == null ? null : new UIDocument(Host.Session.ActiveDocument);
 
         public event EventHandler<IdlingEventArgs> Idling { add { Host.Session.Idling += value; } remove { Host.Session.Idling -= value; } }
-        public event EventHandler<ViewActivatedEventArgs> ViewActivated { add { Host.Session.ViewActivated += value; } remove { Host.Session.ViewActivated -= value; } }
-
     }
 
     public partial class UIControlledApplication
@@ -55,10 +53,7 @@ namespace Autodesk.Revit.UI
         public ApplicationServices.ControlledApplication ControlledApplication => Application.Controlled;
         public AddInId ActiveAddInId => Host.Session.CurrentAddInId;
 
-        public event EventHandler<IdlingEventArgs> Idling { add { Host.Session.Idling += value; } remove { Host.Session.Idling -= value; } }
         public event EventHandler<ViewActivatedEventArgs> ViewActivated { add { Host.Session.ViewActivated += value; } remove { Host.Session.ViewActivated -= value; } }
-
-        public RibbonPanel CreateRibbonPanel(string panelName) => CreateRibbonPanel(Tab.AddIns, panelName);
 
         public RibbonPanel CreateRibbonPanel(Tab tab, string panelName)
         {
@@ -90,9 +85,9 @@ namespace Autodesk.Revit.UI
         public void SaveAs() => Host.Session.SaveAsWithDialog(Document);
     }
 
-    public enum Tab { AddIns, Analyze, Architecture, Collaborate, Manage, Massing, Structure, Systems, View }
+    public enum Tab { AddIns, Analyze }
 
-    public enum ContextualHelpType { None, Url, ContextId, ChmFile }
+    public enum ContextualHelpType { None, Url }
 
     public class ContextualHelp
     {
@@ -145,15 +140,11 @@ namespace Autodesk.Revit.UI
         internal RibbonItem(RibbonItemData data) { Data = data; Name = data.Name; }
         internal RibbonItemData Data { get; }
         public string Name { get; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public string ToolTip { get { return Data.ToolTip; } set { Data.ToolTip = value; } }
     }
 
     public class PushButton : RibbonItem
     {
         internal PushButton(PushButtonData data) : base(data) { }
-        public string ClassName => ((PushButtonData)Data).ClassName;
     }
 
     public class RibbonPanel
@@ -168,9 +159,6 @@ namespace Autodesk.Revit.UI
 
         internal Tab Tab { get; }
         public string Name { get; set; }
-        public string Title { get { return Name; } set { Name = value; } }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
 
         public RibbonItem AddItem(RibbonItemData data)
         {
@@ -181,7 +169,6 @@ namespace Autodesk.Revit.UI
         }
 
         public void AddSeparator() { }
-        public IList<RibbonItem> GetItems() => items.ToList();
     }
 
     public interface IExternalEventHandler
@@ -190,7 +177,7 @@ namespace Autodesk.Revit.UI
         string GetName();
     }
 
-    public enum ExternalEventRequest { Accepted, Pending, Denied, TimedOut }
+    public enum ExternalEventRequest { Accepted, Pending, Denied }
 
     /// <summary>Raised events run on the host's thread when it is idle.</summary>
     public class ExternalEvent : IDisposable

@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB
         public override int GetHashCode() => Guid.GetHashCode();
     }
 
-    public enum ChangePriority { FloorsRoofsStructuralWalls, MassingAndSite, Annotations, DetailComponents, Views }
+    public enum ChangePriority { FloorsRoofsStructuralWalls }
 
     /// <summary>Which kinds of change trigger an updater: additions, deletions, geometry or any change.</summary>
     public class ChangeType
@@ -85,8 +85,6 @@ namespace Autodesk.Revit.DB
         }
 
         private static readonly Dictionary<UpdaterId, Registration> updaters = new Dictionary<UpdaterId, Registration>();
-
-        public static void RegisterUpdater(IUpdater updater) => RegisterUpdater(updater, false);
 
         public static void RegisterUpdater(IUpdater updater, bool isOptional)
         {

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Schedule, DrawingSheet, Section }
+    public enum ViewType { Undefined, FloorPlan, ThreeD, Schedule }
 
     public partial class View : Element
     {
@@ -90,7 +90,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly int category;
         public ElementCategoryFilter(BuiltInCategory category) { this.category = (int)category; }
-        public ElementCategoryFilter(ElementId categoryId) { category = categoryId.IntegerValue; }
         internal override bool Passes(Element e) => e.Category != null && e.Category.Id.IntegerValue == category;
     }
 

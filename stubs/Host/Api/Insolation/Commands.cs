@@ -112,5 +112,5 @@ namespace Autodesk.Revit.UI
 namespace Autodesk.Revit.UI.Events
 {
     public class ExecutedEventArgs : EventArgs { public Document ActiveDocument { get; internal set; } }
-    public class CanExecuteEventArgs : EventArgs { public bool CanExecute { get; set; } public Document ActiveDocument { get; internal set; } }
+    public class CanExecuteEventArgs : EventArgs { public bool CanExecute { get; set; } }
 }

@@ -12,7 +12,7 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameterGroup { INVALID = -1, PG_GRAPHICS = -5000100 }
     public enum ParameterType { Invalid, Text, Integer, Number, Length, Area, YesNo }
     public enum DisplayUnit { IMPERIAL = 1, METRIC = 2 }
-    public enum MassDisplayTemporaryOverrideType { None, ShowMassFormAndFloors, ShowMassByViewSettings }
+    public enum MassDisplayTemporaryOverrideType { None }
 
     public partial class Definition
     {
@@ -74,7 +74,6 @@ namespace Autodesk.Revit.DB
         internal DefinitionGroups(DefinitionFile file) { this.file = file; }
 
         public DefinitionGroup this[string name] => groups.FirstOrDefault(g => g.Name == name);
-        public int Size => groups.Count;
 
         public DefinitionGroup Create(string name)
         {
@@ -113,7 +112,6 @@ namespace Autodesk.Revit.DB
         internal Definitions(DefinitionFile file, DefinitionGroup group) { this.file = file; this.group = group; }
 
         public Definition this[string name] => items.FirstOrDefault(d => d.Name == name);
-        public int Size => items.Count;
 
         public Definition Create(ExternalDefinitionCreationOptions options)
         {
@@ -134,9 +132,7 @@ namespace Autodesk.Revit.DB
     public class CategorySet : IEnumerable
     {
         private readonly List<Category> items = new List<Category>();
-        public int Size => items.Count;
         public bool Insert(Category category) { if (items.Contains(category)) return false; items.Add(category); return true; }
-        public bool Contains(Category category) => items.Contains(category);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -159,9 +155,6 @@ namespace Autodesk.Revit.DB
         private readonly Document document;
         private readonly Dictionary<string, Binding> bindings = new Dictionary<string, Binding>();
         internal BindingMap(Document document) { this.document = document; }
-
-        public int Size => bindings.Count;
-        public bool Contains(Definition definition) => bindings.ContainsKey(definition.Name);
 
         public bool Insert(Definition definition, Binding binding)
         {
@@ -342,7 +335,6 @@ namespace Autodesk.Revit.DB
 
     public class GeometryInstance : GeometryObject
     {
-        internal GeometryInstance(GeometryElement symbol, Transform transform) { SymbolGeometry = symbol; Transform = transform; }
         public GeometryElement SymbolGeometry { get; }
         public Transform Transform { get; }
     }
@@ -352,7 +344,6 @@ namespace Autodesk.Revit.DB
         private readonly XYZ start, end;
         internal Edge(XYZ start, XYZ end) { this.start = start; this.end = end; }
         public double ApproximateLength => start.DistanceTo(end);
-        public XYZ Evaluate(double parameter) => start + (end - start) * parameter;
     }
 
     public class EdgeArray : IEnumerable
@@ -432,8 +423,6 @@ namespace Autodesk.Revit.DB
 
     public class FamilyParameter
     {
-        internal FamilyParameter(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public class FamilyTypeSet : IEnumerable
@@ -455,8 +444,8 @@ namespace Autodesk.Revit.DB
         public void MakeInstance(FamilyParameter parameter) { }
     }
 
-    public enum ImageFileType { BMP, JPEGLossless, PNG, TIFF }
-    public enum ExportRange { VisibleRegionOfCurrentView, CurrentView, SetOfViews }
+    public enum ImageFileType { BMP, PNG }
+    public enum ExportRange { VisibleRegionOfCurrentView }
     public enum ZoomFitType { FitToPage, Zoom }
     public enum ImageResolution { DPI_72, DPI_150, DPI_300, DPI_600 }
     public enum FitDirectionType { Horizontal, Vertical }
@@ -512,6 +501,6 @@ namespace Autodesk.Revit.DB.Analytical { internal static class NamespaceMarker {
 
 namespace Autodesk.Revit.DB.Events
 {
-    public class ViewPrintingEventArgs : RevitAPIEventArgs { public View View { get; internal set; } }
+    public class ViewPrintingEventArgs : RevitAPIEventArgs { }
     public class ViewPrintedEventArgs : RevitAPIEventArgs { public View View { get; internal set; } }
 }
