@@ -59,7 +59,6 @@ namespace EnergyService
     {
         [DataMember] public int ProjectId;
         [DataMember] public string RunTitle;
-        [DataMember] public Guid ClientToken;
         [DataMember] public Guid? DashboardToken;
         [DataMember] public string Base64EncodedGbxml;
     }
