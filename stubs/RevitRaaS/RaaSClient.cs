@@ -86,8 +86,7 @@ namespace RevitRaaS
             return Task.Run(() =>
             {
                 foreach (var w in work)
-                    if (w.Job.CurrentCompletionState != JobMonitor.JobBase.CompletionState.Canceled)
-                        w.Job.Submit(RenderService.Submit(user, w.Scene.SceneInfo.SceneId, w.Rendering));
+                    w.Job.Submit(() => RenderService.Submit(user, w.Scene.SceneInfo.SceneId, w.Rendering));
                 foreach (var w in work)
                 {
                     while (w.Job.CurrentCompletionState == JobMonitor.JobBase.CompletionState.Running)
@@ -123,30 +122,43 @@ namespace RevitRaaS
             CurrentCompletionState = CompletionState.Running;
         }
 
+        private readonly object stateLock = new object();
+
         public string Id { get; private set; }
         public string FullImageRemoteUrl { get; private set; } = "";
         public string Message { get; private set; } = "";
 
-        internal void Submit(string id)
+        /// <summary>Submits the job unless it was cancelled first; a cancel waits until the submission is done.</summary>
+        internal void Submit(Func<string> submit)
         {
-            Id = id;
-            CurrentCompletionState = CompletionState.Running;
+            lock (stateLock)
+            {
+                if (CurrentCompletionState == CompletionState.Canceled) return;
+                Id = submit();
+                CurrentCompletionState = CompletionState.Running;
+            }
         }
 
         /// <summary>Asks the service for the job's state; a finished job gets its results' address.</summary>
         public void UpdateStatus(bool download, string localFolder)
         {
-            if (string.IsNullOrEmpty(Id) || CurrentCompletionState == CompletionState.Canceled) return;
-            string url, message;
-            CurrentCompletionState = RenderService.Status(Id, out url, out message);
-            FullImageRemoteUrl = url ?? "";
-            Message = message ?? "";
+            lock (stateLock)
+            {
+                if (string.IsNullOrEmpty(Id) || CurrentCompletionState == CompletionState.Canceled) return;
+                string url, message;
+                CurrentCompletionState = RenderService.Status(Id, out url, out message);
+                FullImageRemoteUrl = url ?? "";
+                Message = message ?? "";
+            }
         }
 
         public void TryCancel()
         {
-            if (!string.IsNullOrEmpty(Id) && !RenderService.Cancel(Id)) return;
-            CurrentCompletionState = CompletionState.Canceled;
+            lock (stateLock)
+            {
+                if (!string.IsNullOrEmpty(Id) && !RenderService.Cancel(Id)) return;
+                CurrentCompletionState = CompletionState.Canceled;
+            }
         }
     }
 }
