@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -7,9 +6,6 @@ namespace LightThresholds
     /// <summary>Shown before the analysis dialog: how to model for a reliable analysis.</summary>
     public class BestPracticesForm : Form
     {
-        /// <summary>When set (by a test), answers the dialog instead of showing it.</summary>
-        public static Func<BestPracticesForm, DialogResult> Answer;
-
         private readonly CheckBox showNextTime = new CheckBox { Text = Resources.ShowNextTime, Checked = true, AutoSize = true, Dock = DockStyle.Bottom };
 
         public BestPracticesForm()
@@ -18,19 +14,20 @@ namespace LightThresholds
             Size = new Size(440, 240);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            var okButton = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            var cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
+            buttons.Controls.AddRange(new Control[] { cancelButton, okButton });
             Controls.Add(new Label { Text = Resources.BestPractices, Dock = DockStyle.Fill, Padding = new Padding(8) });
             Controls.Add(showNextTime);
             Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            AcceptButton = okButton;
+            CancelButton = cancelButton;
         }
 
-        public new DialogResult ShowDialog() => Answer != null ? Answer(this) : base.ShowDialog();
-
-        public bool GetShowNextTime() => showNextTime.Checked;
+        public bool GetShowNextTime()
+        {
+            return showNextTime.Checked;
+        }
     }
 }

@@ -19,9 +19,15 @@ namespace LightThresholds
         public double Elevation { get; }
         public int ID { get; }
 
-        public int CompareTo(DisplayLevel other) => Elevation.CompareTo(other.Elevation);
+        public int CompareTo(DisplayLevel other)
+        {
+            return Elevation.CompareTo(other.Elevation);
+        }
 
-        public override string ToString() => Name;
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     /// <summary>What the user chose in the dialog shown while an analysis is pending.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.UI;
 using CCManager;
@@ -14,14 +13,11 @@ namespace LightThresholds
     /// <summary>
     /// The analysis dialog: the levels to analyse, quality, analysis type, e-mail notice, the
     /// credits quote for the chosen levels and quality, and the climate the analysis will use.
-    /// OK is refused (with a message) when no level is chosen, when the type needs rooms the model
-    /// lacks, or when the quote is more than the credits available.
+    /// OK is refused (with a message) when no level is chosen, or when the type needs rooms the
+    /// model lacks. The quote is only shown: credits are settled when the jobs complete.
     /// </summary>
     public class LeedAnalysisForm : Form
     {
-        /// <summary>When set (by a test), answers the dialog instead of showing it; OK still goes through the checks.</summary>
-        public static Func<LeedAnalysisForm, DialogResult> Answer;
-
         private readonly Label location = new Label { AutoSize = true };
         private readonly CheckedListBox levels = new CheckedListBox { Width = 380, Height = 100, CheckOnClick = true };
         private readonly ComboBox quality = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 380 };
@@ -31,7 +27,6 @@ namespace LightThresholds
         private readonly Label climate = new Label { AutoSize = true, MaximumSize = new Size(380, 0) };
         private LightAnalysis lightAnalysis;
         private bool roomsDefined = true;
-        private int cost, available;
         private bool checkingAll;
 
         public LeedAnalysisForm()
@@ -40,50 +35,61 @@ namespace LightThresholds
             Size = new Size(420, 560);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
-            foreach (AnalysisQuality q in Enum.GetValues(typeof(AnalysisQuality))) quality.Items.Add(q);
+            foreach (AnalysisQuality analysisQuality in Enum.GetValues(typeof(AnalysisQuality)))
+            {
+                quality.Items.Add(analysisQuality);
+            }
             quality.SelectedIndex = 0;
             analysisType.Items.AddRange(AnalysisUtil.GetAnalysisTypeStringsForDisplay().ToArray());
             analysisType.SelectedItem = AnalysisUtil.AnalysisTypeDisplayNameMap[AnalysisType.LEED];
 
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, Padding = new Padding(8) };
             panel.Controls.AddRange(new Control[] { location, Caption("Levels"), levels, Caption("Quality"), quality, Caption("Analysis type"), analysisType, email, credits, climate });
-            var ok = new Button { Text = "OK" };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var settings = new Button { Text = "Settings…", AutoSize = true };
-            ok.Click += (s, e) => { if (CanStart()) { DialogResult = DialogResult.OK; Close(); } };
-            settings.Click += (s, e) => { using (var f = new Settings()) f.ShowDialog(this); };
+            var okButton = new Button { Text = "OK" };
+            var cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            var settingsButton = new Button { Text = "Settings…", AutoSize = true };
+            okButton.Click += new EventHandler(okButton_Click);
+            settingsButton.Click += new EventHandler(settingsButton_Click);
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
-            buttons.Controls.AddRange(new Control[] { cancel, ok, settings });
+            buttons.Controls.AddRange(new Control[] { cancelButton, okButton, settingsButton });
             Controls.Add(panel);
             Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            AcceptButton = okButton;
+            CancelButton = cancelButton;
 
-            levels.ItemCheck += (s, e) => { if (!checkingAll) BeginInvokeIfShown(() => LevelChecked(e.Index)); };
-            quality.SelectedIndexChanged += (s, e) => UpdateCost();
+            levels.ItemCheck += new ItemCheckEventHandler(levels_ItemCheck);
+            quality.SelectedIndexChanged += new EventHandler(quality_SelectedIndexChanged);
         }
 
-        private static Label Caption(string text) => new Label { Text = text, AutoSize = true, Margin = new Padding(0, 8, 0, 0) };
-
-        public new DialogResult ShowDialog()
+        private static Label Caption(string text)
         {
-            if (Answer == null) return base.ShowDialog();
-            var answer = Answer(this);
-            return answer == DialogResult.OK && !CanStart() ? DialogResult.Cancel : answer;
+            return new Label { Text = text, AutoSize = true, Margin = new Padding(0, 8, 0, 0) };
         }
 
-        public void SetRoomsDefined(bool defined) { roomsDefined = defined; }
+        public void SetRoomsDefined(bool defined)
+        {
+            roomsDefined = defined;
+        }
 
-        public void SetLightAnalysis(LightAnalysis analysis) { lightAnalysis = analysis; }
+        public void SetLightAnalysis(LightAnalysis analysis)
+        {
+            lightAnalysis = analysis;
+        }
 
-        public void SetLocation(string place) { location.Text = place; }
+        public void SetLocation(string place)
+        {
+            location.Text = place;
+        }
 
         /// <summary>Lists the levels lowest first ("All" leads), all of them checked.</summary>
         public void SetLevels(SortedList<DisplayLevel, DisplayLevel> list)
         {
             checkingAll = true;
             levels.Items.Clear();
-            foreach (var level in list.Keys) levels.Items.Add(level, true);
+            foreach (DisplayLevel level in list.Keys)
+            {
+                levels.Items.Add(level, true);
+            }
             checkingAll = false;
         }
 
@@ -94,8 +100,6 @@ namespace LightThresholds
 
         public void SetCreditData(int cost, int available, int total)
         {
-            this.cost = cost;
-            this.available = available;
             credits.Text = string.Format(Resources.RequiredCredits, cost) + "\n" +
                 string.Format(Resources.AvailableCredits, available < 0 ? Resources.Unlimited : available.ToString());
         }
@@ -105,18 +109,73 @@ namespace LightThresholds
             climate.Text = string.Format("{0}: GHI {1:0} W/m²\n{2}: GHI {3:0} W/m²", am.Time, am.SkyModel.GHI, pm.Time, pm.SkyModel.GHI);
         }
 
-        public List<DisplayLevel> GetSelectedLevels() =>
-            levels.CheckedItems.Cast<DisplayLevel>().Where(l => l.Name != Resources.All || l.ID != 0).ToList();
-
-        public bool GetEmailFlag() => email.Checked;
-
-        public AnalysisQuality GetQuality() => (AnalysisQuality)quality.SelectedItem;
-
-        public AnalysisType GetAnalysisType() => AnalysisUtil.GetAnalysisTypeForString((string)analysisType.SelectedItem);
-
-        private void BeginInvokeIfShown(Action action)
+        public List<DisplayLevel> GetSelectedLevels()
         {
-            if (IsHandleCreated) BeginInvoke(action); else action();
+            List<DisplayLevel> selected = new List<DisplayLevel>();
+            foreach (DisplayLevel level in levels.CheckedItems)
+            {
+                if (level.Name != Resources.All || level.ID != 0)
+                {
+                    selected.Add(level);
+                }
+            }
+            return selected;
+        }
+
+        public bool GetEmailFlag()
+        {
+            return email.Checked;
+        }
+
+        public AnalysisQuality GetQuality()
+        {
+            return (AnalysisQuality)quality.SelectedItem;
+        }
+
+        public AnalysisType GetAnalysisType()
+        {
+            return AnalysisUtil.GetAnalysisTypeForString((string)analysisType.SelectedItem);
+        }
+
+        private void okButton_Click(object sender, EventArgs e)
+        {
+            if (CanStart())
+            {
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+        }
+
+        private void settingsButton_Click(object sender, EventArgs e)
+        {
+            using (Settings settingsForm = new Settings())
+            {
+                settingsForm.ShowDialog(this);
+            }
+        }
+
+        private void levels_ItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            if (checkingAll)
+            {
+                return;
+            }
+            int index = e.Index;
+            // The new check state is in the list only after this event, so the follow-up runs once
+            // the event is done.
+            if (IsHandleCreated)
+            {
+                BeginInvoke(new Action(() => LevelChecked(index)));
+            }
+            else
+            {
+                LevelChecked(index);
+            }
+        }
+
+        private void quality_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            UpdateCost();
         }
 
         /// <summary>"All" checks or clears every level and is checked when they all are; the quote follows the levels checked.</summary>
@@ -124,28 +183,52 @@ namespace LightThresholds
         {
             checkingAll = true;
             if (index == 0)
-                for (int i = 1; i < levels.Items.Count; i++) levels.SetItemChecked(i, levels.GetItemChecked(0));
+            {
+                for (int i = 1; i < levels.Items.Count; i++)
+                {
+                    levels.SetItemChecked(i, levels.GetItemChecked(0));
+                }
+            }
             else
-                levels.SetItemChecked(0, Enumerable.Range(1, levels.Items.Count - 1).All(levels.GetItemChecked));
+            {
+                bool allChecked = true;
+                for (int i = 1; i < levels.Items.Count; i++)
+                {
+                    allChecked = allChecked && levels.GetItemChecked(i);
+                }
+                levels.SetItemChecked(0, allChecked);
+            }
             checkingAll = false;
             UpdateCost();
         }
 
         private void UpdateCost()
         {
-            int c, a, t;
-            if (lightAnalysis != null && lightAnalysis.GetCost(GetSelectedLevels(), GetQuality(), out c, out a, out t)) SetCreditData(c, a, t);
+            int cost;
+            int available;
+            int totalAvailable;
+            if (lightAnalysis != null && lightAnalysis.GetCost(GetSelectedLevels(), GetQuality(), out cost, out available, out totalAvailable))
+            {
+                SetCreditData(cost, available, totalAvailable);
+            }
         }
 
         private bool CanStart()
         {
             string problem = null;
-            var type = GetAnalysisType();
-            UpdateCost();
-            if (GetSelectedLevels().Count == 0) problem = Resources.NoLevelsSelected;
-            else if (!roomsDefined && type != AnalysisType.none && type != AnalysisType.SolarAccess) problem = Resources.RoomsNeeded;
-            else if (available >= 0 && cost > available) problem = Resources.NotEnoughCredits + "\n" + credits.Text;
-            if (problem == null) return true;
+            AnalysisType type = GetAnalysisType();
+            if (GetSelectedLevels().Count == 0)
+            {
+                problem = Resources.NoLevelsSelected;
+            }
+            else if (!roomsDefined && type != AnalysisType.none && type != AnalysisType.SolarAccess)
+            {
+                problem = Resources.RoomsNeeded;
+            }
+            if (problem == null)
+            {
+                return true;
+            }
             new TaskDialog(Resources.Title) { TitleAutoPrefix = false, MainInstruction = problem }.Show();
             return false;
         }

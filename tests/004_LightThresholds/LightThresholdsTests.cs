@@ -15,6 +15,7 @@ using RevitRaaS;
 using ThresholdResults;
 using Xunit;
 using Settings = LightThresholds.Settings;
+using Form = System.Windows.Forms.Form;
 
 namespace Tests.LightThresholds
 {
@@ -25,6 +26,9 @@ namespace Tests.LightThresholds
         private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
         private static AddIn app;
         private TaskDialogResult link = TaskDialogResult.CommandLink1;
+        private readonly HashSet<Form> answered = new HashSet<Form>();
+        /// <summary>The analysis type to choose in the analysis dialog; null keeps the dialog's own.</summary>
+        private string analysisType;
 
         public LightThresholdsTests()
         {
@@ -40,14 +44,14 @@ namespace Tests.LightThresholds
             TaskDialog.Shown.Clear();
             TaskDialog.Answer = d => d.CommandLinks.Any() ? link : TaskDialogResult.Ok;
             RaaSClient.LoginAnswer = () => User;
-            BestPracticesForm.Answer = f => DialogResult.OK;
-            LeedAnalysisForm.Answer = f => DialogResult.OK;
+            Application.Idle += AnswerTheAddInsDialogs;
             MeteringClient.SetCredits(User, 0);
             RenderService.RenderTime = TimeSpan.FromHours(1);
         }
 
         public void Dispose()
         {
+            Application.Idle -= AnswerTheAddInsDialogs;
             link = TaskDialogResult.CommandLink2;
             foreach (var doc in Session.Documents.ToList()) Session.CloseDocument(doc, false);
             Session.DoIdle();
@@ -61,6 +65,23 @@ namespace Tests.LightThresholds
             File.Copy(Path.Combine(Dir, model), path);
             return Session.Open(path);
         }
+
+        /// <summary>
+        /// Answers the add-in's own dialogs once they are shown, as a user would: OK on the best
+        /// practices, then the analysis type (if one is given) and OK on the analysis dialog.
+        /// </summary>
+        private void AnswerTheAddInsDialogs(object sender, EventArgs e)
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && (f is BestPracticesForm || f is LeedAnalysisForm)).ToList())
+            {
+                if (!answered.Add(form)) continue;
+                if (form is LeedAnalysisForm && analysisType != null)
+                    AllControls(form).OfType<ComboBox>().Single(c => c.Items.Contains(analysisType)).SelectedItem = analysisType;
+                AllControls(form).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
 
         private static Result Run(string command) => AddIn.RunCommand(typeof(LightAnalysis).Assembly.Location, "LightThresholds." + command, app.Id);
 
@@ -110,13 +131,17 @@ namespace Tests.LightThresholds
         }
 
         [Fact]
-        public void RunStopsAtTheCreditsQuoteWithItsMessage()
+        public void WithoutCreditsTheJobsRunToTheCompletionQuestionAndPayLaterKeepsNoResultsReady()
         {
             var doc = Open();
+            RenderService.RenderTime = TimeSpan.Zero;
             Assert.Equal(Result.Succeeded, Run("LightAnalysisCommand"));
-            Assert.True(Shown("enough cloud credits for this analysis"));
-            Assert.Equal(AnalysisResultsStatus.preAnalysis, Status(doc));
-            Assert.Equal("", ExtensibleStorageUtil.GetAnalysisId(doc));
+            Assert.Equal(AnalysisResultsStatus.pending, Status(doc));
+            IdleUntil(() => Status(doc) != AnalysisResultsStatus.pending);
+            var question = TaskDialog.Shown.Single(d => d.CommandLinks.Any());
+            Assert.Contains("do not have enough cloud credits", question.MainInstruction);
+            Assert.Equal(new[] { "Close", "Decline" }, question.CommandLinks);
+            Assert.Equal(AnalysisResultsStatus.completeAndCanceled, Status(doc));
         }
 
         [Fact]
@@ -129,7 +154,7 @@ namespace Tests.LightThresholds
         }
 
         [Fact]
-        public void BehindTheCreditsTheViewIsPreparedAndTheJobsSubmittedPending()
+        public void RunPreparesTheViewAndSubmitsTheJobsPending()
         {
             var doc = Submit(TimeSpan.FromHours(1));
             var view = new FilteredElementCollector(doc).OfClass(typeof(View3D)).Cast<View3D>().Single(v => v.Name == "_Lighting Analysis Model View");
