@@ -8,6 +8,20 @@ namespace LightThresholds
     {
         public static User Default { get; } = (User)Synchronized(new User());
 
+        /// <summary>
+        /// Stores every setting as its present value. Mono's settings store writes each setting that
+        /// was not assigned (never read, or still at its default) as an empty value, which reads back
+        /// as an empty text or as 0001-01-01; assigning each one first makes it store its value.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsProperty property in Properties)
+            {
+                this[property.Name] = this[property.Name];
+            }
+            base.Save();
+        }
+
         [UserScopedSetting, DefaultSettingValue("False")]
         public bool LogDebugFile { get { return (bool)this["LogDebugFile"]; } set { this["LogDebugFile"] = value; } }
 

@@ -284,6 +284,22 @@ namespace Tests.LightThresholds
         }
 
         [Fact]
+        public void AfterASaveInSettingsACustomAnalysisStillSendsTheSettingsSkies()
+        {
+            using (var form = new Settings())
+            {
+                form.Show();
+                ((Button)form.Controls.Find("saveButton", true).Single()).PerformClick();
+            }
+            analysisType = AnalysisUtil.AnalysisTypeDisplayNameMap[AnalysisType.none];
+            var jobs = Jobs(Submit(TimeSpan.FromHours(1)));
+            IdleUntil(() => jobs.RDAJobMonitor.Jobs.All(j => ((RaasJob)j).Id != ""));
+            var job = File.ReadAllLines(Path.Combine(RenderService.Folder, ((RaasJob)jobs.RDAJobMonitor.Jobs[0]).Id + ".job"));
+            Assert.Equal(new[] { "environment|2010-09-21 15:00:00|perez", "environment|2010-09-21 9:00:00|perez" },
+                job.Where(l => l.StartsWith("environment|")).Select(l => string.Join("|", l.Split('|').Take(3))));
+        }
+
+        [Fact]
         public void DialogAnalysisTypesAreTheTypesTheAnalysisKnows()
         {
             Assert.Equal(AnalysisType.Daylighting, AnalysisUtil.GetAnalysisTypeForString(AnalysisUtil.AnalysisTypeDisplayNameMap[AnalysisType.Daylighting]));
