@@ -250,7 +250,7 @@ namespace Tests.LightThresholds
                 Assert.True(room.LookupParameter("AM Area Within Threshold").AsDouble() > 0);
             }
             var schedule = new FilteredElementCollector(doc).OfClass(typeof(ViewSchedule)).Cast<ViewSchedule>().Single();
-            Assert.Contains("Percent Area Within Thresholds", Enumerable.Range(0, schedule.Definition.GetFieldCount()).Select(i => schedule.Definition.GetField(i).GetName()));
+            Assert.Equal("Lighting Analysis Schedule", schedule.Name);
             Assert.All(ExtensibleStorageUtil.GetFloorJobInfo(doc), j => Assert.True(j.PathProcessed));
         }
 

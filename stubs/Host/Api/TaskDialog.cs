@@ -35,6 +35,7 @@ namespace Autodesk.Revit.UI
         public TaskDialogIcon MainIcon { get; set; }
         public TaskDialogCommonButtons CommonButtons { get; set; }
         public TaskDialogResult DefaultButton { get; set; }
+        /// <summary>The command links offered, for a test that answers or checks the dialog.</summary>
         public IEnumerable<string> CommandLinks => links.Select(l => l.Item2);
 
         public void AddCommandLink(TaskDialogCommandLinkId id, string mainContent) => AddCommandLink(id, mainContent, null);

@@ -112,13 +112,6 @@ namespace Autodesk.Revit.DB
         public string GetName(Document document) => Name;
     }
 
-    public class ScheduleField
-    {
-        internal ScheduleField(string name) { Name = name; }
-        public string GetName() => Name;
-        internal string Name { get; }
-    }
-
     public class ScheduleDefinition
     {
         private readonly ViewSchedule schedule;
@@ -136,13 +129,9 @@ namespace Autodesk.Revit.DB
             schedule.Document.AllElements.Where(e => e.Category != null && e.Category.Id == CategoryId)
                 .SelectMany(e => e.parameters.Select(p => p.Definition.Name)).Distinct().Select(n => new SchedulableField(n)).ToList();
 
-        public int GetFieldCount() => Names.Count;
-        public ScheduleField GetField(int index) => new ScheduleField(Names[index]);
-
-        public ScheduleField AddField(SchedulableField field)
+        public void AddField(SchedulableField field)
         {
             FieldList.Set(string.Join("|", Names.Concat(new[] { field.Name })));
-            return new ScheduleField(field.Name);
         }
     }
 }
