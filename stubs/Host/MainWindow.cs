@@ -24,7 +24,7 @@ namespace Host
             Size = new Size(1000, 640);
             var files = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             files.Controls.Add(MakeButton("Open…", OpenModel));
-            files.Controls.Add(MakeButton("Save", () => Session.ActiveDocument?.Save()));
+            files.Controls.Add(MakeButton("Save", () => { Session.ActiveDocument?.Save(); DocumentChanged(); }));
             files.Controls.Add(MakeButton("Close model", () => { if (Session.ActiveDocument != null) Session.CloseDocument(Session.ActiveDocument, false); }));
             Controls.Add(log);
             Controls.Add(views);
