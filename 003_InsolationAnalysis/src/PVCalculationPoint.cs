@@ -36,7 +36,7 @@ namespace InsolationAnalysis
 
         public double getPVEnergy()
         {
-            double insolation = calcPt.getValue(EnumResultAccumulator.Average);
+            double insolation = calcPt.getValue(EnumResultAccumulator.Sum);
             PVPanel Panel = ResultsUtil.GetPanel(calcSetting.PanelType);
             return insolation * Panel.PercentEfficiency;
         }
