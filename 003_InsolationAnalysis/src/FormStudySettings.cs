@@ -634,7 +634,7 @@ namespace InsolationAnalysis
 
         private void analysisPeriodComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.resultsSettingsChanged = true;
+            this.studySettingsChanged = true;
         }
 
         private void ShowTooltip(Control control, string tooltip)

@@ -1930,10 +1930,11 @@ namespace InsolationAnalysis
       if (activeView != null)
       {
         SunAndShadowSettings curSaSS = activeView.SunAndShadowSettings;
-        // Index 0 (insolation) only replaces settings that have no time range (none, lighting,
-        // still image). Any other index (PV energy) forces a full-year sunrise-to-sunset study
-        // whenever the current settings are not already one.
-        if (this.comboBox_AnalysisType.SelectedIndex == 0)
+        // Index 0 (insolation) over the sun settings' period only replaces settings that have no
+        // time range (none, lighting, still image). Any other index (PV energy), or the Full Annual
+        // period, forces a full-year sunrise-to-sunset study whenever the current settings are not
+        // already one.
+        if (this.comboBox_AnalysisType.SelectedIndex == 0 && this.analysisPeriod == EAnalysisPeriod.FromSunSettings)
         {
           if ((curSaSS == null) ||
             (curSaSS.SunAndShadowType == SunAndShadowType.Lighting) ||
