@@ -110,7 +110,6 @@ namespace InsolationAnalysis
     public void UpdateAnalyzeFaces(IList<ElementId> deletedVisibleElementIds, IList<ElementId> modifiedVisibleElementIds)
     {
       InsolationAnalysisModel rpiModel = Singleton<InsolationAnalysisModel>.GetInstance();
-      Document doc = rpiModel.AnalysisPackage.View.Document;
       Dictionary<string, IList<Reference>> NewAFDict = new Dictionary<string, IList<Reference>>();
 
       foreach (KeyValuePair<string, AnalyzeFacesPackage> viewAFPair in m_view_AnalyzeFacesPackage_Dict)
