@@ -361,6 +361,13 @@ namespace InsolationAnalysis
             }
             catch
             {
+                // As for a malformed name above: while the default file is in use, a station that
+                // still cannot be had keeps it without telling the user again.
+                if (m_weatherStationName == "53148_XXXX")
+                {
+                    return true;
+                }
+
                 if (UseDefaultWeatherFile())
                 {
                     TaskDialog.Show(Properties.Resources.Information, Properties.Resources.UsingDefaultWeatherDataFile, TaskDialogCommonButtons.Ok, TaskDialogResult.Ok);

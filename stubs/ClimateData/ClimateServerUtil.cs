@@ -1,7 +1,9 @@
 // Stand-in for the weather-data client. No network: a station's hourly data is read from
 // Weather/<station id>.txt beside this assembly. Each line of that file is
 // "month day hour dni dhi ghi" (hour 0-23 in local standard time, irradiance in W/m2);
-// lines starting with '#' are comments and hours not listed are dark (all zero).
+// lines starting with '#' are comments, lines starting with a keyword (the solar engine's LOCATION,
+// LATITUDE, ... header, so that the weather-file client serves the same file) are passed over, and
+// hours not listed are dark (all zero).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,7 +35,7 @@ namespace ClimateData
             hours.Clear();
             foreach (var line in File.ReadLines(path))
             {
-                if (line.StartsWith("#") || line.Trim().Length == 0) continue;
+                if (line.StartsWith("#") || line.Trim().Length == 0 || char.IsLetter(line.Trim()[0])) continue;
                 var f = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
                 var time = new DateTime(Year, (int)f[0], (int)f[1], (int)f[2], 0, 0);
                 hours[time] = new WeatherDataHour { Time = time, dni = f[3], dhi = f[4], ghi = f[5] };

@@ -1,6 +1,7 @@
-// Stand-in for the weather-file download client. No network: a station's file is read from the local
-// folder DataFolder (Weather/ beside this assembly) as <usaf>_<wban>.wea, in the solar engine's plain
-// text weather format. A station with no file there fails as the offline service does.
+// Stand-in for the weather-file download client. No network: a station's file is the climate data
+// stand-in's hourly file of the station, Weather/<usaf>.txt beside this assembly, which is also in the
+// solar engine's plain text weather format (one file serves both stand-ins). A station with no file
+// there fails as the offline service does.
 using System;
 using System.IO;
 
@@ -16,7 +17,7 @@ namespace ThorClient
 
         public byte[] GetWeatherFileData(int usaf, int wban, EnumWeatherFileFormat format)
         {
-            var path = Path.Combine(DataFolder, usaf + "_" + wban + ".wea");
+            var path = Path.Combine(DataFolder, usaf + ".txt");
             if (!File.Exists(path)) throw new IOException("The weather service is not reachable and has no local file for station " + usaf + "_" + wban + ".");
             return File.ReadAllBytes(path);
         }
