@@ -184,6 +184,8 @@ namespace InsolationAnalysis
             // This multiplier is looked up but never applied here. Surface averages and totals are
             // written as returned.
             double multiplier = DisplayEnumUtility.UnitEnumToMultiplierMap[(EnumResultUnits)curResult.CurrentUnits];
+            // Face.Area is in Revit's internal square feet; the per-m² units take the area in m².
+            double areaUnit = (EnumResultUnits)curResult.CurrentUnits == EnumResultUnits.FtSq_HrPerArea ? 1 : DisplayEnumUtility.Ft2ToM2;
             IList<Reference> reffaces = m_model.AnalyzeFacesMgr.GetViewAnalyzeFaces(m_activeView.UniqueId);
             IList<double> faceAvgResults = m_model.AnalyzeFacesMgr.GetViewAnalyzeFaceAverages(m_activeView.UniqueId);
             // reffaces and faceAvgResults are read by the same index, so both lists must hold one
@@ -208,10 +210,10 @@ namespace InsolationAnalysis
                 row1.AddColumn(elem.Category.Name);
                 row1.AddColumn(elem.Id.ToString());
                 row1.AddColumn(faceAvgResults[i].ToString());
-                row1.AddColumn(face.Area.ToString());
+                row1.AddColumn((face.Area * areaUnit).ToString());
                 // The total insolation is the average times the area. For example, an average of
                 // 2.0 over an area of 10.0 gives a total of 20.0.
-                row1.AddColumn((faceAvgResults[i] * face.Area).ToString());
+                row1.AddColumn((faceAvgResults[i] * face.Area * areaUnit).ToString());
                 m_sw.WriteLine(row1.ToString());
             }
         }

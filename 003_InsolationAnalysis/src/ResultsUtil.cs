@@ -110,9 +110,9 @@ namespace InsolationAnalysis
             {
                 EnumResultUnits unit = (EnumResultUnits)resultSchema.CurrentUnits;
                 unitConverter = DisplayEnumUtility.UnitEnumToMultiplierMap[unit];
-                // Watt-hour results keep the area in Revit's internal square feet. All other units
-                // convert the area to square metres.
-                if (unit != EnumResultUnits.Watt_Hour)
+                // Watt-hour and per-ft² results keep the area in Revit's internal square feet. All
+                // other units convert the area to square metres.
+                if (unit != EnumResultUnits.Watt_Hour && unit != EnumResultUnits.FtSq_HrPerArea)
                 {
                     areaUnitConverter = DisplayEnumUtility.Ft2ToM2;
                 }
