@@ -760,7 +760,7 @@ namespace InsolationAnalysis
       this.m_PaybackLimit = 50;
 
       // A relative path, not resolved here.
-      this.m_WeatherDataFilePath = @"\Weather Data\USA_Boston_Ma.wea".Replace('\\', System.IO.Path.DirectorySeparatorChar);
+      this.m_WeatherDataFilePath = @"\Weather Data\USA_Boston_Ma.wea";
       
     }
 

@@ -875,7 +875,7 @@ namespace InsolationAnalysis
             }
 
             // Create temp shared parameters file.
-            tempFilesPath = Path.Combine(Path.GetTempPath(), "MRA") + Path.DirectorySeparatorChar;
+            tempFilesPath = Path.GetTempPath() + "\\MRA\\";
             try
             {
                 if (!Directory.Exists(tempFilesPath))
@@ -893,8 +893,9 @@ namespace InsolationAnalysis
             }
 
             // Path.GetDirectoryName on a path ending in a separator returns the folder itself, so
-            // the file lands in the MRA folder.
-            tempFilename = Path.Combine(Path.GetDirectoryName(tempFilesPath), "InsolationSharedParameters.txt");
+            // with a temp path of C:\Temp\ the file becomes
+            // C:\Temp\\MRA\InsolationSharedParameters.txt.
+            tempFilename = Path.GetDirectoryName(tempFilesPath) + "\\InsolationSharedParameters.txt";
             if (!File.Exists(tempFilename))
             {
                 File.CreateText(tempFilename).Close();

@@ -494,9 +494,10 @@ namespace InsolationAnalysis
 
         private void customTrackBar_AnalysisGrid_ValueChanged(object sender, EventArgs e)
         {
-            // The cast truncates the spacing to a whole number, so 1.5 becomes 1. This runs only
-            // on later slider moves, after SetInfoForAnalysisGridSelection has stored the table.
-            if (m_calculationPtDistTable != null && m_calculationPtDistTable.ContainsKey(customTrackBar_AnalysisGrid.Value))
+            // The cast truncates the spacing to a whole number, so 1.5 becomes 1. The table is null
+            // until faces were picked in this session (a model saved with its own picks opens
+            // without any), and then the spacing is left as it is.
+            if (m_calculationPtDistTable != null)
                 customTrackBar_AnalysisGrid.Distance = (int)m_calculationPtDistTable[customTrackBar_AnalysisGrid.Value];
             this.studySettingsChanged = true;
 

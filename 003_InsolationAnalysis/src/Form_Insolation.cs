@@ -259,10 +259,10 @@ namespace InsolationAnalysis
     {
       // Determine the initial directory from the current assembly's location.
       String currentAssemblyLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-      String WEATHER_DATA_FOLDER_NAME = @"\Weather Data\".Replace('\\', System.IO.Path.DirectorySeparatorChar);
+      String WEATHER_DATA_FOLDER_NAME = @"\Weather Data\";
       // The weather data folder is a sibling of the assembly's folder. For example, "C:\A\B" gives
       // "C:\A\Weather Data\". The assembly path must contain a backslash, or Substring throws.
-      String initialDir = currentAssemblyLocation.Substring(0, currentAssemblyLocation.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) +
+      String initialDir = currentAssemblyLocation.Substring(0, currentAssemblyLocation.LastIndexOf('\\')) +
                           WEATHER_DATA_FOLDER_NAME;
 
       // Show an Open File dialog

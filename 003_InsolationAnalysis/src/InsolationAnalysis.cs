@@ -520,15 +520,11 @@ namespace InsolationAnalysis
         }
 
         /// <summary>
-        /// Runs on the form's thread. More than one worker may see the finish count reached and post
-        /// it; only the first call acts.
+        /// Runs on the form's thread. It can be invoked more than once for the same run, since more
+        /// than one worker may see the finish count reached.
         /// </summary>
         private void PostAnalysisCallback(AnalysisPackage calcPackage)
         {
-            // More than one worker may post the end of the same run; it is handled once.
-            if (calcPackage.IsCompleted())
-                return;
-
             View activeView = calcPackage.View;
             if (null != activeView)
             {

@@ -295,7 +295,7 @@ namespace InsolationAnalysis
 
                 string sPath = Path.GetTempPath();
                 // create this temproary folder to place the downloaded mra file.
-                sPath = Path.Combine(sPath, "MRA") + Path.DirectorySeparatorChar;
+                sPath = sPath + "\\" + "MRA" + "\\";
                 try
                 {
                     // Determine whether the directory exists.
@@ -386,7 +386,7 @@ namespace InsolationAnalysis
         private bool UseDefaultWeatherFile()
         {
             // default.wea is looked up beside the add-in assembly, not in the temp cache.
-            string resourcePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "default.wea");
+            string resourcePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\default.wea";
             if (File.Exists(resourcePath))
             {
                 // Storing this marker lets UpdateWeatherFile accept malformed station names while

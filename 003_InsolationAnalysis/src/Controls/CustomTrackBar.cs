@@ -12,7 +12,7 @@ namespace InsolationAnalysis.Controls
     /// </summary>
     public class CustomTrackBar : Control
     {
-        public enum ColorSchemas { Default, Blue, Green }
+        public enum ColorSchemas { Default }
 
         private int m_minimum = 0;
         private int m_maximum = 100;
@@ -160,7 +160,7 @@ namespace InsolationAnalysis.Controls
 
                 int x = ValueToX(m_value);
                 Rectangle thumb = new Rectangle(x - ThumbWidth / 2, 2, ThumbWidth, ClientSize.Height - 5);
-                Color thumbColor = ColorSchema == ColorSchemas.Blue ? Color.SteelBlue : ColorSchema == ColorSchemas.Green ? Color.SeaGreen : Color.DimGray;
+                Color thumbColor = Color.DimGray;
                 using (Brush brush = new SolidBrush(Focused ? ControlPaint.Light(thumbColor) : thumbColor))
                     g.FillRectangle(brush, thumb);
 
