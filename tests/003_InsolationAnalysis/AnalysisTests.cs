@@ -24,13 +24,19 @@ namespace Tests.Insolation
         private static InsolationAnalysisModel Model => InsolationAnalysisModel.GetInstance();
         private static SpatialFieldManager Sfm => SpatialFieldManager.GetSpatialFieldManager(Session.ActiveView);
 
-        /// <summary>The mean shown value of one face of a mass (faces: 0 top, 2 south, 3 north).</summary>
-        private static double FaceMean(int element, int face) =>
+        /// <summary>The mean shown value (or the given measurement) of one face of a mass (faces: 0 top, 2 south, 3 north).</summary>
+        private static double FaceMean(int element, int face, int measurement = -1) =>
             Sfm.Fields.Values.Single(f => f.Reference.ElementId.IntegerValue == element && f.Reference.ConvertToStableRepresentation(null).EndsWith(":" + face))
-                .Values.Average(v => v.Values[Sfm.CurrentMeasurement]);
+                .Values.Average(v => v.Values[measurement < 0 ? Sfm.CurrentMeasurement : measurement]);
 
+        /// <summary>The number the panel shows as its main result.</summary>
+        private static double MainResult() =>
+            double.Parse(Control<Label>(ThePanel, "label_Results1_Main").Text, NumberStyles.Number, CultureInfo.CurrentCulture);
+
+        /// <summary>Opens the results group with its arrow, unless an earlier test left it open.</summary>
         private static void ExpandResults()
         {
+            if (Control<GroupBox>(ThePanel, "groupBox_ResultsSettings").Visible) return;
             typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(Control<PictureBox>(ThePanel, "resultsMetrics_pictureBox"), new object[] { EventArgs.Empty });
             Pump();
@@ -104,17 +110,22 @@ namespace Tests.Insolation
         }
 
         [Fact]
-        public void SwitchingToPVEnergyShowsItsDataAndSummary()
+        public void PVEnergyAnalysisGivesAYearlyEnergyAndAPaybackWithinTheLimit()
         {
             OpenPanel("TwoViews.rvt");
             try
             {
-                PickAllMassFacesAndAnalyse();
                 Control<ComboBox>(ThePanel, "comboBox_AnalysisType").SelectedIndex = 1;
-                Pump(() => false, 2);
+                Pump(() => false, 1);
+                PickAllMassFacesAndAnalyse();
                 var data = Control<ComboBox>(ThePanel, "comboBox_Data");
                 Assert.Contains(Res("PVEnergyAVFType"), data.Items.Cast<object>().Select(o => o.ToString()));
                 Assert.Equal(Res("PVEnergyProductionLabel"), Control<Label>(ThePanel, "label_Title_1").Text);
+                Assert.True(MainResult() > 0);
+                // "<years> years to pay back the system costs", under the default 50 year limit.
+                var payback = Control<Label>(ThePanel, "label_CustomSunSettings").Text;
+                double years = double.Parse(payback.Substring(0, payback.IndexOf(' ')), CultureInfo.CurrentCulture);
+                Assert.True(years > 0 && years < 50, payback);
             }
             finally { CloseAll(); }
         }
@@ -147,6 +158,36 @@ namespace Tests.Insolation
         }
 
         [Fact]
+        public void StudySettingsFullAnnualPeriodMakesTheNextAnalysisAWholeYear()
+        {
+            var doc = OpenPanel("TwoViews.rvt");
+            EventHandler answer = null;
+            try
+            {
+                // The "Solar" view studies June only.
+                Session.Activate(doc, (View)doc.GetElement(new ElementId(22)));
+                Pump(() => false, 1);
+                answer = (s, e) =>
+                {
+                    var form = Application.OpenForms.OfType<FormStudySettings>().FirstOrDefault();
+                    if (form == null) return;
+                    Application.Idle -= answer;
+                    Control<ComboBox>(form, "analysisPeriodComboBox").SelectedIndex = 0;
+                    Control<Button>(form, "button_Apply").PerformClick();
+                };
+                Application.Idle += answer;
+                Click("button_StudySettings");
+                Pump(() => false, 1);
+                PickAllMassFacesAndAnalyse();
+                var sun = Session.ActiveView.SunAndShadowSettings;
+                Assert.Equal("1/1 12/31", sun.StartDateAndTime.ToString("M/d", CultureInfo.InvariantCulture) + " " + sun.EndDateAndTime.ToString("M/d", CultureInfo.InvariantCulture));
+                // The roof's total over its daily average: the days studied.
+                Assert.Equal(365, FaceMean(100, 0, (int)EnumResultAccumulator.Cumulative) / FaceMean(100, 0, (int)EnumResultAccumulator.Average), 3);
+            }
+            finally { Application.Idle -= answer; CloseAll(); }
+        }
+
+        [Fact]
         public void SunSettingsButtonPostsTheHostCommandAndItsDialogChangesTheView()
         {
             OpenPanel();
@@ -171,9 +212,12 @@ namespace Tests.Insolation
                 data.SelectedItem = Res("CumulativeInsolationLabel");
                 Pump(() => false, 1);
                 Assert.Equal((int)EnumResultAccumulator.Cumulative, Sfm.CurrentMeasurement);
-                Control<ComboBox>(ThePanel, "comboBox_Units").SelectedItem = Res("EnumUnitsKWhperM2");
+                double wattHours = MainResult();
+                Control<ComboBox>(ThePanel, "comboBox_Units").SelectedItem = Res("EnumUnitsBTUperFt2");
                 Pump(() => false, 1);
-                Assert.Equal((int)EnumResultUnits.KWHperM2, Sfm.GetResultSchema(Model.VisualizationMgr.GetSchemaIndex(Session.ActiveView)).CurrentUnits);
+                Assert.Equal((int)EnumResultUnits.BTUperft2, Sfm.GetResultSchema(Model.VisualizationMgr.GetSchemaIndex(Session.ActiveView)).CurrentUnits);
+                // The same total energy: 1 Wh is 3.412 BTU (0.317 BTU/ft² per Wh/m² over 0.092903 m² per ft²).
+                Assert.InRange(MainResult() / (wattHours * 0.317 / 0.092903), 0.99999, 1.00001);
                 Control<ComboBox>(ThePanel, "comboBox_Style").SelectedItem = Res("AVFStyle_SolarAnalysisPVEnergy");
                 Pump(() => false, 1);
                 Assert.Equal(Res("AVFStyle_SolarAnalysisPVEnergy"), Session.ActiveDocument.GetElement(Session.ActiveView.AnalysisDisplayStyleId).Name);
@@ -196,25 +240,42 @@ namespace Tests.Insolation
         }
 
         [Fact]
-        public void ExportWritesTheComputedValuesPerPointToCsv()
+        public void ExportControlWritesTheComputedValuesToTheCsvFileNamedInItsDialog()
         {
             OpenPanel("TwoViews.rvt");
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            EventHandler answer = null;
             try
             {
                 PickAllMassFacesAndAnalyse();
-                Model.ExternalEventMgr.Raise(ExternalEventTaskType.ExportResultsToCSV, Session.ActiveView, path);
+                ExpandResults();
+                var export = Control<PictureBox>(ThePanel, "pictureBox_Export");
+                Assert.True(export.Enabled);
+                answer = (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal && f.Text == Res("FileDialog_Export_Title"));
+                    if (dialog == null) return;
+                    Application.Idle -= answer;
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                    ((Button)dialog.AcceptButton).PerformClick();
+                };
+                Application.Idle += answer;
+                typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(export, new object[] { EventArgs.Empty });
                 Assert.True(Pump(() => File.Exists(path) && new FileInfo(path).Length > 0, 10));
                 Pump(() => false, 1);
                 // Per surface: id, type, category, object id, average, area, total; faces in pick order (top, bottom, south, ...).
                 var surfaces = File.ReadAllLines(path).Select(l => l.Split(',')).Where(f => f.Length == 7 && f[2] == "Mass").ToList();
-                Func<int, int, double> average = (id, face) => double.Parse(surfaces.Where(f => f[3] == id.ToString()).ElementAt(face)[4], CultureInfo.CurrentCulture);
+                Func<int, int, int, double> column = (id, face, index) => double.Parse(surfaces.Where(f => f[3] == id.ToString()).ElementAt(face)[index], CultureInfo.CurrentCulture);
                 Assert.Equal(12, surfaces.Count);
-                Assert.Equal(FaceMean(100, 2), average(100, 2), 6);
-                Assert.True(average(100, 2) < average(101, 2));
+                Assert.Equal(FaceMean(100, 2), column(100, 2, 4), 6);
+                Assert.True(column(100, 2, 4) < column(101, 2, 4));
                 Assert.True(surfaces.Select(f => f[4]).Distinct().Count() > 5);
+                // Wh/m² over the area in m²: the tall mass's 60 ft x 40 ft top.
+                Assert.Equal(60 * 40 * 0.092903, column(100, 0, 5), 6);
+                Assert.Equal(column(100, 0, 4) * column(100, 0, 5), column(100, 0, 6), 3);
             }
-            finally { CloseAll(); File.Delete(path); }
+            finally { Application.Idle -= answer; CloseAll(); File.Delete(path); }
         }
 
         [Fact]
@@ -255,9 +316,40 @@ namespace Tests.Insolation
                 StartAnalysisOfAllMassFaces();
                 Assert.True(Pump(() => TaskDialog.Shown.Any(d => d.Title == Res("TaskWeaStnFarAwayTitle")), 20));
                 Pump(() => false, 2);
-                Assert.Null(Sfm);
+                Assert.Equal(EnumAnalysisStatus.Stopped, Model.AnalysisPackage.CalculationStatus);
             }
             finally { TaskDialog.Answer = answer; CloseAll(); }
+        }
+
+        [Fact]
+        public void TheSitesStationIsDownloadedAndAStationWithoutDataTellsOfTheDefaultOnce()
+        {
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "003_InsolationAnalysis");
+            File.WriteAllText(Path.Combine(folder, "NoData.rvt"), File.ReadAllText(Path.Combine(folder, "TwoViews.rvt")).Replace("725090_14739", "725095_14739"));
+            var cache = Path.Combine(Path.GetTempPath(), "MRA", "725090_14739.mra");
+            Func<int> defaultMessages = () => TaskDialog.Shown.Count(d => d.MainInstruction == Res("UsingDefaultWeatherDataFile"));
+            OpenPanel("TwoViews.rvt");
+            try
+            {
+                // Nothing downloaded or chosen yet.
+                File.Delete(cache);
+                Model.WeatherStationName = null;
+                TaskDialog.Shown.Clear();
+                StartAnalysisOfAllMassFaces();
+                Assert.True(Pump(() => Model.AnalysisPackage?.CalculationStatus == EnumAnalysisStatus.InProgress, 20));
+                Assert.True(File.Exists(cache));
+                Assert.Equal(0, defaultMessages());
+            }
+            finally { CloseAll(); }
+            TaskDialog.Shown.Clear();
+            OpenPanel("NoData.rvt");
+            try
+            {
+                StartAnalysisOfAllMassFaces();
+                Assert.True(Pump(() => Model.AnalysisPackage?.CalculationStatus == EnumAnalysisStatus.InProgress, 20));
+                Assert.Equal(1, defaultMessages());
+            }
+            finally { CloseAll(); }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Helpers for the insolation tests: the add-in started once from a manifest, models opened from copies,
+// Helpers for the insolation tests: the add-in started once from its shipped manifest, models opened from copies,
 // the host's idle pump and the panel's own message loop run until a condition holds.
 using System;
 using System.IO;
@@ -13,19 +13,15 @@ namespace Tests.Insolation
 {
     internal static class InsolationSession
     {
-        private static bool started;
-        public static readonly AddInId CommandId = new AddInId(new Guid("2faaa54c-bdad-46f0-bb90-6bfdf226a871"));
-        public static string Assembly => typeof(ExtComCall).Assembly.Location;
+        private static readonly string Manifest = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "003_InsolationAnalysis", "InsolationAnalysis.addin"));
+        private static AddIn command;
 
         public static void Start()
         {
-            if (started) return;
-            started = true;
+            if (command != null) return;
             TaskDialog.Answer = d => TaskDialogResult.Ok;
-            var manifest = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".addin");
-            File.WriteAllText(manifest, "<RevitAddIns><AddIn Type=\"Application\"><Name>Solar Analysis</Name><Assembly>" + Assembly +
-                "</Assembly><FullClassName>InsolationAnalysis.ExtComCall</FullClassName><AddInId>bb66ae3c-7c74-46ab-ad9b-2fc162a815d7</AddInId></AddIn></RevitAddIns>");
-            AddIn.LoadManifest(manifest);
+            AddIn.LoadManifest(Manifest);
+            command = Session.AddIns.Single(a => a.Type == "Command" && a.FullClassName == typeof(ExtComCall).FullName);
         }
 
         /// <summary>Opens a copy of a model: the sample, or a model file of the tests' folder.</summary>
@@ -39,7 +35,8 @@ namespace Tests.Insolation
             return Session.Open(path);
         }
 
-        public static Result RunCommand() => AddIn.RunCommand(Assembly, "InsolationAnalysis.ExtComCall", CommandId);
+        /// <summary>Runs the manifest's command, as its button in the host's window does.</summary>
+        public static Result RunCommand() => command.Run();
 
         /// <summary>Runs the host's idle work and the windows' messages until the condition holds or time runs out.</summary>
         public static bool Pump(Func<bool> until, int seconds = 60)

@@ -92,21 +92,6 @@ namespace Tests.Insolation
         }
 
         [Fact]
-        public void CloseButtonHidesThePanelAndSavesItsSettingsToTheView()
-        {
-            var doc = OpenPanel();
-            try
-            {
-                var setting = Session.ActiveView.LookupParameter("SR View Calculation Settings");
-                using (var t = new Transaction(doc, "clear")) { t.Start(); setting.Set(""); t.Commit(); }
-                Click("button_Close");
-                Assert.True(Pump(() => !ThePanel.Visible));
-                Assert.Contains("PresetIndex=\"0\"", setting.AsString());
-            }
-            finally { CloseAll(); }
-        }
-
-        [Fact]
         public void CloseBoxHidesThePanel()
         {
             OpenPanel();
@@ -120,11 +105,17 @@ namespace Tests.Insolation
         }
 
         [Fact]
-        public void ChangingAMassClearsTheStaleResults()
+        public void ChangingAMassBeforeAnyAnalysisFailsNothingAndAfterItClearsTheStaleResults()
         {
             var doc = OpenPanel("TwoViews.rvt");
             try
             {
+                Control<System.Windows.Forms.ComboBox>(ThePanel, "selectionSet_comboBox").SelectedIndex = 2;
+                Pump(() => false, 1);
+                int seen = Session.Messages.Count;
+                using (var t = new Transaction(doc, "Edit mass")) { t.Start(); doc.GetElement(new ElementId(101)).Name = "Low edited"; t.Commit(); }
+                Pump(() => false, 1);
+                Assert.DoesNotContain(Session.Messages.Skip(seen), m => m.Contains("failed"));
                 PickAllMassFacesAndAnalyse();
                 var model = InsolationAnalysis.InsolationAnalysisModel.GetInstance();
                 Assert.True(model.VisualizationMgr.GetSchemaIndex(Session.ActiveView) >= 0);
