@@ -259,10 +259,10 @@ namespace InsolationAnalysis
     {
       // Determine the initial directory from the current assembly's location.
       String currentAssemblyLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-      String WEATHER_DATA_FOLDER_NAME = @"\Weather Data\".Replace('\\', System.IO.Path.DirectorySeparatorChar);
+      String WEATHER_DATA_FOLDER_NAME = @"\Weather Data\";
       // The weather data folder is a sibling of the assembly's folder. For example, "C:\A\B" gives
       // "C:\A\Weather Data\". The assembly path must contain a backslash, or Substring throws.
-      String initialDir = currentAssemblyLocation.Substring(0, currentAssemblyLocation.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) +
+      String initialDir = currentAssemblyLocation.Substring(0, currentAssemblyLocation.LastIndexOf('\\')) +
                           WEATHER_DATA_FOLDER_NAME;
 
       // Show an Open File dialog
@@ -1930,10 +1930,11 @@ namespace InsolationAnalysis
       if (activeView != null)
       {
         SunAndShadowSettings curSaSS = activeView.SunAndShadowSettings;
-        // Index 0 (insolation) only replaces settings that have no time range (none, lighting,
-        // still image). Any other index (PV energy) forces a full-year sunrise-to-sunset study
-        // whenever the current settings are not already one.
-        if (this.comboBox_AnalysisType.SelectedIndex == 0)
+        // Index 0 (insolation) over the sun settings' period only replaces settings that have no
+        // time range (none, lighting, still image). Any other index (PV energy), or the Full Annual
+        // period, forces a full-year sunrise-to-sunset study whenever the current settings are not
+        // already one.
+        if (this.comboBox_AnalysisType.SelectedIndex == 0 && this.analysisPeriod == EAnalysisPeriod.FromSunSettings)
         {
           if ((curSaSS == null) ||
             (curSaSS.SunAndShadowType == SunAndShadowType.Lighting) ||
