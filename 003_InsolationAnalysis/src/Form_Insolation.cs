@@ -917,10 +917,10 @@ namespace InsolationAnalysis
       }
       else
       {
-        //convert to meters squared if necessary.
-        if (this.comboBox_Units.SelectedIndex != (int)EnumResultUnits.FtSq_HrPerArea)
+        //the panel area comes in square metres: convert to square feet if necessary.
+        if (this.comboBox_Units.SelectedIndex == (int)EnumResultUnits.FtSq_HrPerArea)
         {
-          panelArea *= DisplayEnumUtility.Ft2ToM2;
+          panelArea /= DisplayEnumUtility.Ft2ToM2;
         }
 
         SetAreaSelectedText(panelArea, false);

@@ -126,6 +126,9 @@ namespace Tests.Insolation
                 var payback = Control<Label>(ThePanel, "label_CustomSunSettings").Text;
                 double years = double.Parse(payback.Substring(0, payback.IndexOf(' ')), CultureInfo.CurrentCulture);
                 Assert.True(years > 0 && years < 50, payback);
+                // The panels cover most of the analysed faces, shown in m² (face areas are in ft²).
+                double faceArea = Sfm.Fields.Values.Sum(f => ((Face)Session.ActiveDocument.GetElement(f.Reference.ElementId).GetGeometryObjectFromReference(f.Reference)).Area) * 0.092903;
+                Assert.InRange(double.Parse(Control<Label>(ThePanel, "label_Results2").Text, NumberStyles.Number, CultureInfo.CurrentCulture), 0.5 * faceArea, faceArea);
             }
             finally { CloseAll(); }
         }
