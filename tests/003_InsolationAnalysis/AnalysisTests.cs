@@ -26,8 +26,8 @@ namespace Tests.Insolation
 
         /// <summary>The mean shown value (or the given measurement) of one face of a mass (faces: 0 top, 2 south, 3 north).</summary>
         private static double FaceMean(int element, int face, int measurement = -1) =>
-            Sfm.Fields.Values.Single(f => f.Reference.ElementId.IntegerValue == element && f.Reference.ConvertToStableRepresentation(null).EndsWith(":" + face))
-                .Values.Average(v => v.Values[measurement < 0 ? Sfm.CurrentMeasurement : measurement]);
+            Sfm.Fields.Values.Single(f => f.Reference.Equals(Session.ActiveDocument.GetElement(new ElementId(element)).get_Geometry(new Options())
+                .Cast<Solid>().Single().Faces.get_Item(face).Reference)).Values.Average(v => v.Values[measurement < 0 ? Sfm.CurrentMeasurement : measurement]);
 
         /// <summary>The number the panel shows as its main result.</summary>
         private static double MainResult() =>

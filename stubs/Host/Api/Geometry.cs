@@ -142,7 +142,6 @@ namespace Autodesk.Revit.DB
         internal int FaceIndex { get; }
         public override bool Equals(object obj) => obj is Reference r && r.ElementId == ElementId && r.FaceIndex == FaceIndex;
         public override int GetHashCode() => ElementId.IntegerValue * 8 + FaceIndex;
-        public string ConvertToStableRepresentation(Document document) => ElementId.IntegerValue + ":" + FaceIndex;
     }
 
     public abstract partial class Face : GeometryObject
