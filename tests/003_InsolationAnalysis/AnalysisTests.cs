@@ -33,12 +33,16 @@ namespace Tests.Insolation
         private static double MainResult() =>
             double.Parse(Control<Label>(ThePanel, "label_Results1_Main").Text, NumberStyles.Number, CultureInfo.CurrentCulture);
 
+        /// <summary>Clicks one of the panel's picture controls, as the user does.</summary>
+        private static void ClickPicture(string name) =>
+            typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(Control<PictureBox>(ThePanel, name), new object[] { EventArgs.Empty });
+
         /// <summary>Opens the results group with its arrow, unless an earlier test left it open.</summary>
         private static void ExpandResults()
         {
             if (Control<GroupBox>(ThePanel, "groupBox_ResultsSettings").Visible) return;
-            typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(Control<PictureBox>(ThePanel, "resultsMetrics_pictureBox"), new object[] { EventArgs.Empty });
+            ClickPicture("resultsMetrics_pictureBox");
             Pump();
         }
 
@@ -263,8 +267,7 @@ namespace Tests.Insolation
                     ((Button)dialog.AcceptButton).PerformClick();
                 };
                 Application.Idle += answer;
-                typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(export, new object[] { EventArgs.Empty });
+                ClickPicture("pictureBox_Export");
                 Assert.True(Pump(() => File.Exists(path) && new FileInfo(path).Length > 0, 10));
                 Pump(() => false, 1);
                 // Per surface: id, type, category, object id, average, area, total; faces in pick order (top, bottom, south, ...).
