@@ -14,6 +14,7 @@ namespace Host
     public static class Session
     {
         private static readonly Queue<ExternalEvent> raised = new Queue<ExternalEvent>();
+        private static bool idlePassRunning;
 
         public static readonly RevitApplication Application = new RevitApplication();
         public static readonly UIApplication UIApplication = new UIApplication(Application);
@@ -102,10 +103,23 @@ namespace Host
         }
 
         /// <summary>What the host does when idle: runs raised external events, then the Idling event; while a
-        /// modal dialog is open the host is not idle.</summary>
+        /// modal dialog is open, or an idle pass is still running, the host is not idle.</summary>
         public static void DoIdle()
         {
-            if (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal)) return;
+            if (idlePassRunning || System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal)) return;
+            idlePassRunning = true;
+            try
+            {
+                IdlePass();
+            }
+            finally
+            {
+                idlePassRunning = false;
+            }
+        }
+
+        private static void IdlePass()
+        {
             while (true)
             {
                 ExternalEvent next;
