@@ -22,17 +22,17 @@ namespace AutoDataGrid.ViewModel
             if (objectValue is TypeValueVariants || objectValue is SerializableTuple<SerializableTuple<int, double>, IEnumerable<string>> || objectValue is Tuple<Tuple<int, double>, IEnumerable<string>>)
             {
                 parameterViewModel.UnitType = objectValue.Item1.Item1;
-                parameterViewModel.Value = objectValue.Item1.Item2;
+                parameterViewModel.ValueInner = objectValue.Item1.Item2;
                 parameterViewModel.Values = objectValue.Item2;
             }
             else if (objectValue is TypeValueVariantsRange || objectValue is SerializableTuple<SerializableTuple<int, double>, IEnumerable<string>, double, double> || objectValue is Tuple<Tuple<int, double>, IEnumerable<string>, double, double>)
             {
                 parameterViewModel.UnitType = objectValue.Item1.Item1;
-                parameterViewModel.Value = objectValue.Item1.Item2;
+                parameterViewModel.ValueInner = objectValue.Item1.Item2;
                 parameterViewModel.Values = objectValue.Item2;
                 // Only the range shapes carry Item3 and Item4.
-                parameterViewModel.MinValue = objectValue.Item3;
-                parameterViewModel.MaxValue = objectValue.Item4;
+                parameterViewModel.MinValueInner = objectValue.Item3;
+                parameterViewModel.MaxValueInner = objectValue.Item4;
             }
             else
             {

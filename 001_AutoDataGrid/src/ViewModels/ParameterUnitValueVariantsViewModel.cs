@@ -336,9 +336,8 @@ namespace AutoDataGrid.ViewModels
 
         public SerializableTuple<TypeValue, IEnumerable<string>> TypeValueVariants
         {
-            // The tuple pairs the unit type with Value and leaves the unit out;
-            // TypeUnitValueVariants carries both.
-            get { return new SerializableTuple<TypeValue, IEnumerable<string>>(new TypeValue(_unitType, Value), Values); }
+            // The tuple pairs the unit type with the value in that type's base unit, as TypeValue does.
+            get { return new SerializableTuple<TypeValue, IEnumerable<string>>(new TypeValue(_unitType, ValueInner), Values); }
             set
             {
                 TypeValue = value.Item1;
@@ -348,7 +347,7 @@ namespace AutoDataGrid.ViewModels
 
         public SerializableTuple<TypeValue, IEnumerable<string>, double, double> TypeValueVariantsRange
         {
-            get { return new SerializableTuple<TypeValue, IEnumerable<string>, double, double>(new TypeValue(_unitType, Value), Values, MinValue, MaxValue); }
+            get { return new SerializableTuple<TypeValue, IEnumerable<string>, double, double>(new TypeValue(_unitType, ValueInner), Values, MinValueInner, MaxValueInner); }
             set
             {
                 TypeValue = value.Item1;
