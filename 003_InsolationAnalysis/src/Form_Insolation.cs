@@ -244,7 +244,7 @@ namespace InsolationAnalysis
         taskDialog.TitleAutoPrefix = false;
         taskDialog.MainIcon = TaskDialogIcon.TaskDialogIconWarning;
 
-        // Tell the user that analysis can only be done in one view at a time.
+        // Tell the user that the active view cannot be analyzed and which view to switch to.
         taskDialog.MainInstruction = Properties.Resources.AnalyzeInDifferentView;
         taskDialog.Show();
       }
