@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -286,6 +287,14 @@ namespace Tests.LightThresholds
         [Fact]
         public void AfterASaveInSettingsACustomAnalysisStillSendsTheSettingsSkies()
         {
+            // The save starts from the defaults, whatever settings file earlier runs left: once the
+            // settings are read, the runtime's store knows its file, which is removed before the
+            // settings are read again.
+            var settings = (ApplicationSettingsBase)typeof(LightAnalysis).Assembly.GetType("LightThresholds.User").GetProperty("Default").GetValue(null);
+            Assert.NotNull(settings["SolarAccessStartTime"]);
+            var store = typeof(LocalFileSettingsProvider).Assembly.GetType("System.Configuration.CustomizableFileSettingsProvider");
+            File.Delete((string)store.GetProperty("UserLocalFullPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            settings.Reload();
             using (var form = new Settings())
             {
                 form.Show();
