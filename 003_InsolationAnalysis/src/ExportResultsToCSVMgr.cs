@@ -184,7 +184,7 @@ namespace InsolationAnalysis
             // This multiplier is looked up but never applied here. Surface averages and totals are
             // written as returned.
             double multiplier = DisplayEnumUtility.UnitEnumToMultiplierMap[(EnumResultUnits)curResult.CurrentUnits];
-            // Face.Area is in Revit's internal square feet; the per-m² units take the area in m².
+            // Face.Area is in the host's internal square feet; the per-m² units take the area in m².
             double areaUnit = (EnumResultUnits)curResult.CurrentUnits == EnumResultUnits.FtSq_HrPerArea ? 1 : DisplayEnumUtility.Ft2ToM2;
             IList<Reference> reffaces = m_model.AnalyzeFacesMgr.GetViewAnalyzeFaces(m_activeView.UniqueId);
             IList<double> faceAvgResults = m_model.AnalyzeFacesMgr.GetViewAnalyzeFaceAverages(m_activeView.UniqueId);
