@@ -103,10 +103,10 @@ namespace Host
         }
 
         /// <summary>What the host does when idle: runs raised external events, then the Idling event; while a
-        /// modal dialog is open, or an idle pass is still running, the host is not idle.</summary>
+        /// modal dialog is open or still closing, or an idle pass is still running, the host is not idle.</summary>
         public static void DoIdle()
         {
-            if (idlePassRunning || System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal)) return;
+            if (idlePassRunning || System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal) || InShowDialog()) return;
             idlePassRunning = true;
             try
             {
@@ -117,6 +117,10 @@ namespace Host
                 idlePassRunning = false;
             }
         }
+
+        /// <summary>Whether a ShowDialog is still running on this thread: a closed dialog leaves OpenForms before its ShowDialog returns.</summary>
+        private static bool InShowDialog() => new System.Diagnostics.StackTrace().GetFrames()
+            .Any(f => f.GetMethod()?.Name == "ShowDialog" && f.GetMethod().DeclaringType?.Assembly == typeof(System.Windows.Forms.Form).Assembly);
 
         private static void IdlePass()
         {
