@@ -166,11 +166,11 @@ namespace AutoDataGrid.ExampleData
         protected double _double;
         /// <summary>
         /// Setting Double narrows the value into Float and replaces DoubleRange with a new tuple.
-        /// Item1 and Item3 are kept and the new value goes into Item2, which the constructor fills
-        /// with the lower bound (-π).
+        /// Item2 and Item3 (the bounds) are kept and the new value goes into Item1, the range's
+        /// value slot.
         /// </summary>
         public double Double { get { return _double; } set { _double = value; _float = (float)_double; 
-            _doubleRange = new Tuple<double, double, double>(_doubleRange.Item1, _double, _doubleRange.Item3); } }
+            _doubleRange = new Tuple<double, double, double>(_double, _doubleRange.Item2, _doubleRange.Item3); } }
 
         protected Color _color;
         public Color Color { get { return _color; } set { _color = value; } }

@@ -179,10 +179,10 @@ namespace AutoDataGrid.ExampleData
 
         public float Float { get => _float; set { _float = value; } }
         /// <summary>
-        /// Setting Double also sets Float and moves DoubleRange's minimum (Item2) to the new value.
-        /// DoubleRange's current value (Item1) and maximum (Item3) are left as they were.
+        /// Setting Double also sets Float and moves DoubleRange's current value (Item1) to the new
+        /// value. DoubleRange's minimum (Item2) and maximum (Item3) are left as they were.
         /// </summary>
-        public double Double { get => _double; set { _double = value; _float = (float)_double; _doubleRange = new Tuple<double, double, double>(_doubleRange.Item1, _double, _doubleRange.Item3); } }
+        public double Double { get => _double; set { _double = value; _float = (float)_double; _doubleRange = new Tuple<double, double, double>(_double, _doubleRange.Item2, _doubleRange.Item3); } }
 
         public double? DoubleNull { get => _doubleNull; set { _doubleNull = value; } }
 
