@@ -18,7 +18,7 @@ namespace AutoDataGrid.ViewModels
 
 		protected ReadOnlyCollection<string> ItemsColumns
 		{
-			get { return new ReadOnlyCollection<string>(_itemsColumns); }
+			get { return new ReadOnlyCollection<string>(_itemsColumns ?? new List<string>()); }
 		}
 
 		#region Constructors
