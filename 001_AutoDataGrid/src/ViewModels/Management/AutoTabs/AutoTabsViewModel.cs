@@ -25,7 +25,10 @@ namespace AutoDataGrid.ViewModels.Management.AutoTabs
                 Type type = model.GetType();
                 foreach (var property in type.GetProperties(flags))
                 {
-                    AddModel(property.GetValue(model), tabType, property.Name);
+                    if (property.CanRead && property.GetIndexParameters().Length == 0)
+                    {
+                        AddModel(property.GetValue(model), tabType, property.Name);
+                    }
                 }
             }
             _selectedTab = _tabs.FirstOrDefault();
