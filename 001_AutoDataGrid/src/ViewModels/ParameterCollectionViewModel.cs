@@ -182,6 +182,7 @@ namespace AutoDataGrid.ViewModels
             // the real value.
             if (_canShowCollection == null || CanShowCollection())
             {
+                _collection = null;
                 _copy = true;
                 DataGridViewModel dataGrid = Collection;
                 Window window = _collectionWindow(dataGrid, this);
