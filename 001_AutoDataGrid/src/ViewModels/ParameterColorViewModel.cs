@@ -13,6 +13,8 @@ namespace AutoDataGrid.ViewModels
     public class ParameterColorViewModel : ParameterIntViewModel
     {
         protected CommandHelper _changeColorCommand;
+        private Func<int, int> _changeColorFunc;
+        private Func<object, bool> _canChangeColorFunc;
 
         public CommandHelper ChangeColorCommand
         {
@@ -38,9 +40,8 @@ namespace AutoDataGrid.ViewModels
         public ParameterColorViewModel(ParameterColorViewModel source) :
             base(source)
         {
-            // The command is shared with the source, so its handler still updates the source's
-            // value, not this copy.
-            _changeColorCommand = source._changeColorCommand;
+            // The copy gets its own command built from the source's handlers, so it updates this copy.
+            Init(source._changeColorFunc, source._canChangeColorFunc);
         }
         public ParameterColorViewModel(RowViewModel parent, string name, int value = 0,
             Func<int, int> changeColor = null, Func<object, bool> canChangeColor = null, bool enabled = true) : base(parent, name, value, int.MinValue, int.MaxValue, enabled)
@@ -50,6 +51,8 @@ namespace AutoDataGrid.ViewModels
 
         public void Init(Func<int, int> changeColor = null, Func<object, bool> canChangeColor = null)
         {
+            _changeColorFunc = changeColor;
+            _canChangeColorFunc = canChangeColor;
             if (changeColor != null)
             {
                 // The handler writes its result back to Value; returning the input color leaves
