@@ -157,8 +157,8 @@ namespace AutoDataGrid.ViewModels
                 d.DefaultExt = FileExtension;
                 // Filter with both parts, e.g. "Type (*.txt)|*.txt|All files (*.*)|*.*". The "|"
                 // separator is added only when both parts exist.
-                string filter = (d.DefaultExt != null ? $"{_fileTypeName ?? Texts.CurrentFileType} (*.{d.DefaultExt})|*.{d.DefaultExt}" : "") +
-                    ((d.DefaultExt != null && _allowAllFiles) ? "|" : string.Empty) +
+                string filter = (!string.IsNullOrEmpty(d.DefaultExt) ? $"{_fileTypeName ?? Texts.CurrentFileType} (*.{d.DefaultExt})|*.{d.DefaultExt}" : "") +
+                    ((!string.IsNullOrEmpty(d.DefaultExt) && _allowAllFiles) ? "|" : string.Empty) +
                     (_allowAllFiles ? $"{Texts.AllFiles} (*.*)|*.*" : string.Empty);
                 // Setting an empty Filter is skipped, so the dialog keeps its own default.
                 if (!string.IsNullOrWhiteSpace(filter))
