@@ -94,9 +94,8 @@ namespace AutoDataGrid.ViewModels
             }
             else
             {
-                // This writes the field and not Value, so no change notification is raised for
-                // this step.
-                _value = _values.FirstOrDefault();
+                // This sets Value, so a change notification is raised for this step.
+                Value = _values.FirstOrDefault();
             }
         }
     }
