@@ -47,6 +47,8 @@ namespace AutoDataGrid.ViewModels
         {
             get
             {
+                if (_type == null)
+                    return base.Collection;
                 if (_collection == null)
                 {
                     // Column settings file is keyed by parameter name and element type name, so
