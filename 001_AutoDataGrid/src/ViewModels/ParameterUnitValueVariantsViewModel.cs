@@ -260,10 +260,9 @@ namespace AutoDataGrid.ViewModels
                     }
                     else
                     {
-                        // TryParse writes 0 on failure, so text that cannot be parsed becomes 0,
-                        // not NaN.
+                        // Text that cannot be parsed becomes NaN.
                         double res = double.NaN;
-                        double.TryParse(value, out res);
+                        if (!double.TryParse(value, out res)) res = double.NaN;
                         Value = res;
                     }
                 }
@@ -300,8 +299,8 @@ namespace AutoDataGrid.ViewModels
         public ObservableCollection<string> ConvertedValues
         {
             // A fresh copy on each read; changes made to it do not reach _values. A null _values
-            // makes this throw.
-            get { return new ObservableCollection<string>(_values); }
+            // gives an empty collection.
+            get { return _values == null ? new ObservableCollection<string>() : new ObservableCollection<string>(_values); }
         }
 
         #endregion
