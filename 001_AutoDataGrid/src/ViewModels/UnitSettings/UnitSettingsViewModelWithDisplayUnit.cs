@@ -142,11 +142,12 @@ namespace AutoDataGrid.ViewModels.UnitSettings
 		public override void UpdateTypeSetting(RowViewModel row, ref int type) {
 			string unit = (row.Model as UnitTypeSettingsWithDisplayUnit).Unit.Item1;
 			HierarchicalRowViewModel unitRow = (row as HierarchicalRowViewModel).SubItems.FirstOrDefault(item => (item.Model as AutoDataGrid.Models.UnitSettings).Unit.Item1 == unit);
-			while (unitRow != null) {
+			HashSet<HierarchicalRowViewModel> visited = new HashSet<HierarchicalRowViewModel>();
+			while (unitRow != null && visited.Add(unitRow)) {
 				UpdateUnitSetting(unitRow, (row.Model as UnitTypeSettingsWithDisplayUnit).UnitType);
 				unit = (unitRow.Model as AutoDataGrid.Models.UnitSettings).SubUnit.Item1;
 				// Skipping the current row stops the walk on a unit whose sub-unit is itself; a
-				// longer cycle of distinct rows would still loop.
+				// longer cycle of distinct rows ends once a row is reached again.
 				unitRow = (row as HierarchicalRowViewModel).SubItems.FirstOrDefault(item => item != unitRow && (item.Model as AutoDataGrid.Models.UnitSettings).Unit.Item1 == unit);
 			}
 			base.UpdateTypeSetting(row, ref type);
