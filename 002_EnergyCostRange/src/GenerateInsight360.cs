@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Xml;
 using Autodesk.Revit;
@@ -196,9 +197,9 @@ namespace EnergyCostRange
                     ecrModel.GbxmlDocument["gbXML"]["Campus"]["Location"]["StationId"].InnerText.Split('_')[0];
                 var lat = ecrModel.GbxmlDocument["gbXML"]["Campus"]["Location"]["Latitude"].InnerText;
                 var lon = ecrModel.GbxmlDocument["gbXML"]["Campus"]["Location"]["Longitude"].InnerText;
-                // Double.Parse uses the current culture, so coordinates written with a '.' decimal
-                // point depend on the culture's separator.
-                projectId = _api.CreateProject("Project " + ecrModel.ProjectName, Double.Parse(lat),Double.Parse(lon), int.Parse(stationName));
+                // Coordinates are written with a '.' decimal point, so they are parsed with the
+                // invariant culture.
+                projectId = _api.CreateProject("Project " + ecrModel.ProjectName, Double.Parse(lat, CultureInfo.InvariantCulture),Double.Parse(lon, CultureInfo.InvariantCulture), int.Parse(stationName));
                 ecrModel.ProjectId = projectId;
             }
             catch (WebException e)

@@ -109,6 +109,19 @@ namespace Tests.EnergyCostRangeJobs
         }
 
         [Fact]
+        public void GenerateUnderACommaDecimalCultureSendsTheSitesCoordinates()
+        {
+            SignIn("alice");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { new EnergyCostRange.Application().GenerateAndShowAnalyzeForm(Session.UIApplication); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            var project = service.Runs.Last().Project;
+            Assert.Equal(42.3601, project.Latitude, 4);
+            Assert.Equal(-71.0589, project.Longitude, 4);
+        }
+
+        [Fact]
         public void DashboardShowsTheModelsRunOnEveryClick()
         {
             SignIn("alice");
