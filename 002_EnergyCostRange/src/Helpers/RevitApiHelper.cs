@@ -160,8 +160,8 @@ namespace EnergyCostRange.Helpers
         }
 
         /// <summary>
-        /// Builds the schema on each call and writes it under the fixed id. The field name, type
-        /// and schema name must match what earlier saves wrote to the same id.
+        /// Builds the schema only when none of the fixed id is loaded yet, and writes the token
+        /// under that id.
         /// </summary>
         public void SaveDashboardToken(UIApplication uiapp, string transactionTextCaption, Guid newDashboardToken)
         {
@@ -174,12 +174,16 @@ namespace EnergyCostRange.Helpers
                 // saved, yet the "Done" line is still logged.
                 if (transaction.Start(transactionTextCaption) == TransactionStatus.Started)
                 {
-                    var schemaBuilder = new SchemaBuilder(new Guid("A69C42C7-0894-4D5D-92BD-253430477978"));
-                    schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
-                    schemaBuilder.AddSimpleField("DashboardToken", typeof (Guid)).
-                        SetDocumentation("A unique id to reference a OneEnergy Dashboard instance.");
-                    schemaBuilder.SetSchemaName("DashboardToken");
-                    var schema = schemaBuilder.Finish();
+                    var schema = Schema.Lookup(new Guid("A69C42C7-0894-4D5D-92BD-253430477978"));
+                    if (schema == null)
+                    {
+                        var schemaBuilder = new SchemaBuilder(new Guid("A69C42C7-0894-4D5D-92BD-253430477978"));
+                        schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
+                        schemaBuilder.AddSimpleField("DashboardToken", typeof (Guid)).
+                            SetDocumentation("A unique id to reference a OneEnergy Dashboard instance.");
+                        schemaBuilder.SetSchemaName("DashboardToken");
+                        schema = schemaBuilder.Finish();
+                    }
                     var entity = new Entity(schema);
                     var field = schema.GetField("DashboardToken");
                     entity.Set(field, newDashboardToken);
@@ -246,12 +250,16 @@ namespace EnergyCostRange.Helpers
             {
                 if (transaction.Start(transactionTextCaption) == TransactionStatus.Started)
                 {
-                    var schemaBuilder = new SchemaBuilder(new Guid("A69C42C7-1234-4D5D-92BD-253430477978"));
-                    schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
-                    schemaBuilder.AddSimpleField("ADSKGUID", typeof (string)).
-                        SetDocumentation("A unique id to reference the owner of the revit file.");
-                    schemaBuilder.SetSchemaName("ADSKGUID");
-                    var schema = schemaBuilder.Finish();
+                    var schema = Schema.Lookup(new Guid("A69C42C7-1234-4D5D-92BD-253430477978"));
+                    if (schema == null)
+                    {
+                        var schemaBuilder = new SchemaBuilder(new Guid("A69C42C7-1234-4D5D-92BD-253430477978"));
+                        schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
+                        schemaBuilder.AddSimpleField("ADSKGUID", typeof (string)).
+                            SetDocumentation("A unique id to reference the owner of the revit file.");
+                        schemaBuilder.SetSchemaName("ADSKGUID");
+                        schema = schemaBuilder.Finish();
+                    }
                     var entity = new Entity(schema);
                     var field = schema.GetField("ADSKGUID");
                     entity.Set(field, userId);
@@ -313,12 +321,16 @@ namespace EnergyCostRange.Helpers
             {
                 if (transaction.Start(transactionTextCaption) == TransactionStatus.Started)
                 {
-                    var schemaBuilder = new SchemaBuilder(new Guid("A69C42C7-1235-4D5D-92BD-253430477978"));
-                    schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
-                    schemaBuilder.AddSimpleField("ECRModelName", typeof (string)).SetDocumentation(
-                        "ECR ModelName revit file.");
-                    schemaBuilder.SetSchemaName("ECRModelName");
-                    var schema = schemaBuilder.Finish();
+                    var schema = Schema.Lookup(new Guid("A69C42C7-1235-4D5D-92BD-253430477978"));
+                    if (schema == null)
+                    {
+                        var schemaBuilder = new SchemaBuilder(new Guid("A69C42C7-1235-4D5D-92BD-253430477978"));
+                        schemaBuilder.SetReadAccessLevel(AccessLevel.Public);
+                        schemaBuilder.AddSimpleField("ECRModelName", typeof (string)).SetDocumentation(
+                            "ECR ModelName revit file.");
+                        schemaBuilder.SetSchemaName("ECRModelName");
+                        schema = schemaBuilder.Finish();
+                    }
                     var entity = new Entity(schema);
                     var field = schema.GetField("ECRModelName");
                     entity.Set(field, modelName);
