@@ -150,9 +150,9 @@ namespace InsolationAnalysis.DebugUI
             {
                 for (int j = 0; j < ECO_MASK_AZI_SEGMENTS; j++)
                 {
-                    // The hit test uses each region's bounding box. The first segment in loop
+                    // The hit test uses each region's exact shape. The first segment in loop
                     // order that contains the point is highlighted, and all others are cleared.
-                    if (ShadingRegions[i, j].GetBounds(graphics).Contains(e.Location) && !paintToolTip)
+                    if (ShadingRegions[i, j].IsVisible(e.Location) && !paintToolTip)
                     {
                         HighLightBorder[i, j] = true;
                         paintToolTip = true;
@@ -211,6 +211,7 @@ namespace InsolationAnalysis.DebugUI
                     m_Region = null;
                 }
             }
+            graphics.Dispose();
         }
     }
 }
