@@ -765,20 +765,21 @@ namespace InsolationAnalysis
                         }
                     }
 
-                    // Results are reset straight away while the panel is hidden, and selection is
-                    // marked as changed so the faces get picked again the next time the panel
-                    // opens.
-                    if (shouldScan)
+                }
+
+                // Results are reset straight away while the panel is hidden, and selection is
+                // marked as changed so the faces get picked again the next time the panel
+                // opens.
+                if (shouldScan)
+                {
+                    analysisModel.SetShadingMaskChangedSinceAnalysis(identifier, true);
+                    ExternalEventHelpers.ResetAnalysisResults(doc.ActiveView);
+                    var memoryModel = analysisModel.UIMemoryModelMgr.GetMemoryModelForView(doc.ActiveView);
+                    if (memoryModel != null)
                     {
-                        analysisModel.SetShadingMaskChangedSinceAnalysis(identifier, true);
-                        ExternalEventHelpers.ResetAnalysisResults(doc.ActiveView);
-                        var memoryModel = analysisModel.UIMemoryModelMgr.GetMemoryModelForView(doc.ActiveView);
-                        if (memoryModel != null)
-                        {
-                            memoryModel.SelectionChanged = true;
-                        }
-                        return;
+                        memoryModel.SelectionChanged = true;
                     }
+                    return;
                 }
 
                 // This point is reached only when nothing above marked the document dirty, so at
@@ -865,11 +866,15 @@ namespace InsolationAnalysis
                 {
                     if (param.AsString() == null || param.AsString().Trim() == String.Empty)
                     {
-                        param.Set(Guid.NewGuid().ToString());
+                        using (Transaction t = new Transaction(doc))
+                        {
+                            t.Start(IaUs.Resources.TransactionBindParameters);
+                            param.Set(Guid.NewGuid().ToString());
+                            t.Commit();
+                        }
                     }
-                    // Returns before any transaction is started, so when this runs during open or
-                    // create the Set above depends on a transaction already being open; otherwise
-                    // Revit rejects the change.
+                    // Returns before the binding below; an empty value is filled in within its own
+                    // transaction, since none is open during open or create.
                     return;
                 }
             }

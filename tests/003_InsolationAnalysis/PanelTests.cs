@@ -74,6 +74,22 @@ namespace Tests.Insolation
         }
 
         [Fact]
+        public void OpeningAModelWhoseIdIsEmptyGivesItANewId()
+        {
+            var doc = Open("TwoViews.rvt");
+            try
+            {
+                var id = doc.ProjectInformation.LookupParameter("SR Document GUID").AsString();
+                doc.Save();
+                Session.CloseDocument(doc, false);
+                System.IO.File.WriteAllText(doc.PathName, System.IO.File.ReadAllText(doc.PathName).Replace(id, ""));
+                doc = Session.Open(doc.PathName);
+                Assert.False(string.IsNullOrEmpty(doc.ProjectInformation.LookupParameter("SR Document GUID").AsString()));
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
         public void SwitchingViewsRebindsThePanel()
         {
             var doc = OpenPanel("TwoViews.rvt");
@@ -121,6 +137,23 @@ namespace Tests.Insolation
                 Assert.True(model.VisualizationMgr.GetSchemaIndex(Session.ActiveView) >= 0);
                 using (var t = new Transaction(doc, "Move mass")) { t.Start(); doc.GetElement(new ElementId(101)).Name = "Low moved"; t.Commit(); }
                 Assert.True(Pump(() => model.VisualizationMgr.GetSchemaIndex(Session.ActiveView) < 0, 10));
+                Assert.Empty(SpatialFieldManager.GetSpatialFieldManager(Session.ActiveView).Fields);
+            }
+            finally { CloseAll(); }
+        }
+
+        [Fact]
+        public void DeletingAMassWhileThePanelIsHiddenClearsTheStaleResults()
+        {
+            var doc = OpenPanel("TwoViews.rvt");
+            try
+            {
+                PickAllMassFacesAndAnalyse();
+                ThePanel.Close();
+                Assert.True(Pump(() => !ThePanel.Visible));
+                Assert.NotEmpty(SpatialFieldManager.GetSpatialFieldManager(Session.ActiveView).Fields);
+                using (var t = new Transaction(doc, "Delete mass")) { t.Start(); doc.Delete(new ElementId(101)); t.Commit(); }
+                Pump(() => false, 1);
                 Assert.Empty(SpatialFieldManager.GetSpatialFieldManager(Session.ActiveView).Fields);
             }
             finally { CloseAll(); }
