@@ -304,12 +304,13 @@ namespace InsolationAnalysis
 
             foreach (CalculationPoint cp in m_CalComplexityCPs)
             {
-                // Each point is disposed and the lists are emptied, but m_nComplexity is kept. A
-                // later request for the same level therefore returns the now-empty list.
+                // Each point is disposed, the lists are emptied and m_nComplexity is cleared, so a
+                // later request for the same level builds the points again.
                 cp.Dispose();
             }
             m_CalComplexityCPs.Clear();
             m_CalComplexityUVs.Clear();
+            m_nComplexity = -1;
         }
 
         /// <summary>
