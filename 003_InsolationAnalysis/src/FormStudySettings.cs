@@ -203,9 +203,11 @@ namespace InsolationAnalysis
         /// <param name="coverage">Coverage</param>
         public void SetCoverage(int coverage)
         {
-            // The ValueChanged handler stays attached here. Any change event the track bar raises
-            // therefore also refreshes the caption and marks results settings changed.
+            // The ValueChanged handler stays attached here so that it refreshes the caption. The
+            // results flag is restored afterwards, so loading a value does not mark it changed.
+            bool changed = this.resultsSettingsChanged;
             this.coverageTrackBar.Value = coverage;
+            this.resultsSettingsChanged = changed;
         }
 
         /// <summary>
@@ -214,9 +216,11 @@ namespace InsolationAnalysis
         /// <param name="payback">Payback limit</param>
         public void SetPaybackLimit(int payback)
         {
-            // The ValueChanged handler stays attached here. Any change event the track bar raises
-            // therefore also refreshes the caption and marks results settings changed.
+            // The ValueChanged handler stays attached here so that it refreshes the caption. The
+            // results flag is restored afterwards, so loading a value does not mark it changed.
+            bool changed = this.resultsSettingsChanged;
             this.customTrackBar_PaybackLimit.Value = payback;
+            this.resultsSettingsChanged = changed;
         }
 
         /// <summary>
