@@ -409,6 +409,7 @@ namespace InsolationAnalysis
                                 {
                                     calcPackage.FinishCPCount++;
                                 }
+                                CPs[0] = null;
 
                                 // FinishCPCount is read outside m_FinishCountLockObj, so both this
                                 // thread and the batch path further down can see the total reached
