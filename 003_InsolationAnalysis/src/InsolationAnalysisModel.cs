@@ -345,6 +345,7 @@ namespace InsolationAnalysis
                     catch (Exception)
                     {
                         File.Delete(sFileWea);
+                        throw;
                     }
                 }
 
