@@ -69,8 +69,8 @@ namespace InsolationAnalysis
                     {
                         View3D view3D = view as View3D;
                         // Shown only for a perspective view whose style has the legend turned on;
-                        // every other case hides it. The view must be a View3D at this point.
-                        if (view3D.IsPerspective && analysisStyle.GetLegendSettings().ShowLegend)
+                        // every other case hides it. A view that is not a View3D counts as another case.
+                        if (null != view3D && view3D.IsPerspective && analysisStyle.GetLegendSettings().ShowLegend)
                         {
                             legendWindow.Show();
                         }
