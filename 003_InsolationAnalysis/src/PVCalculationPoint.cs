@@ -54,9 +54,14 @@ namespace InsolationAnalysis
             PVPanel Panel = ResultsUtil.GetPanel(calcSetting.PanelType);
             if (Panel != null)
             {
+                // No yearly value means the panel never pays back.
+                if (getPVEnergyValue() <= 0D)
+                {
+                    iPaybackPeriodYears = int.MaxValue;
+                }
                 // Near-zero escalation uses simple division, which also avoids dividing by the log
                 // of 1 (zero) below.
-                if (calcSetting.Escalation < 0.001)
+                else if (calcSetting.Escalation < 0.001)
                 {
                     iPaybackPeriodYears = (int)(Panel.InstalledCostPerAreaSquareMeter / getPVEnergyValue());
                 }
