@@ -244,6 +244,11 @@ namespace InsolationAnalysis
                         // This is cached at the 72 DPI base. A later call rescales it with
                         // pixelMag instead of exporting again.
                         m_LastImageSizeInfoForPrinter = imageSizeInfo;
+                        imageSizeInfo = new ImageSizeInfo();
+                        imageSizeInfo.Width = (int)(m_LastImageSizeInfoForPrinter.Width * pixelMag);
+                        imageSizeInfo.Height = (int)(m_LastImageSizeInfoForPrinter.Height * pixelMag);
+                        imageSizeInfo.UnCompressedImageSize = (UInt64)(Math.Round(
+                            (m_LastImageSizeInfoForPrinter.UnCompressedImageSize * pixelMag * pixelMag)));
                     }
                     else
                     {
