@@ -178,9 +178,9 @@ namespace InsolationAnalysis
                         Solid solidInstance = geomItemObj as Solid;
                         if (null != (object)solidInstance)
                         {
-                            // Solids here are collected without the instance transform, unlike
-                            // meshes in the same loop.
-                            GetSolids(solidInstance, ref solids);    // instance solid geometry -> solid
+                            // Solids here are moved into model coordinates by the instance
+                            // transform before they are collected.
+                            GetSolids(SolidUtils.CreateTransformed(solidInstance, transform), ref solids);    // instance solid geometry -> solid
                         }
                         Mesh mesh = geomItemObj as Mesh;
                         if (null != (object)mesh)

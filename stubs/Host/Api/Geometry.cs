@@ -95,6 +95,7 @@ namespace Autodesk.Revit.DB
     {
         internal Solid(Element owner, XYZ min, XYZ max)
         {
+            Owner = owner;
             Min = min;
             Max = max;
             var dx = max.X - min.X; var dy = max.Y - min.Y; var dz = max.Z - min.Z;
@@ -112,6 +113,7 @@ namespace Autodesk.Revit.DB
             Volume = dx * dy * dz;
         }
 
+        internal Element Owner { get; }
         internal XYZ Min { get; }
         internal XYZ Max { get; }
         public FaceArray Faces { get; }

@@ -339,6 +339,13 @@ namespace Autodesk.Revit.DB
         public Transform Transform { get; }
     }
 
+    public static class SolidUtils
+    {
+        /// <summary>A copy of the box moved by the transform; its faces keep the owner's references.</summary>
+        public static Solid CreateTransformed(Solid solid, Transform transform) =>
+            new Solid(solid.Owner, transform.OfPoint(solid.Min), transform.OfPoint(solid.Max));
+    }
+
     public class Edge : GeometryObject
     {
         private readonly XYZ start, end;
