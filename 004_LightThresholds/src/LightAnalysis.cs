@@ -342,6 +342,10 @@ namespace LightThresholds
                               analysisTransactionGroup.RollBack();
                             }
                           }
+                          else
+                          {
+                            analysisTransactionGroup.RollBack();
+                          }
                         }
                         else
                         {
@@ -2761,7 +2765,7 @@ namespace LightThresholds
                 }
               }
             }
-            else
+            else if (revitDoc.Equals(uiApp.ActiveUIDocument.Document))
             {
               // jobInfo == null   Perhaps it was lost. 
               // Can we reconnect to orphaned jobs?
