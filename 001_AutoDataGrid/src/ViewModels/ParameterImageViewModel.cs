@@ -31,10 +31,11 @@ namespace AutoDataGrid.ViewModels
         }
         /// <summary>
         /// The copy takes only the size caps; stretch state and the cached size stay at their
-        /// defaults, and the toggle command is not rebuilt here.
+        /// defaults, and it gets its own toggle command, so the button toggles this copy.
         /// </summary>
         public ParameterImageViewModel(ParameterImageViewModel source) : base(source)
         {
+            Init();
             _maxWidth = source._maxWidth;
             _maxHeight = source._maxHeight;
         }
