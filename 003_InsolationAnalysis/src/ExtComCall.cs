@@ -460,7 +460,7 @@ namespace InsolationAnalysis
         /// <param name="e">Event data</param>
         private void ControlledApplication_DocumentChanged(object sender, Autodesk.Revit.DB.Events.DocumentChangedEventArgs e)
         {
-            // #MRA-1542 When zoomming on mysterious "Document Changed Event" is triggered which causes locking failure
+            // When zoomming on mysterious "Document Changed Event" is triggered which causes locking failure
             // One of the possible causes that <code>Document</code> might be null; do nothing if null
             var doc = e.GetDocument();
             if (doc == null)
@@ -475,7 +475,7 @@ namespace InsolationAnalysis
             }
             
             Form_Insolation panel = Singleton<Form_Insolation>.GetInstance();
-            // Bug fix #MRA-1554: it is unlikely this event would be triggered while creating a general view view, but
+            // It is unlikely this event would be triggered while creating a general view view, but
             // just to protect it anyhow
             if (panel == null)
             {

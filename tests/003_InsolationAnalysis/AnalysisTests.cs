@@ -17,7 +17,7 @@ using View = Autodesk.Revit.DB.View;
 
 namespace Tests.Insolation
 {
-    /// <summary>Issue 5: picking surfaces, analysing, showing and exporting the results.</summary>
+    /// <summary>Picking surfaces, analysing, showing and exporting the results.</summary>
     [Collection("Host")]
     public class AnalysisTests
     {

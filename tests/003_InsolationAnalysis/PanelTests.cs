@@ -8,7 +8,7 @@ using static Tests.Insolation.InsolationSession;
 
 namespace Tests.Insolation
 {
-    /// <summary>Issue 4: the panel opened from the host, its background work, closing it, help.</summary>
+    /// <summary>The panel opened from the host, its background work, closing it, help.</summary>
     [Collection("Host")]
     public class PanelTests
     {
