@@ -1,6 +1,6 @@
 using System;
 
-namespace b
+namespace CrtImplementationDetails
 {
 	/// <summary>
 	/// Represents the exception that is thrown when a module's code is unable
