@@ -114,7 +114,7 @@ namespace Autodesk.Revit.SSONET
 
 		internal unsafe global::IAdWebServicesObserver* getNativeObjectAsIAdWebServicesObserver()
 		{
-			return ((global::IAdWebServicesObserver*)getNativeObject());
+			return getNativeObject();
 		}
 
 		/// <summary>
@@ -217,14 +217,14 @@ namespace Autodesk.Revit
 		/// </summary>
 		private protected unsafe global::AdWebServicesBase* getNativeObject()
 		{
-			global::AdWebServicesBase* cPtr = ((global::AdWebServicesBase*)m_pOwnedObject);
-			cPtr = ((cPtr != null) ? cPtr : ((global::AdWebServicesBase*)m_wpRefObject.getValidPtr()));
+			global::AdWebServicesBase* cPtr = m_pOwnedObject;
+			cPtr = ((cPtr != null) ? cPtr : m_wpRefObject.getValidPtr());
 			return cPtr;
 		}
 
 		internal unsafe global::AdWebServicesBase* getNativeObjectAsAdWebServicesBase()
 		{
-			return ((global::AdWebServicesBase*)getNativeObject());
+			return getNativeObject();
 		}
 
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
