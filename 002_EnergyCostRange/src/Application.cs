@@ -105,7 +105,7 @@ namespace EnergyCostRange
             pushbuttonData.Image = largebitmap;
             pushbuttonData.LargeImage = largebitmap;
             pushbuttonData.ToolTip = string.Format("View the {0} dashboard for the current model and building program.", "Insight 360");
-            pushbuttonData.LongDescription = pushbuttonData.LongDescription = string.Format("The {0} shows the high and low possible annual energy cost values computed by Green Building Studio for a given selection of sensitivity factors.", "Insight 360");
+            pushbuttonData.LongDescription = string.Format("The {0} shows the high and low possible annual energy cost values computed by Green Building Studio for a given selection of sensitivity factors.", "Insight 360");
             var ch = new ContextualHelp(ContextualHelpType.Url, "http://www.autodesk.com");
             pushbuttonData.SetContextualHelp(ch);
             ribbonPanel.AddItem(pushbuttonData);
@@ -117,9 +117,9 @@ namespace EnergyCostRange
             var largebitmap1 = new BitmapImage(new Uri(string.Format(@"{0}\Resources\{1}", lAssemblyPath1, fIcon1)));
             pushbuttonData1.Image = largebitmap1;
             pushbuttonData1.LargeImage = largebitmap1;
-            pushbuttonData1.ToolTip = pushbuttonData1.ToolTip = string.Format("View the {0} dashboard for the current model and building program.", "Insight360");
+            pushbuttonData1.ToolTip = string.Format("View the {0} dashboard for the current model and building program.", "Insight360");
 
-            pushbuttonData1.LongDescription = pushbuttonData1.LongDescription = string.Format("The {0} shows the high and low possible annual energy cost values computed by Green Building Studio for a given selection of sensitivity factors.", "Insight360");
+            pushbuttonData1.LongDescription = string.Format("The {0} shows the high and low possible annual energy cost values computed by Green Building Studio for a given selection of sensitivity factors.", "Insight360");
             var ch1 = new ContextualHelp(ContextualHelpType.Url, "http://www.autodesk.com");
             pushbuttonData1.SetContextualHelp(ch1);
             ribbonPanel.AddItem(pushbuttonData1);

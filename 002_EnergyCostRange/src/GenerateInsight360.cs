@@ -83,9 +83,9 @@ namespace EnergyCostRange
             ecrModel = new ECRModel();
             // Only WebException is caught above. Other failures from the probe propagate to the
             // caller.
-            var isSucess = RequestAnalyze(uiapp, ref ecrModel);
+            var isSuccess = RequestAnalyze(uiapp, ref ecrModel);
             _log.LogInfo("Leaving Request.Analyze");
-            return isSucess;
+            return isSuccess;
         }
 
 

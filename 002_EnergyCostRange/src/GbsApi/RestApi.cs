@@ -206,8 +206,8 @@ namespace EnergyCostRange.GbsApi {
             _log.LogInfo("*GBSAPI* GetSimulationStatus Request URI: " + requestUri);
             var httpWebResponse = (HttpWebResponse)CallGetApi(requestUri);
 
-            using (var decompressStream = httpWebResponse.GetResponseStream()) {
-                using (var reader = new StreamReader(decompressStream)) {
+            using (var responseStream = httpWebResponse.GetResponseStream()) {
+                using (var reader = new StreamReader(responseStream)) {
                     return DataContractJsonDeserialize<RunStatus>(reader.ReadToEnd());
                 }
             }
@@ -277,8 +277,8 @@ namespace EnergyCostRange.GbsApi {
             var requestUri = OpenApiUri + string.Format(EPloadsApiResults, runId, "0");
             var httpWebResponse = (HttpWebResponse)CallGetApi(requestUri);
 
-            using (var decompressStream = httpWebResponse.GetResponseStream()) {
-                using (var reader = new StreamReader(decompressStream)) {
+            using (var responseStream = httpWebResponse.GetResponseStream()) {
+                using (var reader = new StreamReader(responseStream)) {
                     var file = DataContractJsonDeserialize<SimulationRunFileItem>(reader.ReadToEnd());
                     // Only the last path part of the server's name is kept, so the file is always
                     // written directly inside filePath.
@@ -352,17 +352,17 @@ namespace EnergyCostRange.GbsApi {
         /// <param name="requestUri"></param>
         /// <param name="type"></param>
         /// <param name="o"></param>
-        /// <param name="contenType"></param>
+        /// <param name="contentType"></param>
         /// <returns></returns>
-        private static WebResponse CallPostApi(string requestUri, Type type, object o, string contenType) {
+        private static WebResponse CallPostApi(string requestUri, Type type, object o, string contentType) {
             // The object is serialized to a string first, so a serializer failure stops the call
             // before any connection opens.
-            var responseText = (string)null;
+            var requestBody = (string)null;
             using (var newStream = new MemoryStream())
             {
                 // Only the exact string "application/json" chooses JSON; any other content type
                 // sends DataContract XML.
-                if ("application/json".Equals(contenType)) {
+                if ("application/json".Equals(contentType)) {
                     var jsonSerializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(type);
                     jsonSerializer.WriteObject(newStream, o);
                 } 
@@ -371,14 +371,14 @@ namespace EnergyCostRange.GbsApi {
                     ser.WriteObject(newStream, o);
                 }
 
-                responseText = Encoding.UTF8.GetString(newStream.ToArray());
+                requestBody = Encoding.UTF8.GetString(newStream.ToArray());
             }
 
             var webRequest = (HttpWebRequest)WebRequest.Create(requestUri);
             var requestSignature = SignUrlRequest(requestUri, HttpMethod.Post, default(ParsingMode));
             webRequest.Headers[HttpRequestHeader.Authorization] = requestSignature;
             webRequest.Method = "POST";
-            webRequest.ContentType = contenType;
+            webRequest.ContentType = contentType;
 
             // Disposing the writer flushes and closes the request stream, which must happen before
             // GetResponse or the body is incomplete.
@@ -386,7 +386,7 @@ namespace EnergyCostRange.GbsApi {
             {
                 using (var newWriter = new StreamWriter(newStream))
                 {
-                    newWriter.Write(responseText);
+                    newWriter.Write(requestBody);
                 }
             }
             
@@ -455,14 +455,14 @@ namespace EnergyCostRange.GbsApi {
         /// Reads the whole body and parses it as an XML-serialized int.
         /// </summary>
         private static int DeserializeHttpWebResponse(HttpWebResponse response) {
-            var jsonValue = "";
+            var xmlValue = "";
 
-            using (var decompressStream = response.GetResponseStream()) {
-                using (var reader = new StreamReader(decompressStream)) {
-                    jsonValue = reader.ReadToEnd();
+            using (var responseStream = response.GetResponseStream()) {
+                using (var reader = new StreamReader(responseStream)) {
+                    xmlValue = reader.ReadToEnd();
                 }
             }
-            return DataContractDeserialize<int>(jsonValue);
+            return DataContractDeserialize<int>(xmlValue);
         }
 
         #endregion

@@ -281,7 +281,7 @@ namespace EnergyCostRange.Helpers
         {
             UIDocument uiDoc = uiapp.ActiveUIDocument;
 
-            string projectUserId = string.Empty;
+            string modelName = string.Empty;
 
             // SaveModelName uses the same id.
             Schema schema = Schema.Lookup(new Guid("A69C42C7-1235-4D5D-92BD-253430477978"));
@@ -293,23 +293,23 @@ namespace EnergyCostRange.Helpers
 
                 try
                 {
-                    projectUserId = projectEntity.Get<string>(schema.GetField("ECRModelName"));
-                    _log.LogInfo("Existing ModelName: " + projectUserId);
+                    modelName = projectEntity.Get<string>(schema.GetField("ECRModelName"));
+                    _log.LogInfo("Existing ModelName: " + modelName);
                 }
                 catch (Autodesk.Revit.Exceptions.ArgumentNullException ane)
                 {
                     _log.LogInfo("ModelName doesn't exist.");
                     _log.LogException(ane.Message);
-                    return projectUserId;
+                    return modelName;
                 }
                 catch (Autodesk.Revit.Exceptions.ArgumentException ae)
                 {
                     _log.LogInfo("ModelName doesn't exist.");
                     _log.LogException(ae.Message);
-                    return projectUserId;
+                    return modelName;
                 }
             }
-            return projectUserId;
+            return modelName;
         }
 
         public void SaveModelName(UIApplication uiapp, string transactionTextCaption, string modelName)
