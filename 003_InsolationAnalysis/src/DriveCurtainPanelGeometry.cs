@@ -72,7 +72,7 @@ namespace InsolationAnalysis
             // Test
             double testVal = 1;
 
-            Document kis2 = null;
+            Document familyDoc = null;
 
             famToLoadDocs.Clear();
           
@@ -94,16 +94,16 @@ namespace InsolationAnalysis
                     {
                         // EditFamily opens a separate family document; changes here reach the
                         // project only after LoadFamily later.
-                        kis2 = m_activeView.Document.EditFamily(m_selectedFamily);
+                        familyDoc = m_activeView.Document.EditFamily(m_selectedFamily);
 
-                        using (Transaction t = new Transaction(kis2, "Document"))
+                        using (Transaction t = new Transaction(familyDoc, "Document"))
                         {
                             
                             t.Start();
                             
                             // Find the form in the family
                             
-                            foreach (Form f in new FilteredElementCollector(kis2).
+                            foreach (Form f in new FilteredElementCollector(familyDoc).
                                 OfClass(typeof(Form))
                                 .Select(elem => new { elem, type = elem as Form })
                                 .Select(d => d.type))
@@ -112,7 +112,7 @@ namespace InsolationAnalysis
                                 
                                 foreach (var thisReference in DividedSurface.GetReferencesWithDividedSurfaces(f))
                                 {
-                                    DividedSurface thisDS = DividedSurface.GetDividedSurfaceForReference(kis2, thisReference);
+                                    DividedSurface thisDS = DividedSurface.GetDividedSurfaceForReference(familyDoc, thisReference);
 
                                     // Find curtain panel (rules based)
                                     
@@ -151,18 +151,18 @@ namespace InsolationAnalysis
                                                         if (instaInSys1 != null)
                                                         {
                                                             // Transfer the family document within the scope of the function so that the fam value is not set before the fam doc is closed
-                                                            famToLoadDoc = kis2;
-                                                            if (!famToLoadDocs.Contains(kis2))
+                                                            famToLoadDoc = familyDoc;
+                                                            if (!famToLoadDocs.Contains(familyDoc))
                                                             {
-                                                                famToLoadDocs.Add(kis2);
+                                                                famToLoadDocs.Add(familyDoc);
                                                             }
 
                                                             FamilyParameter famPar = null;
 
-                                                            if (kis2.FamilyManager.get_Parameter("Insolation" + PINum.ToString()) == null)
+                                                            if (familyDoc.FamilyManager.get_Parameter("Insolation" + PINum.ToString()) == null)
                                                             {
 
-                                                                famPar = kis2.FamilyManager.AddParameter(
+                                                                famPar = familyDoc.FamilyManager.AddParameter(
                                                                      "Insolation" + PINum.ToString()
                                                                      , BuiltInParameterGroup.INVALID
                                                                      , ParameterType.Number
@@ -170,23 +170,23 @@ namespace InsolationAnalysis
                                                             }
                                                             else
                                                             {
-                                                                famPar = kis2.FamilyManager.get_Parameter("Insolation" + PINum.ToString());
+                                                                famPar = familyDoc.FamilyManager.get_Parameter("Insolation" + PINum.ToString());
                                                             }
                                                             // A family with no types is given one before Set is
                                                             // called, since a value is stored per family type.
-                                                            if (kis2.FamilyManager.Types.Size == 0)
+                                                            if (familyDoc.FamilyManager.Types.Size == 0)
                                                             {
-                                                                kis2.FamilyManager.NewType("Type 1");
+                                                                familyDoc.FamilyManager.NewType("Type 1");
                                                             }
 
-                                                            kis2.FamilyManager.AssociateElementParameterToFamilyParameter(instaInSys1, famPar);
+                                                            familyDoc.FamilyManager.AssociateElementParameterToFamilyParameter(instaInSys1, famPar);
 
-                                                            kis2.FamilyManager.Set(famPar, testVal);
+                                                            familyDoc.FamilyManager.Set(famPar, testVal);
 
                                                             // Made an instance parameter so each placed panel
                                                             // can carry its own value instead of one shared by
                                                             // the type.
-                                                            kis2.FamilyManager.MakeInstance(famPar);
+                                                            familyDoc.FamilyManager.MakeInstance(famPar);
 
                                                             //Create another parameter of Identifier - align to Revit ID param (mark)
 
@@ -194,10 +194,10 @@ namespace InsolationAnalysis
                                                             {
                                                                 FamilyParameter famParM = null;
 
-                                                                if (kis2.FamilyManager.get_Parameter("ID" + PINum.ToString()) == null)
+                                                                if (familyDoc.FamilyManager.get_Parameter("ID" + PINum.ToString()) == null)
                                                                 {
 
-                                                                    famParM = kis2.FamilyManager.AddParameter(
+                                                                    famParM = familyDoc.FamilyManager.AddParameter(
                                                                          "ID" + PINum.ToString()
                                                                          , BuiltInParameterGroup.INVALID
                                                                          , ParameterType.Text
@@ -205,24 +205,24 @@ namespace InsolationAnalysis
                                                                 }
                                                                 else
                                                                 {
-                                                                    famParM = kis2.FamilyManager.get_Parameter("ID" + PINum.ToString());
+                                                                    famParM = familyDoc.FamilyManager.get_Parameter("ID" + PINum.ToString());
                                                                 }
                                                                 // Same type guard as above, repeated in case this
                                                                 // branch runs for a family that still has no types.
-                                                                if (kis2.FamilyManager.Types.Size == 0)
+                                                                if (familyDoc.FamilyManager.Types.Size == 0)
                                                                 {
-                                                                    kis2.FamilyManager.NewType("Type 1");
+                                                                    familyDoc.FamilyManager.NewType("Type 1");
                                                                 }
 
-                                                                kis2.FamilyManager.AssociateElementParameterToFamilyParameter(instaInPan, famParM);
+                                                                familyDoc.FamilyManager.AssociateElementParameterToFamilyParameter(instaInPan, famParM);
 
                                                                 // The identifier parameter holds the name of its
                                                                 // matching insolation parameter; SetParamVal later
                                                                 // looks up a parameter by this text to write the
                                                                 // average.
-                                                                kis2.FamilyManager.Set(famParM, "Insolation" + PINum.ToString());
+                                                                familyDoc.FamilyManager.Set(famParM, "Insolation" + PINum.ToString());
 
-                                                                kis2.FamilyManager.MakeInstance(famParM);
+                                                                familyDoc.FamilyManager.MakeInstance(famParM);
                                                             }
 
                                                             // Incrementing after each panel gives the next panel
@@ -405,7 +405,7 @@ namespace InsolationAnalysis
                                          * sqrt of(a2 - a1)^2 + (b2 - b1)^2 + (c2 - c1)^2 <= radius ^2
                                          */
                               
-                                        double maxLength = Math.Sqrt( Math.Pow(calcPXYZ2.X - lp1.Point.X,2) +
+                                        double distance = Math.Sqrt( Math.Pow(calcPXYZ2.X - lp1.Point.X,2) +
 
                                             Math.Pow((calcPXYZ2.Y - lp1.Point.Y),2) 
                                                                     + (Math.Pow((calcPXYZ2.Z - lp1.Point.Z),2)));
@@ -413,7 +413,7 @@ namespace InsolationAnalysis
                                         // A calculation point counts for every panel whose
                                         // location lies within the radius, so one point may feed
                                         // several panels' averages.
-                                        if (maxLength <= val2 * 2)
+                                        if (distance <= val2 * 2)
                                         {
                                             CalculationPoint calcPt1 = cpL1[i];
                                             // The reading uses the measurement currently shown by

@@ -542,8 +542,8 @@ namespace InsolationAnalysis
 #region Active View Triggers
                 bool settingsUpdated = false;
                 bool analysisViewUpdated = false;
-                bool activeViewUpdated1 = false;
-                bool activeViewUpdated2 = false;
+                bool displayStyleChanged = false;
+                bool settingsSavedToView = false;
                 bool shadingMaskUpdated = false;
                 foreach (Autodesk.Revit.DB.ElementId id in elementIds)
                 {
@@ -587,14 +587,14 @@ namespace InsolationAnalysis
                                 {
                                     memoryModel.LastDisplayStyleId = elemId;
                                     analysisModel.OnDisplayStyleChanged(view, elem.Id);
-                                    activeViewUpdated1 = true;
+                                    displayStyleChanged = true;
                                 }
 
                                 /* The user has just saved the settings */
                                 if (memoryModel.IsSavingSettingsToView)
                                 {
                                     memoryModel.IsSavingSettingsToView = false;
-                                    activeViewUpdated2 = true;
+                                    settingsSavedToView = true;
                                 }
                             }
                         }
@@ -602,7 +602,7 @@ namespace InsolationAnalysis
                         // Any other edit to a 3D view, such as camera or section box, marks the
                         // shading mask as changed, because the set of elements that cast shadows
                         // may now differ.
-                        if (!activeViewUpdated1 && !activeViewUpdated2)
+                        if (!displayStyleChanged && !settingsSavedToView)
                         {
                             analysisModel.SetShadingMaskChangedSinceAnalysis(DocumentUtility.GetDocumentIdentifier(view.Document), true);
                         }
@@ -663,7 +663,7 @@ namespace InsolationAnalysis
                     MassUpdater.ClearMassUpdated();
                 }
                 /* Final goal here is to go through whatever changed and determine if some facades dependent change */
-                if (!massUpdated && !settingsUpdated && !activeViewUpdated1 && !(shadingMaskUpdated) && !activeViewUpdated2)
+                if (!massUpdated && !settingsUpdated && !displayStyleChanged && !(shadingMaskUpdated) && !settingsSavedToView)
                 {
                     foreach (Autodesk.Revit.DB.ElementId id in elementIds)
                     {

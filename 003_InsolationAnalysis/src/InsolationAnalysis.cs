@@ -19,8 +19,8 @@ namespace InsolationAnalysis
 
     public class AnalysisMgr
     {
-        private delegate void PostAnalysis(AnalysisPackage caclPackage);
-        private delegate void UpdateAnalysisProgress(AnalysisPackage caclPackage);
+        private delegate void PostAnalysis(AnalysisPackage calcPackage);
+        private delegate void UpdateAnalysisProgress(AnalysisPackage calcPackage);
 
         private Dictionary<string, AnalysisPackage> m_viewCalculationPackageDict = new Dictionary<string, AnalysisPackage>();
 
@@ -491,14 +491,14 @@ namespace InsolationAnalysis
         }
 
         private DateTime m_lastUpdateProgressTime = DateTime.Now;
-        private void UpdateAnalysisProgressCallBack(AnalysisPackage caclPackage)
+        private void UpdateAnalysisProgressCallBack(AnalysisPackage calcPackage)
         {
-            if (caclPackage.IsStopped())
+            if (calcPackage.IsStopped())
             {
                 return;
             }
 
-            int progressValue = caclPackage.GetAnalysisProgress();
+            int progressValue = calcPackage.GetAnalysisProgress();
 
             // Updates are shown at most once per 100 ms, but 100 percent is always let through, so
             // the final value is never lost to the rate limit.
@@ -507,13 +507,13 @@ namespace InsolationAnalysis
                 //For some reason when callbacks sent rapid-fire, they are arriving late.  This is to 
                 //rate limit the callbacks to once per 100ms.
 
-                if (caclPackage.View.UniqueId == caclPackage.InsolationForm.ActiveView.UniqueId)
+                if (calcPackage.View.UniqueId == calcPackage.InsolationForm.ActiveView.UniqueId)
                 {
                     if (m_nLastProgress != progressValue)
                     {
                         m_nLastProgress = progressValue;
-                        caclPackage.InsolationForm.SetCalculationProgress(m_nLastProgress);
-                        caclPackage.InsolationForm.UpdateEstimatedCalculationTime(false);
+                        calcPackage.InsolationForm.SetCalculationProgress(m_nLastProgress);
+                        calcPackage.InsolationForm.UpdateEstimatedCalculationTime(false);
                     }
                 }
                 m_lastUpdateProgressTime = DateTime.Now;

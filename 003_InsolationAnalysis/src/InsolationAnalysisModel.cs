@@ -695,11 +695,11 @@ namespace InsolationAnalysis
         }
 
         public event DisplayStyleChangedEventHandler DisplayStyleChanged;
-        public void OnDisplayStyleChanged(View view, ElementId locationId)
+        public void OnDisplayStyleChanged(View view, ElementId displayStyleId)
         {
             if (DisplayStyleChanged != null)
             {
-                DisplayStyleChanged(this, new DisplayStyleChangedEventArgs(view, locationId));
+                DisplayStyleChanged(this, new DisplayStyleChangedEventArgs(view, displayStyleId));
             }
         }
 
