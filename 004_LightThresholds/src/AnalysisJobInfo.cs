@@ -218,7 +218,7 @@ namespace LightThresholds
         /// <summary>
         /// Save View Settings
         /// </summary>
-        public void SaveRenderingSetttings(Autodesk.Revit.DB.LightingSource source, Autodesk.Revit.DB.BackgroundStyle style)
+        public void SaveRenderingSettings(Autodesk.Revit.DB.LightingSource source, Autodesk.Revit.DB.BackgroundStyle style)
         {
             viewLightingSource = source;
             viewBackgroundStyle = style;
@@ -285,7 +285,7 @@ namespace LightThresholds
         /// <summary>
         /// Get Saved Entourage Visibility
         /// </summary>
-        public bool GetSavedEnourageVisibility()
+        public bool GetSavedEntourageVisibility()
         {
             return isEntourageVisible;
         }

@@ -140,7 +140,7 @@ namespace LightThresholds
                     {
                         // Saves the current values before SetRenderingSettings changes them, so
                         // the later reset can restore them.
-                        analysisJobInfo.SaveRenderingSetttings(renderingSettings.LightingSource, renderingSettings.BackgroundStyle);
+                        analysisJobInfo.SaveRenderingSettings(renderingSettings.LightingSource, renderingSettings.BackgroundStyle);
                         SetRenderingSettings(view3D, resetSettings);
                     }
 
@@ -267,7 +267,7 @@ namespace LightThresholds
         {
             SetVisibilityCategory(revitDocument, view3D, analysisJobInfo.GetSavedFurnitureVisibility(), BuiltInCategory.OST_Furniture);
             SetVisibilityCategory(revitDocument, view3D, analysisJobInfo.GetSavedFurnitureSystemVisibility(), BuiltInCategory.OST_FurnitureSystems);
-            SetVisibilityCategory(revitDocument, view3D, analysisJobInfo.GetSavedEnourageVisibility(), BuiltInCategory.OST_Entourage);
+            SetVisibilityCategory(revitDocument, view3D, analysisJobInfo.GetSavedEntourageVisibility(), BuiltInCategory.OST_Entourage);
             SetVisibilityCategory(revitDocument, view3D, analysisJobInfo.GetSavedPlantingVisibility(), BuiltInCategory.OST_Planting);
         }
 

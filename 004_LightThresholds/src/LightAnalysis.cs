@@ -651,8 +651,8 @@ namespace LightThresholds
     /// </summary>
     private static int CancelJobs(AnalysisJobInfo jobInfo)
     {
-      int numJobesCanceled = 0;
-      int numJobesError = 0;
+      int numJobsCanceled = 0;
+      int numJobsError = 0;
       RDALogger.LogMessage(MethodBase.GetCurrentMethod().Name);
       try
       {
@@ -669,12 +669,12 @@ namespace LightThresholds
               if (job.CurrentCompletionState ==
                 JobMonitor.JobBase.CompletionState.Canceled)
               {
-                numJobesCanceled++;
+                numJobsCanceled++;
               }
               else if (job.CurrentCompletionState ==
                 JobMonitor.JobBase.CompletionState.Failed)
               {
-                numJobesError++;
+                numJobsError++;
               }
             }
           }
@@ -687,7 +687,7 @@ namespace LightThresholds
         RDALogger.LogMessage(ex.StackTrace);
       }
 
-      return numJobesCanceled;
+      return numJobsCanceled;
     }
 
     private void InitLogger()
@@ -1438,7 +1438,7 @@ namespace LightThresholds
             else
             {
               // Use 180 environments per scene
-              for (int i = 0; i < totalEnvironments; i += 180)
+              for (int i = 0; i < totalEnvironments; i += maxEnvironmentsPerSensor)
               {
 
                 if (totalEnvironments < maxEnvironmentsPerSensor)
