@@ -83,7 +83,7 @@ namespace AutoDataGrid.ExampleData
             // Type-tagged value: Item1 is an integer type key and Item2 is the value.
             _typeValue = new SerializableTuple<int, double>(1, 125.23);
             // Layout is (type, value, minimum, maximum). The value 3.23 lies within 0..2π ≈ 6.283.
-            _typeValueRange = new SerializableTuple<int, double, double, double>((int)2, 3.23, 0, Math.PI * 2.0);
+            _typeValueRange = new SerializableTuple<int, double, double, double>(2, 3.23, 0, Math.PI * 2.0);
             _valueInnerType = new SerializableTuple<double,int>(125.23, 1);
             // Layout is (value, minimum, maximum, type), the type-last counterpart of
             // TypeValueRange.

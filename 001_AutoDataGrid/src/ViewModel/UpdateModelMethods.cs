@@ -294,8 +294,8 @@ namespace AutoDataGrid.ViewModel
             {
                 // Tuple<string,double> is not assignable from SerializableTuple, so the items are
                 // copied into a new Tuple.
-                var vlaue = (parameter as ParameterUnitValueViewModel).UnitValue;
-                property.SetValue(model, new Tuple<string, double>(vlaue.Item1, vlaue.Item2));
+                var value = (parameter as ParameterUnitValueViewModel).UnitValue;
+                property.SetValue(model, new Tuple<string, double>(value.Item1, value.Item2));
             }
             else if (propertyValue is Tuple<string, double, double, double>)
             {
@@ -323,8 +323,8 @@ namespace AutoDataGrid.ViewModel
             }
             else if (propertyValue is Tuple<double, string>)
             {
-                var vlaue = (parameter as ParameterUnitValueViewModel).ValueInnerUnit;
-                property.SetValue(model, new Tuple<double, string>(vlaue.Item1, vlaue.Item2));
+                var value = (parameter as ParameterUnitValueViewModel).ValueInnerUnit;
+                property.SetValue(model, new Tuple<double, string>(value.Item1, value.Item2));
             }
             else if (propertyValue is Tuple<double, double, double, string>)
             {
@@ -353,8 +353,8 @@ namespace AutoDataGrid.ViewModel
             }
             else if (propertyValue is Tuple<int, double>)
             {
-                var vlaue = (parameter as ParameterUnitValueViewModel).TypeValue;
-                property.SetValue(model, new Tuple<int, double>(vlaue.Item1, vlaue.Item2));
+                var value = (parameter as ParameterUnitValueViewModel).TypeValue;
+                property.SetValue(model, new Tuple<int, double>(value.Item1, value.Item2));
             }
             else if (propertyValue is Tuple<int, double, double, double>)
             {
@@ -382,8 +382,8 @@ namespace AutoDataGrid.ViewModel
             }
             else if (propertyValue is Tuple<double, int>)
             {
-                var vlaue = (parameter as ParameterUnitValueViewModel).ValueInnerType;
-                property.SetValue(model, new Tuple<double, int>(vlaue.Item1, vlaue.Item2));
+                var value = (parameter as ParameterUnitValueViewModel).ValueInnerType;
+                property.SetValue(model, new Tuple<double, int>(value.Item1, value.Item2));
             }
             else if (propertyValue is Tuple<double, double, double, int>)
             {
@@ -412,8 +412,8 @@ namespace AutoDataGrid.ViewModel
             }
             else if (propertyValue is Tuple<int, string, double>)
             {
-                var vlaue = (parameter as ParameterUnitValueViewModel).TypeUnitValue;
-                property.SetValue(model, new Tuple<int, string, double>(vlaue.Item1, vlaue.Item2, vlaue.Item3));
+                var value = (parameter as ParameterUnitValueViewModel).TypeUnitValue;
+                property.SetValue(model, new Tuple<int, string, double>(value.Item1, value.Item2, value.Item3));
             }
             else if (propertyValue is Tuple<int, string, double, double, double>)
             {
@@ -442,8 +442,8 @@ namespace AutoDataGrid.ViewModel
             }
             else if (propertyValue is Tuple<double, int, string>)
             {
-                var vlaue = (parameter as ParameterUnitValueViewModel).ValueInnerTypeUnit;
-                property.SetValue(model, new Tuple<double, int, string>(vlaue.Item1, vlaue.Item2, vlaue.Item3));
+                var value = (parameter as ParameterUnitValueViewModel).ValueInnerTypeUnit;
+                property.SetValue(model, new Tuple<double, int, string>(value.Item1, value.Item2, value.Item3));
             }
             else if (propertyValue is Tuple<double, double, double, int, string>)
             {
@@ -936,8 +936,8 @@ namespace AutoDataGrid.ViewModel
 
             if (parameter is ParameterTypedCollectionViewModel)
             {
-                var parameterType = parameter as ParameterTypedCollectionViewModel;
-                var parameterValue = parameterType.Value;
+                var typedParameter = parameter as ParameterTypedCollectionViewModel;
+                var parameterValue = typedParameter.Value;
                 if (parameterValue != null)
                 {
                     // Array properties need a T[]. The stored objects are cast one by one through
@@ -952,7 +952,7 @@ namespace AutoDataGrid.ViewModel
                     }
                     else if (property.PropertyType.GenericTypeArguments.Length > 1)
                     {
-                        property.SetValue(model, parameterType.TypedValue);
+                        property.SetValue(model, typedParameter.TypedValue);
                     }
                     else if (property.PropertyType.GenericTypeArguments.Length > 0)
                     {
