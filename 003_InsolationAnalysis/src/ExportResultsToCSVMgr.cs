@@ -149,7 +149,7 @@ namespace InsolationAnalysis
             }
             EnumResultUnits resultUnit = (EnumResultUnits)curResult.CurrentUnits;
             // The unit is the last column, so no trailing separator is appended.
-            row2.AddColumn(DisplayEnumUtility.UnitEnumToStringMap[resultUnit].ToString(), true);
+            row2.AddColumn(DisplayEnumUtility.UnitEnumToStringMap[resultUnit], true);
             m_sw.WriteLine(row2.ToString());
         }
 

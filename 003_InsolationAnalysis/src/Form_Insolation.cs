@@ -2509,7 +2509,7 @@ namespace InsolationAnalysis
     {
       // The progress bar throws ArgumentOutOfRangeException for values outside its
       // Minimum..Maximum range.
-      this.progressBar_Analysis.Value = (Int32)nPercentage;
+      this.progressBar_Analysis.Value = nPercentage;
     }
 
     public void UpdateUIMemoryModel()
