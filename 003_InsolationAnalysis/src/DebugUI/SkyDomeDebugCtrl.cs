@@ -17,15 +17,15 @@ namespace InsolationAnalysis.DebugUI
         /// <summary>
         /// Used as the angular count, so each step is 2π/72, which is 5 degrees.
         /// </summary>
-        private static readonly int ECO_MASK_ALT_SEGMENTS = 72;
-        private static readonly int ECO_MASK_AZI_SEGMENTS = 18;
+        private static readonly int ECO_MASK_AZI_SEGMENTS = 72;
+        private static readonly int ECO_MASK_ALT_SEGMENTS = 18;
 
-        Color[,] ShadingColors = new Color[ECO_MASK_ALT_SEGMENTS, ECO_MASK_AZI_SEGMENTS];
-        float[,] ShadingValues = new float[ECO_MASK_ALT_SEGMENTS, ECO_MASK_AZI_SEGMENTS];
-        Brush[,] ShadingBrushes = new Brush[ECO_MASK_ALT_SEGMENTS, ECO_MASK_AZI_SEGMENTS];
-        GraphicsPath[,] ShadingPaths = new GraphicsPath[ECO_MASK_ALT_SEGMENTS, ECO_MASK_AZI_SEGMENTS];
-        Region[,] ShadingRegions = new Region[ECO_MASK_ALT_SEGMENTS, ECO_MASK_AZI_SEGMENTS];
-        bool[,] HighLightBorder = new bool[ECO_MASK_ALT_SEGMENTS, ECO_MASK_AZI_SEGMENTS];
+        Color[,] ShadingColors = new Color[ECO_MASK_AZI_SEGMENTS, ECO_MASK_ALT_SEGMENTS];
+        float[,] ShadingValues = new float[ECO_MASK_AZI_SEGMENTS, ECO_MASK_ALT_SEGMENTS];
+        Brush[,] ShadingBrushes = new Brush[ECO_MASK_AZI_SEGMENTS, ECO_MASK_ALT_SEGMENTS];
+        GraphicsPath[,] ShadingPaths = new GraphicsPath[ECO_MASK_AZI_SEGMENTS, ECO_MASK_ALT_SEGMENTS];
+        Region[,] ShadingRegions = new Region[ECO_MASK_AZI_SEGMENTS, ECO_MASK_ALT_SEGMENTS];
+        bool[,] HighLightBorder = new bool[ECO_MASK_AZI_SEGMENTS, ECO_MASK_ALT_SEGMENTS];
 
         Region m_Region = null;
         ToolTip m_ToolTip = new ToolTip();
@@ -34,9 +34,9 @@ namespace InsolationAnalysis.DebugUI
         {
             // Segments start with random colours until SetSegmentColor replaces them.
             Random generator = new Random();
-            for (int i = 0; i < ECO_MASK_ALT_SEGMENTS; i++)
+            for (int i = 0; i < ECO_MASK_AZI_SEGMENTS; i++)
             {
-                for (int j = 0; j < ECO_MASK_AZI_SEGMENTS; j++)
+                for (int j = 0; j < ECO_MASK_ALT_SEGMENTS; j++)
                 {
                     ShadingColors[i, j] = Color.FromArgb(generator.Next(255), generator.Next(255), generator.Next(255));
                     ShadingBrushes[i, j] = new SolidBrush(ShadingColors[i, j]);
@@ -44,20 +44,20 @@ namespace InsolationAnalysis.DebugUI
             }
         }
         /// <summary>
-        /// alt must be 0..71 and azi 0..17. Nothing is repainted here, so the caller has to
+        /// azi must be 0..71 and alt 0..17. Nothing is repainted here, so the caller has to
         /// invalidate.
         /// </summary>
-        public void SetSegmentColor(int alt, int azi, Color color)
+        public void SetSegmentColor(int azi, int alt, Color color)
         {
-            ShadingColors[alt, azi] = color;
-            ShadingBrushes[alt, azi] = new SolidBrush(ShadingColors[alt, azi]);
+            ShadingColors[azi, alt] = color;
+            ShadingBrushes[azi, alt] = new SolidBrush(ShadingColors[azi, alt]);
         }
         /// <summary>
         /// The value is only read back for the hover tooltip.
         /// </summary>
-        public void SetSegmentValue(int alt, int azi, float value)
+        public void SetSegmentValue(int azi, int alt, float value)
         {
-            ShadingValues[alt, azi] = value;
+            ShadingValues[azi, alt] = value;
         }
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -68,14 +68,14 @@ namespace InsolationAnalysis.DebugUI
             e.Graphics.DrawString("W", new Font("Arial", 6, FontStyle.Regular), Brushes.Black, 0, Height / 2 - 5);
             e.Graphics.DrawString("E", new Font("Arial", 6, FontStyle.Regular), Brushes.Black, Width - 10, Height / 2 - 5);
 
-            for (int alt = 0; alt < ECO_MASK_ALT_SEGMENTS; alt++)
+            for (int azi = 0; azi < ECO_MASK_AZI_SEGMENTS; azi++)
             {
-                for (int azi = 0; azi < ECO_MASK_AZI_SEGMENTS; azi++)
+                for (int alt = 0; alt < ECO_MASK_ALT_SEGMENTS; alt++)
                 {
-                    e.Graphics.FillRegion(ShadingBrushes[alt, azi], ShadingRegions[alt, azi]);
-                    if (HighLightBorder[alt, azi])
+                    e.Graphics.FillRegion(ShadingBrushes[azi, alt], ShadingRegions[azi, alt]);
+                    if (HighLightBorder[azi, alt])
                     {
-                        e.Graphics.DrawPath(Pens.White, ShadingPaths[alt, azi]);
+                        e.Graphics.DrawPath(Pens.White, ShadingPaths[azi, alt]);
                     }
                 }
             }
@@ -102,20 +102,20 @@ namespace InsolationAnalysis.DebugUI
 
             // For example, Width 200 gives diameter 180 and R = 180/18/2 = 5, so the outer ring
             // spans radius 90 to 85 and the last ring ends at 0.
-            double R = (double)(diameter) / ECO_MASK_AZI_SEGMENTS / 2.0; // diameter -> radius, divide by 2N, means N*2 circles
-            double angStep = 2 * PI / ECO_MASK_ALT_SEGMENTS;
+            double R = (double)(diameter) / ECO_MASK_ALT_SEGMENTS / 2.0; // diameter -> radius, divide by 2N, means N*2 circles
+            double angStep = 2 * PI / ECO_MASK_AZI_SEGMENTS;
 
-            for (int alt = 0; alt < ECO_MASK_ALT_SEGMENTS; alt++)
+            for (int azi = 0; azi < ECO_MASK_AZI_SEGMENTS; azi++)
             {
                 // Subtracting π/2 puts segment 0 at the top. Because screen y grows downward,
                 // segments then run clockwise.
-                lowA = angStep * alt - PI / 2;
-                upA = angStep * (alt + 1) - PI / 2;
-                for (int azi = 0; azi < ECO_MASK_AZI_SEGMENTS; azi++)
+                lowA = angStep * azi - PI / 2;
+                upA = angStep * (azi + 1) - PI / 2;
+                for (int alt = 0; alt < ECO_MASK_ALT_SEGMENTS; alt++)
                 {
-                    // azi 0 is the outermost ring.
-                    inR = diameter / 2 - R * (azi + 1);
-                    outR = diameter / 2 - R * (azi);
+                    // alt 0 is the outermost ring.
+                    inR = diameter / 2 - R * (alt + 1);
+                    outR = diameter / 2 - R * (alt);
 
                     GraphicsPath path = new GraphicsPath();
 
@@ -130,8 +130,8 @@ namespace InsolationAnalysis.DebugUI
                     path.AddLine((float)(inR * Math.Cos(upA) + cenX), (float)(inR * Math.Sin(upA) + cenY),
                                 (float)(inR * Math.Cos(lowA) + cenX), (float)(inR * Math.Sin(lowA) + cenY));
 
-                    ShadingPaths[alt, azi] = path;
-                    ShadingRegions[alt, azi] = new Region(path);
+                    ShadingPaths[azi, alt] = path;
+                    ShadingRegions[azi, alt] = new Region(path);
                 }
             }
         }
@@ -146,9 +146,9 @@ namespace InsolationAnalysis.DebugUI
             bool paintToolTip = false;
 
 
-            for (int i = 0; i < ECO_MASK_ALT_SEGMENTS; i++)
+            for (int i = 0; i < ECO_MASK_AZI_SEGMENTS; i++)
             {
-                for (int j = 0; j < ECO_MASK_AZI_SEGMENTS; j++)
+                for (int j = 0; j < ECO_MASK_ALT_SEGMENTS; j++)
                 {
                     // The hit test uses each region's exact shape. The first segment in loop
                     // order that contains the point is highlighted, and all others are cleared.
