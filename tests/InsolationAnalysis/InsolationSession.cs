@@ -13,7 +13,7 @@ namespace Tests.Insolation
 {
     internal static class InsolationSession
     {
-        private static readonly string Manifest = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "003_InsolationAnalysis", "InsolationAnalysis.addin"));
+        private static readonly string Manifest = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "InsolationAnalysis", "InsolationAnalysis.addin"));
         private static AddIn command;
 
         public static void Start()
@@ -29,7 +29,7 @@ namespace Tests.Insolation
         {
             Start();
             var source = model == null ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sample.rvt")
-                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "003_InsolationAnalysis", model);
+                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InsolationAnalysis", model);
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
             File.Copy(source, path);
             return Session.Open(path);

@@ -35,7 +35,7 @@ namespace Tests.EnergyCostRangeJobs
     [Collection("Host")]
     public class EnergyCostRangeTests : IClassFixture<EnergyServiceFixture>, IDisposable
     {
-        private static readonly string Manifest = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "002_EnergyCostRange", "EnergyCostRange.addin"));
+        private static readonly string Manifest = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "EnergyCostRange", "EnergyCostRange.addin"));
         private readonly EnergyService.Service service;
         private readonly Document doc;
 

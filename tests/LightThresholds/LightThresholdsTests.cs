@@ -37,7 +37,7 @@ namespace Tests.LightThresholds
             if (app == null)
             {
                 var manifest = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".addin");
-                File.WriteAllText(manifest, File.ReadAllText(Path.Combine(Dir, "../../004_LightThresholds/LightThresholds.addin"))
+                File.WriteAllText(manifest, File.ReadAllText(Path.Combine(Dir, "../../LightThresholds/LightThresholds.addin"))
                     .Replace(@"bin\LightThresholds.dll", typeof(LightAnalysis).Assembly.Location));
                 AddIn.LoadManifest(manifest);
                 app = Session.AddIns.Single(a => a.FullClassName == "LightThresholds.AppInterface");

@@ -311,7 +311,7 @@ namespace Tests.Insolation
         [Fact]
         public void AWeatherStationFarFromTheSiteIsQueriedAndCanStopTheAnalysis()
         {
-            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "003_InsolationAnalysis");
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InsolationAnalysis");
             File.WriteAllText(Path.Combine(folder, "Far.rvt"), File.ReadAllText(Path.Combine(folder, "TwoViews.rvt")).Replace("latitude=\"42.3601\"", "latitude=\"10\""));
             OpenPanel("Far.rvt");
             var answer = TaskDialog.Answer;
@@ -330,7 +330,7 @@ namespace Tests.Insolation
         [Fact]
         public void TheSitesStationIsDownloadedAndAStationWithoutDataTellsOfTheDefaultOnce()
         {
-            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "003_InsolationAnalysis");
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InsolationAnalysis");
             File.WriteAllText(Path.Combine(folder, "NoData.rvt"), File.ReadAllText(Path.Combine(folder, "TwoViews.rvt")).Replace("725090_14739", "725095_14739"));
             var cache = Path.Combine(Path.GetTempPath(), "MRA", "725090_14739.mra");
             Func<int> defaultMessages = () => TaskDialog.Shown.Count(d => d.MainInstruction == Res("UsingDefaultWeatherDataFile"));
