@@ -171,13 +171,7 @@ namespace InsolationAnalysis
                 // If the image resolution settings have not been changed, the result the last time can be used.
                 if (m_LastImageSizeInfoForPrinter != null)
                 {
-                    // Scale the 72 DPI cache to the chosen resolution. Width and height grow by
-                    // pixelMag and the byte estimate by pixelMag squared. For example, a cached
-                    // 1000 x 600 at DPI_300 gives 4000 x 2400 and 16 times the size.
-                    imageSizeInfo.Width = (int)(m_LastImageSizeInfoForPrinter.Width * pixelMag);
-                    imageSizeInfo.Height = (int)(m_LastImageSizeInfoForPrinter.Height * pixelMag);
-                    imageSizeInfo.UnCompressedImageSize = (UInt64)(Math.Round(
-                        (m_LastImageSizeInfoForPrinter.UnCompressedImageSize * pixelMag * pixelMag)));
+                    imageSizeInfo = ScaledPrinterImageSizeInfo(pixelMag);
                     return true;
                 }
             }
@@ -244,11 +238,7 @@ namespace InsolationAnalysis
                         // This is cached at the 72 DPI base. A later call rescales it with
                         // pixelMag instead of exporting again.
                         m_LastImageSizeInfoForPrinter = imageSizeInfo;
-                        imageSizeInfo = new ImageSizeInfo();
-                        imageSizeInfo.Width = (int)(m_LastImageSizeInfoForPrinter.Width * pixelMag);
-                        imageSizeInfo.Height = (int)(m_LastImageSizeInfoForPrinter.Height * pixelMag);
-                        imageSizeInfo.UnCompressedImageSize = (UInt64)(Math.Round(
-                            (m_LastImageSizeInfoForPrinter.UnCompressedImageSize * pixelMag * pixelMag)));
+                        imageSizeInfo = ScaledPrinterImageSizeInfo(pixelMag);
                     }
                     else
                     {
@@ -269,6 +259,21 @@ namespace InsolationAnalysis
             }
 
             return returnValue;
+        }
+
+        /// <summary>
+        /// Scales the 72 DPI cache to the chosen resolution. Width and height grow by pixelMag and
+        /// the byte estimate by pixelMag squared. For example, a cached 1000 x 600 at DPI_300 gives
+        /// 4000 x 2400 and 16 times the size.
+        /// </summary>
+        private ImageSizeInfo ScaledPrinterImageSizeInfo(double pixelMag)
+        {
+            ImageSizeInfo imageSizeInfo = new ImageSizeInfo();
+            imageSizeInfo.Width = (int)(m_LastImageSizeInfoForPrinter.Width * pixelMag);
+            imageSizeInfo.Height = (int)(m_LastImageSizeInfoForPrinter.Height * pixelMag);
+            imageSizeInfo.UnCompressedImageSize = (UInt64)(Math.Round(
+                (m_LastImageSizeInfoForPrinter.UnCompressedImageSize * pixelMag * pixelMag)));
+            return imageSizeInfo;
         }
 
         /// <summary>
