@@ -161,6 +161,7 @@ namespace InsolationAnalysis
       this.m_StartTime        = calcSetting.m_StartTime;
       this.m_EndTime          = calcSetting.m_EndTime;
       this.m_nComplexity      = calcSetting.m_nComplexity;
+      this.m_EnumCalculationMethod  = calcSetting.m_EnumCalculationMethod;
       this.m_EnumResultAccumulator  = calcSetting.m_EnumResultAccumulator;
       this.m_EnumResultUnit         = calcSetting.m_EnumResultUnit;
       this.m_EnumLegend             = calcSetting.m_EnumLegend;
@@ -466,8 +467,8 @@ namespace InsolationAnalysis
     }
 
     /// <summary>
-    /// The setter throws IndexOutOfRangeException when the value held before the assignment is
-    /// outside 1 to 100; the new value is not tested.
+    /// The setter throws IndexOutOfRangeException when the new value is outside 1 to 100, and
+    /// keeps the value held before.
     /// </summary>
     public int Complexity
     {
@@ -477,7 +478,7 @@ namespace InsolationAnalysis
       }
       set
       {
-        if (m_nComplexity < m_nMinComplexity || m_nComplexity > m_nMaxComplexity)
+        if (value < m_nMinComplexity || value > m_nMaxComplexity)
         {
           throw new IndexOutOfRangeException("Calculation complexity is out of range");
         }

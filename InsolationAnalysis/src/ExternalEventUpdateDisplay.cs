@@ -41,11 +41,19 @@ namespace InsolationAnalysis
 
             using (Transaction transaction = new Transaction(view.Document))
             {
-                // The optional automatic export runs inside the same transaction, before the
-                // display update, so the CSV reflects the results as they stood before any
-                // repaint.
                 transaction.Start(Properties.Resources.TransactionUpdateDisplay);
 
+                // A false return means the user cancelled, so the rollback discards every change
+                // made to the model since Start.
+                bool updated = model.VisualizationMgr.Update(view, model.CalculationPointMgr, calcSetting);
+                if (!updated) // Check whether user cancels the operation
+                {
+                    transaction.RollBack();
+                    return;
+                }
+
+                // The optional automatic export runs inside the same transaction, after the
+                // display update, so the CSV holds the measurement and units now shown.
                 if (calcSetting.AutoExportResults)
                 {
                     string autoExportLocation = CalculationSetting.m_bAutoExportLocationString;
@@ -55,15 +63,6 @@ namespace InsolationAnalysis
                         ExportResultsToCSVMgr exportResultsToCSVMgr = new ExportResultsToCSVMgr(view, autoExportLocation);
                         exportResultsToCSVMgr.Export();
                     }
-                }
-
-                // A false return means the user cancelled, so the rollback discards every change
-                // made to the model since Start.
-                bool updated = model.VisualizationMgr.Update(view, model.CalculationPointMgr, calcSetting);
-                if (!updated) // Check whether user cancels the operation
-                {
-                    transaction.RollBack();
-                    return;
                 }
 
                 // The refresh happens before the commit so the view shows the new colouring.

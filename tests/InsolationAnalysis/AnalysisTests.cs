@@ -280,8 +280,17 @@ namespace Tests.Insolation
                 // Wh/m² over the area in m²: the tall mass's 60 ft x 40 ft top.
                 Assert.Equal(60 * 40 * 0.092903, column(100, 0, 5), 6);
                 Assert.Equal(column(100, 0, 4) * column(100, 0, 5), column(100, 0, 6), 3);
+
+                // A display update that exports on its own writes the units it has just shown.
+                File.Delete(path);
+                CalculationSetting.m_bAutoExportLocationString = path;
+                Model.ExternalEventMgr.Raise(ExternalEventTaskType.UpdateDisplay, Session.ActiveView,
+                    new CalculationSetting(Model.AnalysisPackage.CalcSetting) { ResultUnits = EnumResultUnits.BTUperft2, AutoExportResults = true });
+                Assert.True(Pump(() => File.Exists(path) && new FileInfo(path).Length > 0, 10));
+                Pump(() => false, 1);
+                Assert.EndsWith(Res("EnumUnitsBTUperFt2"), File.ReadAllLines(path)[1]);
             }
-            finally { Application.Idle -= answer; CloseAll(); File.Delete(path); }
+            finally { Application.Idle -= answer; CloseAll(); File.Delete(path); CalculationSetting.m_bAutoExportLocationString = null; }
         }
 
         [Fact]

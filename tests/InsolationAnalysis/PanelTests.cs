@@ -201,5 +201,15 @@ namespace Tests.Insolation
             var text = InsolationAnalysis.CalculationSetting.PersistToXMLString(setting);
             Assert.True(InsolationAnalysis.CalculationSetting.ParseFromXMLString(text).AutoUpdateResults);
         }
+
+        [Fact]
+        public void ComplexityOutOfRangeIsRefusedAndACopyKeepsTheCalculationMethod()
+        {
+            var setting = new InsolationAnalysis.CalculationSetting { EnumCalculationMethod = Autodesk.Ecotect.EcotectServices.EnumCalculationMethod.Detailed };
+            Assert.Throws<System.IndexOutOfRangeException>(() => setting.Complexity = 0);
+            setting.Complexity = 10;
+            Assert.Equal(10, setting.Complexity);
+            Assert.Equal(Autodesk.Ecotect.EcotectServices.EnumCalculationMethod.Detailed, new InsolationAnalysis.CalculationSetting(setting).EnumCalculationMethod);
+        }
     }
 }
