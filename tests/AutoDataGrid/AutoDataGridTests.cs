@@ -174,6 +174,19 @@ namespace AutoDataGrid.Tests
         }
 
         [Fact]
+        public void UnitSettingsConfirmedForSomeTypesKeepTheFormatsOfTheOthers()
+        {
+            var key = Tuple.Create(1, "mm");
+            FormatTypedConverter.SetDenominator(key, 8);
+            try
+            {
+                new AutoDataGrid.ViewModels.UnitSettings.UnitSettingsViewModelWithBaseUnit(new int[0]).UpdateSettings();
+                Assert.Equal(8u, FormatTypedConverter.Denominators[key]);
+            }
+            finally { FormatTypedConverter.RemoveDenominator(key); }
+        }
+
+        [Fact]
         public void UnitSettingsRowsComeFromTheUnitTables()
         {
             var settings = new FormatConverterSettings<UnitTypeSettingsWithDisplayUnit>();

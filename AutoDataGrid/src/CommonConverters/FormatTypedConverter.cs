@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace CommonConverters
 {
@@ -13,9 +14,15 @@ namespace CommonConverters
         public static Dictionary<Tuple<int, string>, int> UnitDecimalPrecisions { get; } = new Dictionary<Tuple<int, string>, int>();
         public static Dictionary<Tuple<int, string>, string> UnitsToSplit { get; } = new Dictionary<Tuple<int, string>, string>();
 
-        public static void ClearDenominator() { Denominators.Clear(); }
-        public static void ClearUnitDecimalPrecision() { UnitDecimalPrecisions.Clear(); }
-        public static void ClearUnitsToSplit() { UnitsToSplit.Clear(); }
+        /// <summary>These remove the entries of the given unit types only.</summary>
+        public static void ClearDenominator(ICollection<int> types) { Clear(Denominators, types); }
+        public static void ClearUnitDecimalPrecision(ICollection<int> types) { Clear(UnitDecimalPrecisions, types); }
+        public static void ClearUnitsToSplit(ICollection<int> types) { Clear(UnitsToSplit, types); }
+
+        private static void Clear<TValue>(Dictionary<Tuple<int, string>, TValue> table, ICollection<int> types)
+        {
+            foreach (var key in table.Keys.Where(key => types.Contains(key.Item1)).ToList()) table.Remove(key);
+        }
 
         public static void RemoveDenominator(Tuple<int, string> key) { Denominators.Remove(key); }
         public static void RemoveUnitDecimalPrecision(Tuple<int, string> key) { UnitDecimalPrecisions.Remove(key); }

@@ -101,8 +101,8 @@ namespace AutoDataGrid.ViewModels
         {
             get
             {
-                // Enumerates the value to see if it has an item, so a null value throws here.
-                return base.Visibility && Value.GetEnumerator().MoveNext();
+                // Enumerates the value to see if it has an item; a null value has none.
+                return base.Visibility && Value != null && Value.GetEnumerator().MoveNext();
             }
             set
             {

@@ -100,10 +100,10 @@ namespace AutoDataGrid.ViewModels
                 if (BaseVisibility)
                 {
                     // With a known type the grid is shown even for an empty sequence; otherwise it
-                    // is shown only if at least one item exists.
+                    // is shown only if at least one item exists, and a null value has none.
                     if (_type != null)
                         return true;
-                    return Value.GetEnumerator().MoveNext();
+                    return Value != null && Value.GetEnumerator().MoveNext();
                 }
                 return false;
             }

@@ -312,12 +312,16 @@ namespace AutoDataGrid.ViewModels.UnitSettings
         {
             try
             {
-                // The denominator, precision and split tables are cleared and then rebuilt only
-                // from the rows in this grid. Types filtered out by the constructor lose these
-                // entries. When all is false, the tables stay empty.
-                FormatTypedConverter.ClearDenominator();
-                FormatTypedConverter.ClearUnitDecimalPrecision();
-                FormatTypedConverter.ClearUnitsToSplit();
+                // The denominator, precision and split entries of the types in this grid are
+                // cleared and then rebuilt from their unit rows. Types filtered out by the
+                // constructor keep theirs, and when all is false nothing is cleared.
+                if (all)
+                {
+                    var types = MainItems.Select(item => (item.Model as UnitTypeSettings).UnitType).ToList();
+                    FormatTypedConverter.ClearDenominator(types);
+                    FormatTypedConverter.ClearUnitDecimalPrecision(types);
+                    FormatTypedConverter.ClearUnitsToSplit(types);
+                }
                 int type = 0;
                 foreach (HierarchicalRowViewModel typeRow in MainItems)
                 {
